@@ -1,0 +1,10 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Implemented by types that can return to their initial state.
+    /// </summary>
+    interface IResettable
+    {
+        void Reset();
+    }
+}

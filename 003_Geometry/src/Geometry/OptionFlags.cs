@@ -1,0 +1,10 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Option flags; None is its only value.
+    /// </summary>
+    public enum OptionFlags
+    {
+        None
+    }
+}

@@ -1,0 +1,10 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Placement option; None is its only value.
+    /// </summary>
+    public enum Placement
+    {
+        None
+    }
+}

@@ -1,0 +1,12 @@
+namespace Geometry
+{
+    public enum QualityLevel
+    {
+        /// <summary>
+        /// Ordered from lowest to highest, so comparisons follow declaration order.
+        /// </summary>
+        Low,
+        Medium,
+        High
+    }
+}

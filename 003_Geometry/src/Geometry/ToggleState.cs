@@ -1,0 +1,11 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Two-state switch.
+    /// </summary>
+    enum ToggleState
+    {
+        Off,
+        On
+    }
+}

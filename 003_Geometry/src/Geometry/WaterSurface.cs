@@ -1,0 +1,354 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ValviVan.Net.NetObjects;
+
+namespace Geometry
+{
+    /// <summary>
+    /// group of ropes sharing a common water level
+    /// </summary>
+    public sealed class WaterSurface : NetBase 
+    {
+        /// <summary>
+        /// constructor
+        /// </summary>
+        /// <param name="nm"></param>
+        public WaterSurface(string nm = "") : base(nm)
+        {
+            _type = NetBase.NodeType.Group;
+        }
+        
+        float _startRate;
+        /// <summary>
+        /// largest planar length of the fixed ropes
+        /// </summary>
+        float _maxLength;
+        protected float waterLevel;
+        protected float peakLevel;
+        /// <summary>
+        /// smallest planar length of the fixed ropes
+        /// </summary>
+        float _minLength;
+        float _endRate;
+        List<Rope> _particles = new List<Rope>();
+        protected float spacing = 2f;
+        List<NetNode> _nodes = new List<NetNode>();
+
+        public float EndRate { set { _endRate = value; } }
+        public float StartRate { set { _startRate = value; } }
+
+        /// <summary>
+        /// setting the water level also sets the peak level
+        /// </summary>
+        public float WaterLevel
+        {
+            get
+            {
+                return waterLevel;
+            }
+            set
+            {
+                waterLevel = peakLevel = value;
+            }
+
+        }
+
+        public float PeakLevel
+        {
+            get
+            {
+                return peakLevel;
+            }
+        }
+
+        public float Spacing
+        {
+            get
+            {
+                return spacing;
+            }
+            set
+            {
+                spacing = value;
+            }
+        }
+
+        public List<NetNode> Nodes
+        {
+            get
+            {
+                return _nodes;
+            }
+        }
+
+        public List<Rope> Particles
+        {
+            get
+            {
+                return _particles;
+            }
+        }
+
+        /// <summary>
+        /// adds a node to the surface
+        /// </summary>
+        /// <param name="node"></param>
+        public void AddNode(NetNode node)
+        {
+            if (node == null)
+                return;
+
+            _nodes.Add(node);
+        }
+
+        /// <summary>
+        /// adds a rope to the surface
+        /// </summary>
+        /// <param name="node"></param>
+        public void AddParticle(Rope node)
+        {
+            if (node == null)
+                return;
+
+            _particles.Add(node);
+        }
+        public override void Update()
+        {
+            // Empties both lists, so nodes and ropes must be added again after every Update.
+            _nodes.Clear();
+            _particles.Clear();
+        }
+
+        /// <summary>
+        /// checks if the rope is connected to any node of the surface
+        /// </summary>
+        /// <param name="node"></param>
+        /// <returns></returns>
+        public bool AnyNodeMatches(Rope node)
+        {           
+            foreach (var n in _nodes)
+            {
+                if (node.IsConnectedTo(n))
+                    return true;
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// checks if the node belongs to the surface
+        /// </summary>
+        public bool ContainsNode(NetNode node)
+        {            
+            foreach (var n in _nodes)
+            {
+                if (n.Equals(node))
+                    return true;
+            }
+            return false;
+        }
+                
+
+        /// <summary>
+        /// call this function after you finished
+        /// adding your nodes and ropes
+        /// </summary>
+        public void UpdateWaterLevels(GraphicsDevice device, float dt, float powerV)
+        {
+            // Only fixed ropes take part in the level; other kinds are skipped by every loop
+            // below. With none, the level drops to float.MinValue and no curves are built.
+            var c = _particles.Count(d => d.Kind == Rope.ConnectionKind.Fixed);
+
+            if (c == 0)
+            {
+                waterLevel = float.MinValue;
+                return;
+            }
+
+            // find length limits of the fixed ropes
+            _minLength = float.MaxValue;
+            _maxLength = float.MinValue;
+
+            foreach (var d in _particles)
+            {
+                if (d.Kind != Rope.ConnectionKind.Fixed)
+                    continue;
+
+                var i = d.PlanarLength;
+                _minLength = Math.Min(_minLength, i);
+                _maxLength = Math.Max(_maxLength, i);
+            }
+
+            // The level starts from the spacing and only ever rises from here: each rope's height
+            // and each crossing can push it up.
+            waterLevel = spacing;
+
+            // Sorts all ropes by planar length, shortest first. The crossing pass relies on this
+            // order so that a longer rope is lifted above a shorter one it crosses.
+            _particles.Sort(delegate (Rope a, Rope b)
+            {
+                if (a == b)
+                    return 0;
+
+                if (a.PlanarLength > b.PlanarLength)
+                    return 1;
+
+                if (a.PlanarLength < b.PlanarLength)
+                    return -1;
+
+                return 0;
+            });
+
+            var distortionLimit = 0.3f;
+
+
+            var maxDeltaDistance = float.MinValue;
+
+            foreach (var d in _particles)
+            {
+                if (d.Kind != Rope.ConnectionKind.Fixed)
+                    continue;
+
+                var p0 = d.NodeA.Place;
+                var p1 = d.NodeB.Place;
+
+                var dz = p0.Z - p1.Z;
+                dz = Math.Abs(dz);
+                maxDeltaDistance = Math.Max(maxDeltaDistance, dz);
+            }
+
+            // When every fixed rope is nearly flat (end heights within 0.05), the spacing itself
+            // grows by 0.2 and keeps that value for later calls. For example, a spacing of 2
+            // becomes 2.2.
+            if (maxDeltaDistance < 0.05f)
+                waterLevel = spacing = waterLevel + 0.2f;
+
+            // This width is only a starting value. The next loop overwrites it after
+            // UpdateLengths, so it must be set before that call.
+            foreach (var d in _particles)
+            {
+                if (d.Kind == Rope.ConnectionKind.Fixed)
+                    d.Width = spacing;
+            }
+
+            foreach (var d in _particles)
+            {
+                if (d.Kind != Rope.ConnectionKind.Fixed)
+                    continue;
+
+                d.UpdateLengths();
+                // Rope height starts at its highest end point, then gains up to powerV more in
+                // proportion to its length.
+                d.Width = d.GetMaxZ();
+
+                var v = d.PlanarLength;
+
+                // Ratio of length to the larger of the two rates, clamped to 0..1. With a length
+                // of 5, a max of 10 and powerV 4, the width gains 2. If both rates are zero or
+                // less, the ratio is 0 and no lift is added.
+                var vn = GetRatio(v, Math.Max(_endRate, _startRate));
+
+                d.Width += vn * powerV;
+
+                if (d.Width > waterLevel)
+                    waterLevel = d.Width;
+
+            }
+            // Leaves a 0.2 margin above the highest rope before crossings are handled.
+            waterLevel += 0.2f;
+
+
+            // raise ropes that cross a shorter rope above it
+            for (var i = 0; i < _particles.Count; i++)
+            {
+                if (_particles[i].Kind != Rope.ConnectionKind.Fixed)
+                    continue;
+
+                // Only later, and so longer or equal, ropes are compared with rope i. A rope's
+                // width may have been raised by an earlier pair before it is compared as i. That
+                // carries lifts through chains of crossings.
+                for (var j = i + 1; j < _particles.Count; j++)
+                {
+                    if (_particles[j].Kind == Rope.ConnectionKind.Fixed)
+                    {
+                        var isNode = _particles[i].Intersects(_particles[j]);
+
+
+                        if (isNode)
+                        {
+                            // A crossing rope must sit at least 0.3 above the one it crosses. It
+                            // is only raised, never lowered.
+                            var m = _particles[i].Width + distortionLimit;
+                            if (m > _particles[j].Width)
+                            {
+                                _particles[j].Width = m;
+                                if (m > waterLevel)
+                                    waterLevel = m;
+                            }
+                        }
+
+
+                    }
+                }
+
+
+            }
+
+            foreach (var d in _particles)
+            {
+                if (d.Kind != Rope.ConnectionKind.Fixed)
+                    continue;
+                // Curves are built only after all widths are final, so every arc uses its settled
+                // height.
+                d.BuildCurve(d.Width, dt, Rope.RopeShape.Arc, device);
+            }
+        }
+        protected float GetRatio(float v, float max, float minimal)
+        {
+            // Equal bounds would divide by zero, so a zero ratio is returned instead. Otherwise v
+            // is clamped into the range first, so the result is always in 0..1.
+            if (max == minimal)
+                return 0;
+
+            if (v < minimal)
+                v = minimal;
+            if (v > max)
+                v = max;
+            var a = v - minimal;
+            var o = a / (max - minimal);
+            return o;
+        }
+
+        protected float GetRatio(float v, float max)
+        {
+            if (max <= 0)
+                return 0;
+
+            if (v < 0)
+                v = 0;
+            if (v > max)
+                v = max;
+
+            var b = v / max;
+            return b;
+        }
+
+        protected float LerpByRatio(float v, float max, float minimal, float max2, float minimal2)
+        {
+            // Equal bounds would divide by zero, so the lower end of the target range is returned.
+            // For example, v 5 in 0..10 mapped to 2..6 gives 4.
+            if (max == minimal)
+                return minimal2;
+
+            if (v < minimal)
+                v = minimal;
+            if (v > max)
+                v = max;
+            var a = v - minimal;
+            var b = a / (max - minimal);
+            var c = (max2 - minimal2) * b;
+            return c + minimal2;
+        }
+    }
+}
