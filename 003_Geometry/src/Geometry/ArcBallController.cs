@@ -26,13 +26,13 @@ public float RadiusTranslation{get{return radiusTranslation;}set{radiusTranslati
 /// <summary>
 /// SlimDX uses row vectors, so this product applies the X rotation first, then Y, then Z.
 /// </summary>
-public System.Drawing.Point OffsetPoint{get{return offsetPoint;}set{offsetPoint=value;}}public SlimDX.Vector3 EulerRotation{set{rotation=SlimDX.Quaternion.RotationMatrix(SlimDX.Matrix.RotationX(value.X)*SlimDX.Matrix.RotationY(value.Y)*SlimDX.Matrix.RotationZ(value.Z));scene.Refresh();}}
-public SlimDX.Vector3 Translation{get{return translation;}set{translation=value;if(scene.SceneObjects.NetVisioModels!=null)
+public System.Drawing.Point OffsetPoint{get{return offsetPoint;}set{offsetPoint=value;}}public SlimDX.Vector3 ReferenceVector{set{rotation=SlimDX.Quaternion.RotationMatrix(SlimDX.Matrix.RotationX(value.X)*SlimDX.Matrix.RotationY(value.Y)*SlimDX.Matrix.RotationZ(value.Z));scene.Refresh();}}
+public SlimDX.Vector3 EyeVector{get{return translation;}set{translation=value;if(scene.SceneObjects.NetVisioModels!=null)
 {
 scene.SceneObjects.NetVisioModels.Scale=0.07f;}
 scene.Refresh();}}
-public SlimDX.Matrix RotationMatrix{get{return SlimDX.Matrix.RotationQuaternion(rotation);}}
-public void Reset()
+public SlimDX.Matrix CurrentRotation{get{return SlimDX.Matrix.RotationQuaternion(rotation);}}
+public void Reset2()
 {
 scene.Host.MouseDown+=new System.Windows.Forms.MouseEventHandler(OnMouseDown);
 scene.Host.MouseMove+=new System.Windows.Forms.MouseEventHandler(OnMouseMove);
@@ -88,7 +88,7 @@ float x=(screenX-OffsetPoint.X-width/2.0f)/(radius*width/2);
 float y=-(screenY-OffsetPoint.Y-height/2.0f)/(radius*height/2);
 return MapToSphere(x,y);
 }
-public void Reset2()
+public void Reset()
 {
 RadiusTranslation=1;
 startRotation=rotation=SlimDX.Quaternion.Identity;
@@ -186,11 +186,11 @@ public static SlimDX.Quaternion GetRotationBetween(SlimDX.Vector3 from,SlimDX.Ve
 return new SlimDX.Quaternion(SlimDX.Vector3.Cross(from,to),SlimDX.Vector3.Dot(from,to));
 }
 public void Zoom(float amount){
-SlimDX.Vector3 scaled=Translation*(1+amount);
+SlimDX.Vector3 scaled=EyeVector*(1+amount);
 // A result of length outside (1, 1000) is ignored, so a zero translation never changes.
 if(scaled.Length()>1 && scaled.Length()<1000)
 {
-Translation=scaled;
+EyeVector=scaled;
 }
 }
 private void OnHostClientSizeChanged(object sender,System.EventArgs e)

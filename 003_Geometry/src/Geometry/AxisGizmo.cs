@@ -43,7 +43,7 @@ namespace Geometry
         /// <summary>
         /// Vertices exist only after Attach, so this must not run on an unattached gizmo.
         /// </summary>
-        public override void UpdateStyle(GraphicsDevice device, RenderControl control)
+        public override void UpdateStyle(GraphicsDevice device, RenderOptions control)
         {
             SetStyle(device, control);
 

@@ -137,6 +137,14 @@ namespace Geometry
             }
         }
 
+        /// <summary>
+        /// With true the quad is built again on the next Render.
+        /// </summary>
+        private void Prepare(bool again)
+        {
+            IsPrepared = !again;
+        }
+
         #endregion Public
 
         #region Overriding

@@ -214,7 +214,7 @@ namespace Geometry
                 m_sphere.Dispose();
 
             m_sphere = new Sphere("Sphere default", 1.0f, 10, new Vector3(0f), SecondaryColor);
-            m_sphere.ePropertyDriver(device);
+            m_sphere.Attach(device);
             renderer.MarkerSphere = m_sphere;
             renderer.NetObjectList = netObjects;
         }

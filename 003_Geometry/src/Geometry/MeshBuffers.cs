@@ -209,6 +209,25 @@ namespace Geometry
         }
 
         /// <summary>
+        /// Builds the side of a solid between two outlines of the same number of points; with
+        /// solid set the caps are one strip, otherwise quads.
+        /// </summary>
+        public void Build(GraphicsDevice graphics, bool solid, bool visible, bool shadowCaster, PolygonShape front, PolygonShape back)
+        {
+            isSolid = solid;
+            isVisible = visible;
+            isShadowCaster = shadowCaster;
+            Vector3[] top = front.GetPoints(), bottom = back.GetPoints();
+            if (top == null || bottom == null || top.Length != bottom.Length)
+                return;
+            cylUVForTopDetail = (uint)top.Length;
+            if (solid)
+                PullVerticesForCylinder(graphics, 1f, top, bottom);
+            else
+                CalcMeshIndexes(graphics, 1f, top, bottom);
+        }
+
+        /// <summary>
         /// Moves every vertex by the given offset and divides it by the given scale
         /// </summary>
         public void ApplyTransform(GraphicsDevice graphics, float x, float y, float z, float r)

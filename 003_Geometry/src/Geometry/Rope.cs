@@ -9,7 +9,7 @@ namespace Geometry
     using ValviVan.GaltaRa.Canvas;
     using ValviVan.GaltaRa.Types;
     
-    public sealed class Rope : NetBase
+    public sealed class Rope : LightningBolt
     {
         /// <summary>
         /// Each arc half has this many points. The arc arrays hold 2 × 128 + 2 = 258 entries.
@@ -587,11 +587,17 @@ namespace Geometry
             Arc
         }
 
+        /// <summary>
+        /// A link within one page is fixed and is laid as an arc over the page; a link to another
+        /// page is loose.
+        /// </summary>
         public enum ConnectionKind
         {
             Fixed,
             Loose,
-            Taut
+            Taut,
+            Internal = Fixed,
+            External = Loose
         }
 
         public enum Direction2

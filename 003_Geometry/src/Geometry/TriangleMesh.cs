@@ -30,6 +30,19 @@ namespace Geometry
 
         #endregion Private
 
+        /// <summary>
+        /// The vertices and indices, for objects built from a mesh.
+        /// </summary>
+        internal IList<MeshVertex> Vertices
+        {
+            get { return m_data; }
+        }
+
+        internal IList<UInt16> Indices
+        {
+            get { return _indices; }
+        }
+
         #region Protected
 
         protected TriangleMesh()

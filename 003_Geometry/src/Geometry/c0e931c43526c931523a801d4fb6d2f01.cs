@@ -12,7 +12,7 @@ using Geometry;
 
 namespace Geometry{
 public static class BoundingSphereHelper{
-public static SlimDX.BoundingSphere ToBoundingSphere(this SlimDX.BoundingBox box)
+public static SlimDX.BoundingSphere FromBox(this SlimDX.BoundingBox box)
 {
   SlimDX.BoundingSphere sphere;
   // Half the box diagonal encloses the whole box. Example: (0,0,0)-(2,2,2) gives centre (1,1,1)
@@ -41,10 +41,10 @@ public static SlimDX.BoundingBox GetBounds(this System.Collections.Generic.IColl
 {
   // An empty collection gives a zero-size box at the origin.
   if(objects.Count<=0) { return new SlimDX.BoundingBox(); }
-  SlimDX.BoundingBox bounds=objects.FirstOrDefault().GetBounds(recursive, true);
+  SlimDX.BoundingBox bounds=objects.FirstOrDefault().GetBoundingBox(recursive, true);
   foreach(ValviVan.GaltaRa.SceneObject item in objects) {
     if(!item.IsVisible) { continue; }
-    bounds=SlimDX.BoundingBox.Merge(bounds, item.GetBounds(recursive, true));
+    bounds=SlimDX.BoundingBox.Merge(bounds, item.GetBoundingBox(recursive, true));
   }
   return bounds;
 }
@@ -101,7 +101,7 @@ public static float Absolute(float value)
 /// Only X and Y are used, and the result's Z stays 0. Example: (0,0)-(2,2) against (0,2)-(2,0)
 /// gives denominator -8, numeratorA 0.5, and the point (1,1).
 /// </summary>
-public static SlimDX.Vector3? SegmentIntersection2D(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
+public static SlimDX.Vector3? LineSegementIntersection3D(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
 {
   SlimDX.Vector3 result; result=default(SlimDX.Vector3);
   float numeratorA=(end2.X-start2.X)*(start1.Y-start2.Y)-(end2.Y-start2.Y)*(start1.X-start2.X);
@@ -130,7 +130,7 @@ public static SlimDX.Vector3? SegmentIntersection2D(SlimDX.Vector3 start1, SlimD
 /// Returns the point on the second line nearest the first line. The parameters are not clamped to
 /// 0..1. Returns null for a zero-length input or for parallel lines.
 /// </summary>
-public static SlimDX.Vector3? ClosestPointBetweenLines(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
+public static SlimDX.Vector3? GetTriangleIntersection(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
 {
   SlimDX.Vector3 startOffset;
   startOffset.X=start1.X-start2.X;
@@ -169,7 +169,7 @@ public static SlimDX.Vector3? ClosestPointBetweenLines(SlimDX.Vector3 start1, Sl
 /// target. The parameters are value copies, so normalizing them leaves the caller's vectors
 /// unchanged.
 /// </summary>
-public static float SignedAngle(SlimDX.Vector3 direction, SlimDX.Vector3 target, SlimDX.Vector3 side)
+public static float GetAngle(SlimDX.Vector3 direction, SlimDX.Vector3 target, SlimDX.Vector3 side)
 {
   direction.Normalize();
   target.Normalize();
@@ -194,7 +194,7 @@ public static ValviVan.GaltaRa.SceneObject ToBox(this SlimDX.BoundingBox box, st
 /// Builds an object-to-world matrix: rows 1 to 3 are the axes and row 4 is the position. Local -Z
 /// points along forward. up must not be parallel to forward, or the X axis degenerates.
 /// </summary>
-public static SlimDX.Matrix LookAt(SlimDX.Vector3 position, SlimDX.Vector3 forward, SlimDX.Vector3 up)
+public static SlimDX.Matrix ToLookAt(SlimDX.Vector3 position, SlimDX.Vector3 forward, SlimDX.Vector3 up)
 {
   SlimDX.Vector3 zAxis=SlimDX.Vector3.Normalize(-forward);
   SlimDX.Vector3 xAxis=SlimDX.Vector3.Normalize(SlimDX.Vector3.Cross(up, zAxis));
@@ -219,7 +219,7 @@ public static SlimDX.Matrix LookAt(SlimDX.Vector3 position, SlimDX.Vector3 forwa
   return result;
 }
 
-public static float ToRadians(this float degrees)
+public static float ToRadian(this float degrees)
 {
   // The factor is π/180.
   return degrees*0.0174532924f;
@@ -258,7 +258,7 @@ public SphereMesh(GraphicsDevice device, float diameter, int tessellation)
       AddVertex(normal*radius, normal);
     }
   }
-  AddVertex(SlimDX.Vector3.UnitY*radius, SlimDX.Vector3.UnitY);
+  AddVertex(-SlimDX.Vector3.UnitY*radius, -SlimDX.Vector3.UnitY);
   int k;
   for(k=0; k<horizontalSegments; k++) {
     AddIndex(0);

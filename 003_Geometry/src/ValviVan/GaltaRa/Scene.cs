@@ -446,9 +446,9 @@ namespace ValviVan.GaltaRa
         public void Update()
         {
             BoundingSphere shape = BoundingSphereHelper.FromBox(GetBounds());
-            // The world is moved by the centre of the bounding sphere of all objects before the
-            // view matrices are rebuilt from it.
-            _worldMatrix = Matrix.Translation(shape.Center);
+            // The world is moved so that the centre of the bounding sphere of all objects comes to
+            // the origin, where the camera looks, before the view matrices are rebuilt from it.
+            _worldMatrix = Matrix.Translation(-shape.Center);
             UpdateViewMatrixes();
             ViewFrustum FOV = new ViewFrustum(_device.ViewTransform * _device.ProjectionTransform);
             // The left and right frustum plane normals give the horizontal view angle: pi minus
@@ -651,7 +651,7 @@ namespace ValviVan.GaltaRa
         }
         public BoundingBox GetBounds()
         {
-            return BoundingSphereHelper.GetBoundingBox(_sceneObjects, false);
+            return BoundingSphereHelper.GetBounds(_sceneObjects, false);
         }
         #endregion
         #region ClipboardData

@@ -540,6 +540,30 @@ namespace ValviVan.GaltaRa
             }
         }
 
+        /// <summary>
+        /// The named properties in XML form; values of other types than these are not written.
+        /// </summary>
+        [XmlArray]
+        public PropertyEntry[] Properties
+        {
+            get
+            {
+                var entries = new List<PropertyEntry>();
+                foreach (KeyValuePair<string, object> property in _properties)
+                {
+                    object value = property.Value is Color ? (ColorRecord)(Color)property.Value : property.Value;
+                    if (value is string || value is float || value is double || value is int || value is bool || value is Vector3 || value is ColorRecord)
+                        entries.Add(new PropertyEntry { Key = property.Key, Value = value });
+                }
+                return entries.ToArray();
+            }
+            set
+            {
+                foreach (PropertyEntry entry in value)
+                    this[entry.Key] = entry.Value is ColorRecord ? (Color)(ColorRecord)entry.Value : entry.Value;
+            }
+        }
+
         #endregion
 
         #region Public Methods and Operators
@@ -551,9 +575,28 @@ namespace ValviVan.GaltaRa
         public virtual void Attach(GraphicsDevice device)
         {
             Invalidate();
+            DoPlot(device);
         }
 
+        // The build step goes by several names in the subclasses; each name hands on to the next,
+        // so every override is reached and each base call ends at Reset.
+        public virtual void DoPlot(GraphicsDevice device) { Build(device); }
+        public virtual void Build(GraphicsDevice device) { Rebuild(device); }
+        public virtual void Rebuild(GraphicsDevice device) { WriteVertices(device); }
+        public virtual void WriteVertices(GraphicsDevice device) { Reset(device); }
+        public virtual void Reset(GraphicsDevice device) { }
+
+        /// <summary>
+        /// Called for every object of a list when its device has been reset.
+        /// </summary>
+        public virtual void OnDeviceReset(GraphicsDevice device) { }
+
         public virtual float MeasureDistance(GraphicsDevice device, int x, int y)
+        {
+            return PickDistance(device, x, y);
+        }
+
+        public virtual float PickDistance(GraphicsDevice device, int x, int y)
         {
             // In the base class this is always -1.
             return -1f;
@@ -561,23 +604,48 @@ namespace ValviVan.GaltaRa
 
         public virtual BoundingBox GetBoundingBox(bool includeSatellites, bool includeInvisible = true)
         {
+            return GetBounds(includeSatellites, includeInvisible);
+        }
+
+        public virtual BoundingBox GetBounds(bool includeSatellites, bool includeInvisible = true)
+        {
             return new BoundingBox();
         }
 
         public virtual BoundingBox GetBoundingBox(Func<ISceneObject2, bool> filter, bool includeInvisible = true)
+        {
+            return GetBounds(filter, includeInvisible);
+        }
+
+        public virtual BoundingBox GetBounds(Func<ISceneObject2, bool> filter, bool includeInvisible = true)
         {
             return new BoundingBox();
         }
 
         public virtual void LoadTexture(string textureFile, bool autoDeleteTexture)
         {
+            SetTexture(textureFile, autoDeleteTexture);
         }
 
         public virtual void LoadTexture(Image image)
         {
+            SetTexture(image);
+        }
+
+        public virtual void SetTexture(string textureFile, bool autoDeleteTexture)
+        {
+        }
+
+        public virtual void SetTexture(Image image)
+        {
         }
 
         public virtual Vector3? PickPoint(GraphicsDevice device, Vector3 absoluteBeamVector, bool onlyVeItems = false)
+        {
+            return FindNearestVertex(device, absoluteBeamVector, onlyVeItems);
+        }
+
+        public virtual Vector3? FindNearestVertex(GraphicsDevice device, Vector3 absoluteBeamVector, bool onlyVeItems = false)
         {
             return null;
         }
@@ -608,8 +676,49 @@ namespace ValviVan.GaltaRa
                     : FillMode.Solid;
         }
 
+        // The state before drawing goes by several names as well: PaintBeforeSatellites hands on
+        // to ExportState, ExportState to BeginRender and BeginRender to SetStyle.
+        public virtual void PaintBeforeSatellites(GraphicsDevice device, RenderOptions options) { ExportState(device, options); }
+        public virtual void ExportState(GraphicsDevice device, RenderOptions options) { BeginRender(device, options); }
+        public virtual void BeginRender(GraphicsDevice device, RenderOptions options) { SetStyle(device, options); }
+
         public virtual void UpdateStyle(GraphicsDevice device, RenderOptions options)
         {
+            Draw(device, options);
+        }
+
+        // Drawing: UpdateStyle, Draw, DoDraw and Render are one step under the names the callers use.
+        public virtual void Draw(GraphicsDevice device, RenderOptions options) { DoDraw(device, options); }
+        public virtual void DoDraw(GraphicsDevice device, RenderOptions options) { Render(device, options); }
+        public virtual void Render(GraphicsDevice device, RenderOptions options)
+        {
+            PaintBeforeSatellites(device, options);
+            PaintAfterSatellites(device, options);
+        }
+
+        // After drawing: PaintAfterSatellites hands on to ImportState, ImportState to DrawChildren,
+        // which binds the vertex declaration again and draws the satellites.
+        public virtual void PaintAfterSatellites(GraphicsDevice device, RenderOptions options) { ImportState(device, options); }
+        public virtual void ImportState(GraphicsDevice device, RenderOptions options) { DrawChildren(device, options); }
+
+        /// <summary>
+        /// Draws each visible satellite in its own colour with the scene's world transform, which
+        /// is what the device held before this object's SetStyle multiplied its own transform in.
+        /// </summary>
+        public virtual void DrawChildren(GraphicsDevice device, RenderOptions options)
+        {
+            Bind(device, options);
+            Matrix world = Matrix.Invert(AbsoluteTransform) * device.WorldTransform;
+            foreach (SceneObject satellite in Satellites)
+            {
+                if (!satellite.IsVisible)
+                    continue;
+                device.WorldTransform = world;
+                if (!satellite.IsSelected && satellite.Color != NoColor)
+                    device.DiffuseColor = (Color4)satellite.Color;
+                satellite.UpdateStyle(device, options);
+            }
+            device.WorldTransform = world;
         }
 
         public virtual void Bind(GraphicsDevice device, RenderOptions options)
@@ -709,5 +818,23 @@ namespace ValviVan.GaltaRa
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// One named property of a scene object as written to a scene file.
+    /// </summary>
+    public sealed class PropertyEntry
+    {
+        [XmlAttribute]
+        public string Key { get; set; }
+
+        [XmlElement("String", typeof(string))]
+        [XmlElement("Single", typeof(float))]
+        [XmlElement("Double", typeof(double))]
+        [XmlElement("Int32", typeof(int))]
+        [XmlElement("Boolean", typeof(bool))]
+        [XmlElement("Vector3", typeof(Vector3))]
+        [XmlElement("Color", typeof(ColorRecord))]
+        public object Value { get; set; }
     }
 }

@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using Geometry;
 using SlimDX;
 using SlimDX.Direct3D9;
+using Matrix = SlimDX.Matrix;
 
 namespace ValviVan.GaltaRa.Geometric
 {

@@ -97,7 +97,7 @@ namespace ValviVan.GaltaRa.Geometric
         {
             base.Rebuild(device);
             _guide = new SmoothCurve(String.Empty, _points, Color.Cyan, _smoothness);
-            _guide.Init();
+            _guide.GenerateSmoothPoints();
             BuildDisplay();
             AddSideFaces();
             BuildAdjacency(device);

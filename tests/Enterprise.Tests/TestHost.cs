@@ -1,0 +1,51 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Geometry;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Helpers shared by the tests: the engine's host control in a form, and the window messages
+    /// a user's mouse would send it.
+    /// </summary>
+    internal static class TestHost
+    {
+        public static RenderOptions NewControl(int width = 400, int height = 300)
+        {
+            var form = new Form { ClientSize = new Size(width, height), ShowInTaskbar = false };
+            var control = new RenderOptions { Dock = DockStyle.Fill };
+            form.Controls.Add(control);
+            form.CreateControl();
+            control.CreateControl();
+            return control;
+        }
+
+        public static void Mouse(Control control, string handler, MouseButtons button, int x, int y, int delta = 0)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, delta) });
+        }
+
+        public static string TempDirectory()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "enterprise-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>
+        /// A mesh file in the X text form: a tetrahedron with a base of 2 by 2 at z 0 and its top at z 3.
+        /// </summary>
+        public static void WriteMesh(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "xof 0303txt 0032\nMesh {\n4;\n-1;-1;0;,\n1;-1;0;,\n0;1;0;,\n0;0;3;;\n4;\n3;0,1,2;,\n3;0,1,3;,\n3;1,2,3;,\n3;2,0,3;;\n}\n");
+        }
+    }
+}
