@@ -32,6 +32,16 @@ namespace Enterprise.Tests
                 .Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, delta) });
         }
 
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        public static T Field<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
         public static string TempDirectory()
         {
             string path = Path.Combine(Path.GetTempPath(), "enterprise-tests-" + Guid.NewGuid().ToString("N"));
