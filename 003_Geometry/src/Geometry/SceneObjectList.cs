@@ -11,9 +11,11 @@ using ValviVan.GaltaRa;
 namespace Geometry
 {
     /// <summary>
-    /// The objects of a scene with their connections and links. The list builds each object on
-    /// its device, builds it again when a change asks for it, keeps the selection, and is written
-    /// to and read from a scene file as its objects and connections.
+    /// The objects of a scene with their connections and links. The list holds the top objects;
+    /// it is enumerated and searched with their satellites, each after the object it hangs on, so
+    /// that every object is drawn, picked and found. The list builds each object on its device,
+    /// builds it again when a change asks for it, keeps the selection, and is written to and read
+    /// from a scene file as its top objects and connections.
     /// </summary>
     public sealed class SceneObjectList : ICollection<SceneObject>, IXmlSerializable, IDisposable
     {
@@ -69,7 +71,7 @@ namespace Geometry
 
         public int Count
         {
-            get { return _items.Count; }
+            get { return All.Count(); }
         }
 
         public bool IsReadOnly
@@ -77,17 +79,12 @@ namespace Geometry
             get { return false; }
         }
 
-        public SceneObject this[int index]
-        {
-            get { return _items[index]; }
-        }
-
         /// <summary>
         /// The object with this id, or null.
         /// </summary>
         public SceneObject this[string id]
         {
-            get { return _items.FirstOrDefault(item => item.Id == id); }
+            get { return All.FirstOrDefault(item => item.Id == id); }
         }
 
         /// <summary>
@@ -113,9 +110,13 @@ namespace Geometry
             OnChanged();
         }
 
+        /// <summary>
+        /// Removes a top object, or a satellite from the object it hangs on.
+        /// </summary>
         public bool Remove(SceneObject item)
         {
-            if (!_items.Remove(item))
+            var parent = item == null ? null : item.Parent as SceneObject;
+            if (!_items.Remove(item) && !(parent != null && Contains(parent) && parent.Satellites.Remove(item)))
                 return false;
             Unhook(item);
             OnChanged();
@@ -140,7 +141,7 @@ namespace Geometry
 
         public bool Contains(SceneObject item)
         {
-            return _items.Contains(item);
+            return All.Contains(item);
         }
 
         public void Clear()
@@ -155,12 +156,22 @@ namespace Geometry
 
         public void CopyTo(SceneObject[] array, int arrayIndex)
         {
-            _items.CopyTo(array, arrayIndex);
+            All.ToList().CopyTo(array, arrayIndex);
         }
 
         public IEnumerator<SceneObject> GetEnumerator()
         {
-            return _items.GetEnumerator();
+            return All.GetEnumerator();
+        }
+
+        private IEnumerable<SceneObject> All
+        {
+            get { return _items.SelectMany(Tree); }
+        }
+
+        private static IEnumerable<SceneObject> Tree(SceneObject item)
+        {
+            return new[] { item }.Concat(item.Satellites.SelectMany(Tree));
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -190,7 +201,7 @@ namespace Geometry
         /// </summary>
         public void UnselectAll(bool notify)
         {
-            foreach (SceneObject item in _items.Where(item => item.Selected))
+            foreach (SceneObject item in All.Where(item => item.Selected).ToList())
                 item.Selected = false;
             NetVisioModels.ApplyAnimation();
             if (notify)
@@ -204,7 +215,7 @@ namespace Geometry
 
         public List<SceneObject> GetSelectedObjects()
         {
-            return _items.Where(item => item.IsSelected).ToList();
+            return All.Where(item => item.IsSelected).ToList();
         }
 
         public List<SceneObject> GetSelected()
@@ -285,7 +296,7 @@ namespace Geometry
 
         private void OnDeviceReset(object sender, EventArgs e)
         {
-            foreach (SceneObject item in _items)
+            foreach (SceneObject item in All)
                 item.OnDeviceReset(_device);
         }
 

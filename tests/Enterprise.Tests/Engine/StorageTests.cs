@@ -40,7 +40,7 @@ namespace Enterprise.Tests.Engine
             Assert.Equal(Path.GetFullPath(file), StorageFactory.Get().Load(file, viewer));
             SceneObjectList loaded = viewer.DrawingStyle.SceneObjects;
 
-            Assert.Equal(new[] { "wall", "gapwall", "group" }, loaded.Select(o => o.Id));
+            Assert.Equal(new[] { "wall", "gapwall", "group", "ball" }, loaded.Select(o => o.Id));
             var wallCopy = (Box)loaded["wall"];
             Assert.Equal("groundpaintaaa", wallCopy.Tag);
             Assert.Equal("Wall", wallCopy.Label);

@@ -73,7 +73,7 @@ namespace Enterprise.Tests.Viewer
             TestHost.Call(form, "Open3DModelFile", SampleScene());
 
             Scene scene = control.Controller;
-            Assert.Equal(new[] { "page", "wall1", "wall2" }, scene.SceneObjects.Select(o => o.Id));
+            Assert.Equal(new[] { "page", "server", "client", "wall1", "wall2" }, scene.SceneObjects.Select(o => o.Id));
             Assert.All(scene.SceneObjects.Where(o => o.Tag == "groundpaintaaa"), wall => Assert.Equal(WallColour.ToArgb(), ((Color)wall["OriginalColor"]).ToArgb()));
             var links = (NetVisioModelSettings)scene.SceneObjects.NetVisioModels;
             Assert.Equal(300, links.Width);
@@ -107,7 +107,7 @@ namespace Enterprise.Tests.Viewer
             Click(form, "openClick");
 
             Assert.Same(before, control.Controller.SceneObjects);
-            Assert.Equal(3, before.Count);
+            Assert.Equal(5, before.Count);
         }
 
         [Fact]

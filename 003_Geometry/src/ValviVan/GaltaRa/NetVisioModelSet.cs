@@ -175,7 +175,7 @@ namespace ValviVan.GaltaRa
 
         private SceneObject Find(string id)
         {
-            return Owner.SelectMany(item => item.GetAllSateliteObjects()).OfType<SceneObject>().FirstOrDefault(item => item.Id == id);
+            return Owner[id];
         }
     }
 

@@ -696,30 +696,12 @@ namespace ValviVan.GaltaRa
             PaintAfterSatellites(device, options);
         }
 
-        // After drawing: PaintAfterSatellites hands on to ImportState, ImportState to DrawChildren,
-        // which binds the vertex declaration again and draws the satellites.
+        // After drawing: PaintAfterSatellites hands on to ImportState, ImportState to DrawChildren
+        // and DrawChildren to Bind. The satellites are drawn by the scene, which walks them in its
+        // object list.
         public virtual void PaintAfterSatellites(GraphicsDevice device, RenderOptions options) { ImportState(device, options); }
         public virtual void ImportState(GraphicsDevice device, RenderOptions options) { DrawChildren(device, options); }
-
-        /// <summary>
-        /// Draws each visible satellite in its own colour with the scene's world transform, which
-        /// is what the device held before this object's SetStyle multiplied its own transform in.
-        /// </summary>
-        public virtual void DrawChildren(GraphicsDevice device, RenderOptions options)
-        {
-            Bind(device, options);
-            Matrix world = Matrix.Invert(AbsoluteTransform) * device.WorldTransform;
-            foreach (SceneObject satellite in Satellites)
-            {
-                if (!satellite.IsVisible)
-                    continue;
-                device.WorldTransform = world;
-                if (!satellite.IsSelected && satellite.Color != NoColor)
-                    device.DiffuseColor = (Color4)satellite.Color;
-                satellite.UpdateStyle(device, options);
-            }
-            device.WorldTransform = world;
-        }
+        public virtual void DrawChildren(GraphicsDevice device, RenderOptions options) { Bind(device, options); }
 
         public virtual void Bind(GraphicsDevice device, RenderOptions options)
         {
