@@ -507,10 +507,13 @@ namespace Microsoft.Office.Interop.Visio
         /// <summary>Harness: makes this the application's active window.</summary>
         public void Activate() => Application.ActiveWindow = this;
 
-        /// <summary>Harness: adds the shape to the selection.</summary>
-        public void Select(Shape shape) => Selection.Add(shape);
+        /// <summary>Adds the shape to the selection (any action other than 1, deselect).</summary>
+        public void Select(Shape shape, short action = 2)
+        {
+            if (action == 1) Selection.Remove(shape); else Selection.Add(shape);
+        }
 
-        /// <summary>Harness: empties the selection.</summary>
+        /// <summary>Empties the selection.</summary>
         public void DeselectAll() => Selection.Clear();
 
         /// <summary>Closes the child windows, raises BeforeWindowClosed and removes the window.</summary>

@@ -126,7 +126,7 @@ namespace Bravoro {
         private void DisplayLabelsButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             // Null window entries are skipped. The new value is applied to every open 3D window
             // and then persisted.
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.DrawLabels = this.DisplayLabelsButton.Checked;
             }
             // The label toggle is persisted in SoundEnabled, and SyncControlStates reads it back
@@ -136,7 +136,7 @@ namespace Bravoro {
         }
         
         private void AnimateSelectionButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.AnimateSelection = this.AnimateSelectionButton.Checked;
             }
             Licensing.RegistrySettings.NotificationsEnabled = this.AnimateSelectionButton.Checked;
@@ -145,7 +145,7 @@ namespace Bravoro {
         
         private void GlassWallsButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             try {
-                System.Collections.Generic.IEnumerable<Licensing.Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
+                System.Collections.Generic.IEnumerable<Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
                 System.Collections.Generic.IEnumerable<ValviVan.GaltaRa.SceneObject> sceneObjects = System.Linq.Enumerable.SelectMany(windows, window => System.Linq.Enumerable.Cast<ValviVan.GaltaRa.SceneObject>(window.SceneObjects));
                 foreach (ValviVan.GaltaRa.SceneObject wall in System.Linq.Enumerable.Where(sceneObjects, sceneObject => sceneObject.Tag == Licensing.StringTable.Get(3285))) {
                     // Glass walls keep the wall's RGB and set alpha to 100. Turning the option off
@@ -162,7 +162,7 @@ namespace Bravoro {
         
         private void SchematicWallsButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             try {
-                foreach (Licensing.Visio3DWindow window in Licensing.VisioSession.WindowInfos.Values) {
+                foreach (Visio3DWindow window in Licensing.VisioSession.WindowInfos.Values) {
                     if ((window == null)) {
                         continue;
                     }
@@ -353,8 +353,8 @@ namespace Bravoro {
         }
         
         private void WireframePagesButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            System.Collections.Generic.IEnumerable<Licensing.Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
-            System.Collections.Generic.IEnumerable<ValviVan.GaltaRa.SceneObject> sceneObjects = System.Linq.Enumerable.SelectMany<Licensing.Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects);
+            System.Collections.Generic.IEnumerable<Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
+            System.Collections.Generic.IEnumerable<ValviVan.GaltaRa.SceneObject> sceneObjects = System.Linq.Enumerable.SelectMany<Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects);
             foreach (ValviVan.GaltaRa.SceneObject page in System.Linq.Enumerable.Where(sceneObjects, sceneObject => sceneObject.Tag == Licensing.StringTable.Get(4107))) {
                 page.WireFrame = this.WireframePagesButton.Checked;
                 // Wireframe pages cannot be selected, so picks pass through them to the shapes
@@ -375,14 +375,14 @@ namespace Bravoro {
             Licensing.RegistrySettings.SaveAll();
             // Only windows that have a model set are updated. Turning tracing on rebuilds the
             // links and marks them Success. Turning it off clears them and marks them Warning.
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
                 if (Licensing.RegistrySettings.ShowTooltips) {
                     window.SceneObjects.NetVisioModels.BuildLinks();
-                    ((Licensing.NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).State = Licensing.NetVisioModelSettings.LinkState.Success;
+                    ((NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).State = NetVisioModelSettings.LinkState.Success;
                 }
                 else {
-                    ((Licensing.NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).ClearLinks();
-                    ((Licensing.NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).State = Licensing.NetVisioModelSettings.LinkState.Warning;
+                    ((NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).ClearLinks();
+                    ((NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).State = NetVisioModelSettings.LinkState.Warning;
                 }
             }
         }
@@ -399,7 +399,7 @@ namespace Bravoro {
             // exceed DefaultViscosity; see SyncControlStates.
             Licensing.RegistrySettings.Opacity = (Licensing.RegistrySettings.AutoUpdate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity);
             Licensing.RegistrySettings.SaveAll();
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.ArcBall.Viscosity = Licensing.RegistrySettings.Opacity;
             }
         }
@@ -409,7 +409,7 @@ namespace Bravoro {
             // back as "off".
             Licensing.RegistrySettings.Opacity = (this.AutoRotateButton.Checked ? (Licensing.RegistrySettings.AutoUpdate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity) : Licensing.ArcBallDefaults.DefaultViscosity);
             Licensing.RegistrySettings.SaveAll();
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.ArcBall.Viscosity = Licensing.RegistrySettings.Opacity;
             }
         }
@@ -417,8 +417,8 @@ namespace Bravoro {
         private void PageTransparencyCheckBox_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             Licensing.RegistrySettings.ShowHiddenItems = this.PageTransparencyCheckBox.Checked;
             Licensing.RegistrySettings.SaveAll();
-            System.Collections.Generic.IEnumerable<Licensing.Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
-            foreach (ValviVan.GaltaRa.SceneObject sceneObject in System.Linq.Enumerable.SelectMany<Licensing.Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects)) {
+            System.Collections.Generic.IEnumerable<Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
+            foreach (ValviVan.GaltaRa.SceneObject sceneObject in System.Linq.Enumerable.SelectMany<Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects)) {
                 if ((sceneObject.Tag == Licensing.StringTable.Get(4107))) {
                     // Only alpha changes, to PageTransparency or a fully opaque 255, and RGB is
                     // kept, so toggling repeatedly keeps the page colour.
@@ -428,8 +428,8 @@ namespace Bravoro {
         }
         
         private void ShowPagesButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            System.Collections.Generic.IEnumerable<Licensing.Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
-            foreach (ValviVan.GaltaRa.SceneObject sceneObject in System.Linq.Enumerable.SelectMany<Licensing.Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects)) {
+            System.Collections.Generic.IEnumerable<Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
+            foreach (ValviVan.GaltaRa.SceneObject sceneObject in System.Linq.Enumerable.SelectMany<Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects)) {
                 // Hidden pages are also made unselectable, so they cannot be picked while
                 // invisible.
                 if ((sceneObject.Tag != null) && (sceneObject.Tag == Licensing.StringTable.Get(4107))) {
@@ -455,21 +455,21 @@ namespace Bravoro {
             }
             Licensing.RegistrySettings.EnableLogging = this.HideUnselectedButton.Checked;
             Licensing.RegistrySettings.SaveAll();
-            foreach (Licensing.Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
-                Licensing.NetVisioModelSet models = window.SceneObjects.NetVisioModels;
-                Licensing.NetVisioModelSettings.LinkState state;
+            foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
+                NetVisioModelSet models = window.SceneObjects.NetVisioModels;
+                NetVisioModelSettings.LinkState state;
                 // Precedence: hiding unselected links wins (Inactive). Otherwise the state follows
                 // the Trace Links setting, Success when on and Warning when off.
                 if (Licensing.RegistrySettings.EnableLogging) {
-                    state = Licensing.NetVisioModelSettings.LinkState.Inactive;
+                    state = NetVisioModelSettings.LinkState.Inactive;
                 }
                 else if (Licensing.RegistrySettings.ShowTooltips) {
-                    state = Licensing.NetVisioModelSettings.LinkState.Success;
+                    state = NetVisioModelSettings.LinkState.Success;
                 }
                 else {
-                    state = Licensing.NetVisioModelSettings.LinkState.Warning;
+                    state = NetVisioModelSettings.LinkState.Warning;
                 }
-                ((Licensing.NetVisioModelSettings)(models)).State = state;
+                ((NetVisioModelSettings)(models)).State = state;
             }
         }
         

@@ -7,6 +7,7 @@ using SlimDX;
 using ValviVan.Collections;
 using ValviVan.GaltaRa;
 using ValviVan.GaltaRa.Geometric;
+using Bravoro.Factory;
 
 namespace Licensing
 {
@@ -62,7 +63,7 @@ namespace Licensing
         /// <summary>
         /// 场景中的对象集合。
         /// </summary>
-        SceneObjectCollection sceneObjs;
+        Geometry.SceneObjectList sceneObjs;
 
         IAnimation lm;
 
@@ -138,7 +139,7 @@ namespace Licensing
             this.ReleaseAnchorWindows();
         }
 
-        public SceneObjectCollection Scene
+        public Geometry.SceneObjectList Scene
         {
             get { return this.sceneObjs; }
         }
@@ -350,7 +351,7 @@ namespace Licensing
             ReleaseAnchorWindows();
             // A full layout is requested only when no anchor window is pending. lm_LayoutComplete
             // later resets and releases that window.
-            LayoutManager.CreateLayout(this, _window == null);
+            LayoutManager.Arrange(this, _window == null);
         }
 
         private void OnPageChanged(Page page)
@@ -615,7 +616,7 @@ namespace Licensing
             string sourceId = VisioExtensions.GetShapeUniqueId(source);
             string targetId = VisioExtensions.GetPageId(target);
 
-            BoundingBox bbox = sourceObj.CalculateBoundingBoxWithSpecials(false, true);
+            BoundingBox bbox = sourceObj.GetBoundingBox(false, true);
             // The start marker sits on top of the source object. Its height is the Z extent of the
             // bounding box, in the object's local coordinates.
             Vector3 sourceLoc = new Vector3(0f, 0f, bbox.Maximum.Z - bbox.Minimum.Z);
@@ -660,7 +661,7 @@ namespace Licensing
             string sourceId = VisioExtensions.GetShapeUniqueId(source) + startPgId;
             string targetId = VisioExtensions.GetShapeUniqueId(target) + endPgId;
 
-            BoundingBox bbox = sourceObj.CalculateBoundingBoxWithSpecials(false, true);
+            BoundingBox bbox = sourceObj.GetBoundingBox(false, true);
             Vector3 sourceLoc = new Vector3(0f, 0f, bbox.Maximum.Z - bbox.Minimum.Z);
             Sphere startMarker = new Sphere(sourceId + StringTable.GetString2(3911) + targetId, sourceScale, 10, sourceLoc, color);
             startMarker.Tag = StringTable.GetString2(3936);
@@ -668,7 +669,7 @@ namespace Licensing
             startMarker.NetParent = (LayoutShape)sourceObj;
             sourceObj.Satellites.Add(startMarker);
 
-            bbox = targetObj.CalculateBoundingBoxWithSpecials(false, true);
+            bbox = targetObj.GetBoundingBox(false, true);
             Vector3 targetLoc = new Vector3(0f, 0f, bbox.Maximum.Z - bbox.Minimum.Z);
             Sphere endMarker = new Sphere(targetId + StringTable.GetString2(3911) + sourceId, targetScale, 10, targetLoc, color);
             endMarker.Tag = StringTable.GetString2(3936);
@@ -844,13 +845,13 @@ namespace Licensing
             // a temporary image, which is then used as the texture.
             if (backPage.Shapes.Count == 0)
             {
-                box.SetTexture("", false);
+                box.LoadTexture("", false);
             }
             else
             {
                 string tempF = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + StringTable.GetString2(4001));
                 backPage.Export(tempF);
-                box.SetTexture(tempF, true);
+                box.LoadTexture(tempF, true);
             }
             System.Windows.Forms.Application.DoEvents();
         }
@@ -963,7 +964,7 @@ namespace Licensing
                     if ((string)sceneObject[StringTable.GetString2(4010)] != StringTable.GetString2(4028))
                         continue;
 
-                    Bravoro.Factory.ShapeInfo info = VisioSession.ShapeCache.GetShapeInfo(shape, false, false);
+                    Bravoro.Factory.ShapeInfo info = VisioSession.ShapeCache.ResolveShape(shape, false, false);
                     if (info == null)
                         continue;
 
@@ -1218,7 +1219,7 @@ namespace Licensing
                 return;
 
             _window = window;
-            _window.WindowClosed += OnAnchorWindowClosed;
+            _window.Changed += closed => OnAnchorWindowClosed((Visio3DWindow)closed);
 
             // The first window creates the scene and loads every page. Later windows share the
             // existing scene instead.
@@ -1427,9 +1428,9 @@ namespace Licensing
             {
                 // The selection handler is detached while the object is selected. Without this,
                 // selecting the rebuilt object would echo the selection back to the diagram.
-                sceneObjs.SelectionChanged -= new SceneObjectCollection.SceneObjectSelectionHandler(OnSceneSelectionChanged);
+                sceneObjs.SelectionChanged -= new Geometry.SceneObjectList.SelectionChangedEventHandler(OnSceneSelectionChanged);
                 sceneObjs.SelectObject(sceneObject, true);
-                sceneObjs.SelectionChanged += new SceneObjectCollection.SceneObjectSelectionHandler(OnSceneSelectionChanged);
+                sceneObjs.SelectionChanged += new Geometry.SceneObjectList.SelectionChangedEventHandler(OnSceneSelectionChanged);
             }
 
             if (cA.Text != null)
@@ -1477,11 +1478,11 @@ namespace Licensing
             {
                 // The absolute location is updated first, so that the difference below uses the
                 // current position.
-                shp.NetParent.UpdateAbsoluteLocation();
+                shp.NetParent.Invalidate();
 
                 Vector3 loc = shp.NetParent.AbsoluteLocation - shp.Parent.AbsoluteLocation;
 
-                BoundingBox bbox = shp.NetParent.CalculateBoundingBoxWithSpecials(false, true);
+                BoundingBox bbox = shp.NetParent.GetBoundingBox(false, true);
                 loc.Z = bbox.Maximum.Z - shp.Parent.AbsoluteLocation.Z;
 
                 shp.Location = loc;

@@ -78,7 +78,7 @@ namespace Licensing {
         /// </summary>
         /// <param name="diagramSynchronizer">The diagram synchronizer.</param>
         /// <param name="smooth">if set to <c>true</c> use smooth layout.</param>
-        public void BeginLayout(DiagramSynchronizer diagramSynchronizer, bool smooth = false) {
+        public void Arrange(DiagramSynchronizer diagramSynchronizer, bool smooth = false) {
             synchronizer = diagramSynchronizer;
             this.shapes.Clear();
             this.targetLocations.Clear();

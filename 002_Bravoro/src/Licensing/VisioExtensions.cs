@@ -1073,6 +1073,18 @@ namespace Licensing
 			shape.ApplyDimensionLabel(result, forced);
 		}
 
+		/// <summary>
+		/// Writes the control cell of a shape that carries a dimension label again, so that the
+		/// label follows the objects rebuilt before it.
+		/// </summary>
+		public static void UpdateShapeData(this Visio.Shape shape)
+		{
+			if (shape.HasControlRow())
+			{
+				shape.ApplyFormulaAndRefresh();
+			}
+		}
+
 		public static void ApplyDimensionLabel(this Visio.Shape shape, string formula, bool forced = false)
 		{
 			try
@@ -1155,7 +1167,7 @@ namespace Licensing
 				return true;
 			}
 
-			return new RoomMaker().IsTypeOf(shape);
+			return new SpaceMaker().IsTypeOf(shape);
 		}
 
 		public static List<Vector3> GetConnectionPointsAt(this Visio.Shape shape, short segmentIndex,

@@ -37,6 +37,6 @@ internal sealed class BifoldDoorMaker : DoorMaker {
   ///   <c>true</c> if the specified shape is supported by this maker; otherwise, <c>false</c>.
   /// </returns>
   public override Boolean IsTypeOf(Visio.Shape shape) {
-    return GetShapeClass(shape).Equals(new ShapeClass(3, 10, 71));
+    return Licensing.VisioExtensions.GetShapeClass(shape).Equals(new ShapeClass(3, 10, 71));
   }
 }

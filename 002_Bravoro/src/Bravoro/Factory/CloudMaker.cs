@@ -33,20 +33,20 @@ internal sealed class CloudMaker : IMaker {
       return null;
     try {
       var page = shape.ContainingPage;
-      var scale = GetDrawingScale(page);
+      var scale = VisioExtensions.GetDrawingScale(page);
       var contextEx = VisioSession.DocumentInfos[shape.Document];
-      AddDefaultUserRow(shape);
-      var size = GetShapeSize(shape, true);
+      VisioExtensions.AddDefaultUserRow(shape);
+      var size = VisioExtensions.GetShapeSize(shape, true);
       if (contextEx.GetPageSceneObject(page) is { } e) {
         // Objects tagged "cloud" are left out, so other clouds do not raise the height shown. The
         // tag set below must match this filter.
-        var bound = e.GetBound(s => s.Tag != "cloud", true);
+        var bound = e.GetBoundingBox(s => s.Tag != "cloud", true);
         var number = (bound.Maximum.Z - bound.Minimum.Z) / scale;
         var app = VisioSession.VisioApplication;
         // Heights up to twice the shape's own height are labelled as 1. For example, a 0.5 height
         // gives a limit of 1, so a span of 0.8 shows 1.
         var formatResult = app.FormatResult(number <= size.Height * 2F ? 1D : number, InchUnits, Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
-        ApplyDimensionLabel(shape, formatResult, false);
+        VisioExtensions.ApplyDimensionLabel(shape, formatResult, false);
       }
       var genericMaker = new GenericMaker();
       if (!(genericMaker.Create(shape) is Model surface))
@@ -54,9 +54,9 @@ internal sealed class CloudMaker : IMaker {
       surface.Tag = "cloud";
       surface.TransparencyTunable = true;
       // Alpha 165 of 255 leaves the surface about 65% opaque.
-      var color = Color.FromArgb(165, GetFillColor(shape, false));
+      var color = Color.FromArgb(165, VisioExtensions.GetFillColor(shape, false));
       surface.Color = color;
-      if (CreateSceneObject(shape) is { } numberText) {
+      if (VisioExtensions.CreateSceneObject(shape) is { } numberText) {
         numberText.Angle = new Vector3(Constants.Zero, Constants.Zero, Constants.Zero);
         surface.Satellites.Add(numberText);
       }
@@ -70,7 +70,7 @@ internal sealed class CloudMaker : IMaker {
   }
 
   public Boolean IsTypeOf(Visio.Shape shape) {
-    return GetShapeClass(shape).Equals(new ShapeClass(6, 7, 8));
+    return VisioExtensions.GetShapeClass(shape).Equals(new ShapeClass(6, 7, 8));
   }
 
 

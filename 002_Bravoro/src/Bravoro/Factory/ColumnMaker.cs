@@ -3,6 +3,7 @@ using Microsoft.Office.Interop.Visio;
 using Advanced_3D_Forms.Core;
 using SlimDX;
 using System.Drawing;
+using Color = System.Drawing.Color;
 using Licensing;
 
 namespace Bravoro.Factory

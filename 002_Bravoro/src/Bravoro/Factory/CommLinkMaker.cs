@@ -12,6 +12,7 @@ using Licensing;
 namespace Bravoro.Factory
 {
 	// -------------------------------------------------------------
+	[Bravoro.Attributes.ShapeClass(4, 7, 10)]
 	internal sealed class CommLinkMaker: IMaker
 	{
 		public const float CommLinkHeight = 0.01f;
@@ -47,7 +48,7 @@ namespace Bravoro.Factory
 
 				Color color = shape.GetFillColor(true);
 				if (color == SceneObject.NoColor) color = Color.Yellow;
-				BoundingBox bounds = source?.GetFullBoundingBox(false, true) ?? new BoundingBox();
+				BoundingBox bounds = source?.GetBoundingBox(false, true) ?? new BoundingBox();
 				Vector3 vec = shape.IsFlagSet() ? pts[3] : pts[0];
 				float height = shape.ContainingPage.GetHalfLimitedScale();
 				vec.Z = source != null ? source.Location.Z + (bounds.Maximum.Z - bounds.Minimum.Z) : height + diam;
@@ -57,7 +58,7 @@ namespace Bravoro.Factory
 				sphere1.NetParent = (LayoutShape)source;
 				parent.Satellites.Add(sphere1);
 
-				bounds = target?.GetFullBoundingBox(false, true) ?? new BoundingBox();
+				bounds = target?.GetBoundingBox(false, true) ?? new BoundingBox();
 				vec = shape.IsFlagSet() ? pts[0] : pts[3];
 				vec.Z = target != null ? target.Location.Z + (bounds.Maximum.Z - bounds.Minimum.Z) : height + diam;
 				var sphere2 = new Sphere(shape.GetShapeUniqueId() + "_2", diam, 10, vec, color);

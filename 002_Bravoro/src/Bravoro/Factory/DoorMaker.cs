@@ -60,7 +60,7 @@ namespace Bravoro.Factory
             // it.
             location.Z += height / 2;
             Model model = new Model(label, ModelName, location);
-            BoundingBox boundingBox = model.GetExtentsBoundingBox(false, true);
+            BoundingBox boundingBox = model.GetBoundingBox(false, true);
             double modelWidth = Math.Abs(boundingBox.Maximum.X - boundingBox.Minimum.X) * relativeScale;
             double modelDepth = Math.Abs(boundingBox.Maximum.Z - boundingBox.Minimum.Z) * relativeScale;
             SizeF size = shape.GetShapeSize(true);

@@ -49,14 +49,14 @@ namespace Bravoro.Factory
 
                 ShapeInfo shapeInfo;
 
-                WorkingPlaceMaker workingPlaceMaker = new WorkingPlaceMaker();
+                WorkingSurfaceMaker workingPlaceMaker = new WorkingSurfaceMaker();
 
                 // Parts of a working place are looked up with both flags set, whereas standalone
                 // shapes must be their own root.
                 if (shape.ContainingShape != null && workingPlaceMaker.IsTypeOf(shape.ContainingShape))
                 {
                     // Если объект составляющая рабочего места
-                    shapeInfo = Licensing.VisioSession.ShapeCache.GetShapeInfo(shape, true, true);
+                    shapeInfo = Licensing.VisioSession.ShapeCache.ResolveShape(shape, true, true);
                 }
                 else
                 {
@@ -69,7 +69,7 @@ namespace Bravoro.Factory
                         return null;
                     }
 
-                    shapeInfo = Licensing.VisioSession.ShapeCache.GetShapeInfo(shape, false, false);
+                    shapeInfo = Licensing.VisioSession.ShapeCache.ResolveShape(shape, false, false);
                 }
 
                 // Added before the model check, so both the box and the model paths see the
@@ -149,7 +149,7 @@ namespace Bravoro.Factory
             // Сохраняем модель
             string modelFileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + Licensing.StringTable.GetString2(4001));
             shape.Export(modelFileName);
-            shapeBox.SetModel(modelFileName, true);
+            shapeBox.LoadTexture(modelFileName, true);
             return shapeBox;
         }
 

@@ -50,7 +50,7 @@ namespace Bravoro.Factory
                     // Rings are left out of the extents so an existing ring does not count towards
                     // the depth it labels.
                     Func<LayoutShape, bool> pred = s => s.Tag != "Ring";
-                    BoundingBox box = dataSource.GetExtentsBoundingBox(pred, true);
+                    BoundingBox box = dataSource.GetBoundingBox(pred, true);
                     // Height of the page's other objects converted back to drawing units, e.g. a
                     // 3.0 extent at scale 100 gives 0.03.
                     double dataHeight = (box.Maximum.Z - box.Minimum.Z) / relativeScale;

@@ -1,5 +1,6 @@
 using Licensing;
 using Microsoft.Office.Interop.Visio;
+using Color = System.Drawing.Color;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

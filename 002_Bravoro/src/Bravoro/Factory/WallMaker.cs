@@ -136,10 +136,8 @@ namespace Bravoro.Factory
                 }
             }
 
-            // Gaps are applied before the rebuild so the rebuilt geometry includes them; both
-            // still run when nothing is connected.
-            wall.ApplyGaps();
-            wall.Rebuild();
+            // The wall is built again with its gaps, also when nothing is connected.
+            wall.Refresh();
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Bravoro.Factory
 
             Model model = new Model(id, ModelName, location);
 
-            BoundingBox bbox = model.GetBoundingInfo(false, true);
+            BoundingBox bbox = model.GetBoundingBox(false, true);
             // The model's depth runs along its Z axis, so Z is used as the vertical size on the
             // plan. Dividing by these extents scales the model to exactly the shape width and
             // height.

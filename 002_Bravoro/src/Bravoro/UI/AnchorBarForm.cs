@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using AnchorWindow;
+using static Bravoro.UI.AnchorWindow;
 using Licensing;
 using SlimDX;
 using SlimDX.Direct3D9;

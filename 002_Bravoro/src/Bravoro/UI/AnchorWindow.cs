@@ -160,6 +160,29 @@ namespace Bravoro.UI {
             displayForm.Location = new System.Drawing.Point(0, 0);
         }
 
+        /// <summary>
+        /// Opens a 3D window in a new anchor window of the application: the form with the engine's
+        /// control is put into the anchor window, its scene gets the stored settings and is
+        /// registered with the window, and closing the window closes the form and its scene.
+        /// </summary>
+        /// <param name="visioApplication">Текущее приложение.</param>
+        /// <param name="visible">Whether the anchor window is shown.</param>
+        /// <returns>The scene of the new window.</returns>
+        internal static Visio3DWindow Create(M.Application visioApplication, bool visible) {
+            M.Window anchorBar = AddAnchorWindow(visioApplication, UiResources.ApplicationName, null, (int)M.VisWinTypes.visAnchorBarAddon);
+            var displayForm = new AnchorBarForm();
+            AddFormToAnchorWindow(anchorBar, displayForm);
+            Visio3DWindow window = displayForm.Scene;
+            window.CanBeTied = true;
+            VisioSession.WindowInfos[anchorBar] = window;
+            window.ApplySceneSettings();
+            anchorBar.WindowChanged += AnchorWindowChanged;
+            anchorBar.BeforeWindowClosed += AnchorWindowClosed;
+            anchorBar.BeforeWindowClosed += closed => displayForm.Dispose();
+            anchorBar.Visible = visible;
+            return window;
+        }
+
         #endregion
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace Bravoro.UI
             CorrectBaseElevation();
             ValviVan.Scene.UpdateCamera();
 
-            BoundingBox model_bb = model.cda9a87fce5226134b77544792995c64c(false, true);
+            BoundingBox model_bb = model.GetBoundingBox(false, true);
             // Each axis runs from minus to plus the box diagonal. A 1×2×2 box has a diagonal of 3,
             // so the X line spans -3 to 3.
             float model_length = (model_bb.Maximum - model_bb.Minimum).Length();
@@ -121,7 +121,7 @@ namespace Bravoro.UI
         {
             Model model = ValviVan.Scene.SceneObjects["Primitive"] as Model;
             if (model == null) return;
-            BoundingBox model_bb = model.cda9a87fce5226134b77544792995c64c(false, true);
+            BoundingBox model_bb = model.GetBoundingBox(false, true);
             // Z becomes minus half the box height while X and Y go back to 0. A box running from Z
             // 0 to Z 2 gives a location Z of -1.
             model.Location = new Vector3(0, 0, -(model_bb.Maximum.Z - model_bb.Minimum.Z) / 2);
@@ -281,7 +281,7 @@ namespace Bravoro.UI
             Model model = ValviVan.Scene.SceneObjects["Primitive"] as Model;
             if (model != null)
             {
-                BoundingBox model_bb = model.cda9a87fce5226134b77544792995c64c(false, true);
+                BoundingBox model_bb = model.GetBoundingBox(false, true);
 
                 ShapeInfo.Model = item;
                 // Height is the absolute Z extent of the box returned for the model as it stands
@@ -416,7 +416,7 @@ namespace Bravoro.UI
                 numericScaleX.Value = numericScaleY.Value = 1;
                 Application.DoEvents();
 
-                BoundingBox model_bb = model.cda9a87fce5226134b77544792995c64c(false, true);
+                BoundingBox model_bb = model.GetBoundingBox(false, true);
                 float model_width = Math.Abs(model_bb.Maximum.X - model_bb.Minimum.X) * ShapeInfo.Factor;
                 float model_height = Math.Abs(model_bb.Maximum.Y - model_bb.Minimum.Y) * ShapeInfo.Factor;
 

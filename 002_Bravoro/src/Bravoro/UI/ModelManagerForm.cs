@@ -95,7 +95,7 @@ namespace Bravoro.UI
                     // Shapes on background pages are never listed.
                     if (!VisioExtensions.IsBackgroundPage(sp.ContainingPage))
                     {
-                        ShapeInfo si = VisioSession.ShapeCache.GetInfo2(sp, false, false);
+                        ShapeInfo si = VisioSession.ShapeCache.ResolveShape(sp, false, false);
                         if (si != null)
                         {
                             if (si.Image == null)
@@ -138,7 +138,7 @@ namespace Bravoro.UI
                             if (!listShapes.Items.Contains(si))
                             {
                                 //Should be put in cache because if we are not here we assume that its not in cache at all
-                                VisioSession.ShapeCache.Add(si);
+                                VisioSession.ShapeCache.AddCustomShape(si);
                                 listShapes.Items.Add(si);
                             }
                         }
@@ -157,7 +157,7 @@ namespace Bravoro.UI
                 return;
             // The preview reads the cached entry by Id, not the list item, so edits stored with
             // ShapeCache.Add show up.
-            ShapeInfo si = VisioSession.ShapeCache.Get(item.Id);
+            ShapeInfo si = VisioSession.ShapeCache.FindShapeById(item.Id);
             var img = si.Image;
             // The picture box is 200x200. Smaller images are centred without upscaling, and larger
             // ones are zoomed down with their aspect kept.
@@ -211,7 +211,7 @@ namespace Bravoro.UI
                 // stay, because they were stored when edited.
                 if (!si.IsCustom || !si.IsRemoved)
                     continue;
-                VisioSession.ShapeCache.Remove(si);
+                VisioSession.ShapeCache.RemoveCustomShape(si);
             }
             // The cache is saved on every OK, even when nothing changed.
             VisioSession.ShapeCache.Save(ValviVan.AssemblyPath + @"/Data/ShapeInfos.xml",
@@ -243,7 +243,7 @@ namespace Bravoro.UI
                     // Only edits that end with a model are recorded. An edit that drops the model
                     // from a custom entry resets it instead.
                     _changedInfos.Add(si);
-                    VisioSession.ShapeCache.Add(si);
+                    VisioSession.ShapeCache.AddCustomShape(si);
                 }
                 else if (si.IsCustom)
                         ResetModel();
@@ -267,7 +267,7 @@ namespace Bravoro.UI
             ShapeInfo item = listShapes.SelectedItem as ShapeInfo;
             if (item != null)
             {
-                si = VisioSession.ShapeCache.Get(item.Id);
+                si = VisioSession.ShapeCache.FindShapeById(item.Id);
                 // Non-custom entries are edited through a custom copy, so the cached entry is not
                 // changed in place.
                 if (!si.IsCustom)
@@ -308,7 +308,7 @@ namespace Bravoro.UI
             ShapeInfo item = listShapes.SelectedItem as ShapeInfo;
             if (item == null) 
                 return;
-            ShapeInfo si = VisioSession.ShapeCache.Get(item.Id);
+            ShapeInfo si = VisioSession.ShapeCache.FindShapeById(item.Id);
             if (si == null || !si.IsCustom) 
                 return;
             // The entry is only marked here. It leaves the cache when OK is pressed.
@@ -316,7 +316,7 @@ namespace Bravoro.UI
             _changedInfos.Add(si);
 			// The preview falls back to the original, non-custom model, and material changes are
 			// turned off for it.
-			ShapeInfo si2 = VisioSession.ShapeCache.GetOriginal(item.Id);
+			ShapeInfo si2 = VisioSession.ShapeCache.FindBaseShapeById(item.Id);
             if (si2.HasModel)
             {
                 var needAttach = ValviVan.Engine.SceneObjects.ContainsKey("Model");
