@@ -48,9 +48,9 @@ namespace Licensing {
         internal static GeneratorState CreateGenerator(int strength) {
             GeneratorBuilder builder;
             builder = new GeneratorBuilder();
-            builder.Initialize(new SeedSource(new RNGCryptoServiceProvider(), strength));
+            builder.SetSpec(new SeedSource(new RNGCryptoServiceProvider(), strength));
             GeneratorState state;
-            state = builder.Build();
+            state = builder.BuildPair();
             return state;
         }
         

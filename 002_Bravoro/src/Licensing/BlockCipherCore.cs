@@ -24,7 +24,7 @@ namespace Licensing {
         internal void Initialize(bool forEncryption, CipherParameters parameters) {
             this.parameters = ((ForwardParameters)(parameters));
             this.forEncryption = forEncryption;
-            this.bitLength = this.parameters.Modulus.BitLength;
+            this.bitLength = this.parameters.Primary.BitLength;
         }
         
         internal int GetInputBlockCount() {
@@ -106,7 +106,7 @@ namespace Licensing {
                 result = scaled.Add(mq);
                 return result;
             }
-            return input.ModPow(this.parameters.Exponent, this.parameters.Modulus);
+            return input.ModPow(this.parameters.Secondary, this.parameters.Primary);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Licensing
 		// Frees the allocated resources, if any, prior to garbage collection.
 		public override void Dispose()
 		{
-			store.c0554ba9e6088d7334158da379cc5b3c3();
+			store.Dispose();
 		}
 
 
@@ -101,13 +101,13 @@ namespace Licensing
 				{
 					if (store != null)
 					{
-						if (ByteHelper.cc6fbc6d7ae7c954ee2974d50f3b7a73c(store.LicenseKey))
+						if (ByteHelper.IsNullOrEmpty(store.LicenseKey))
 						{
-							var res = store.ccdd2edf875325ba563d7c91bb367ac56();
+							var res = store.IsValid2();
 						}
 
-						string str = store.cad6057986ddd7720439579ef946e286d ?
-						store.c43775f247790cc7d659771c6dfad155c() :
+						string str = store.HasText ?
+						store.GetText() :
 						store.LicenseKey;
 						context.SetSavedLicenseKey(type, str);
 						return new ProviderLicense(store);
@@ -120,7 +120,7 @@ namespace Licensing
 
 					// A key saved in the host takes precedence. Embedded resources are searched
 					// only when no key was saved.
-					if (!ByteHelper.cc6fbc6d7ae7c954ee2974d50f3b7a73c(strKey))
+					if (!ByteHelper.IsNullOrEmpty(strKey))
 					{
 						store.LicenseKey = strKey;
 					}
@@ -156,7 +156,7 @@ namespace Licensing
 											// assembly-qualified type name.
 											var dt = (Hashtable)testobj[1];
 											strKey = dt[type.AssemblyQualifiedName] as string;
-											if (!ByteHelper.cc6fbc6d7ae7c954ee2974d50f3b7a73c(strKey))
+											if (!ByteHelper.IsNullOrEmpty(strKey))
 											{
 												store.LicenseKey = strKey;
 											}

@@ -38,8 +38,8 @@ namespace Licensing
 		internal static bool ActivateLicense(string licenseKey)
 		{
 			LicenseStore store = new LicenseStore();
-			store.ProductData = StringTable.GetString2(19488);
-			store.Kind = LicenseKinds.Standard;
+			store.Identifier = StringTable.GetString2(19488);
+			store.LicenseKind = LicenseKinds.Standard;
 			store.LicenseKey = licenseKey;
 			// A rejected key is reported and is not saved, so the stored license stays as it was.
 			if (store.Status != 0)
@@ -62,8 +62,8 @@ namespace Licensing
 				return;
 			}
 			LicenseStore store = new LicenseStore();
-			store.ProductData = StringTable.GetString2(19488);
-			store.Kind = LicenseKinds.Standard;
+			store.Identifier = StringTable.GetString2(19488);
+			store.LicenseKind = LicenseKinds.Standard;
 			// If no license is stored, or a trial is stored under a different key, the store is
 			// reset to the trial key.
 			if (!store.Load() || (store.IsTrialLicense() && store.LicenseKey != StringTable.GetString2(19858)))
@@ -71,7 +71,7 @@ namespace Licensing
 				store.LicenseKey = StringTable.GetString2(19858);
 				store.Save();
 			}
-			if (LicenseManager2.IsRegistrationPending && store.ActivationCode != LicenseManager2.ActivationCode)
+			if (LicenseManager2.IsRegistrationPending && store.GetMachineId() != LicenseManager2.ActivationCode)
 			{
 				store.LicenseKey = StringTable.GetString2(20036);
 				store.Save();
@@ -128,7 +128,7 @@ namespace Licensing
 				LicenseManager2.IsTrial = true;
 				// For a count-based trial, 30 trial days with 30 used gives 1, because the current
 				// day is counted.
-				LicenseManager2.TrialDaysLeft = (store.IsTimeLimited ? (store.ExpiryDate - DateTime.Now).Days : (store.TrialDays - store.DaysUsed + 1));
+				LicenseManager2.TrialDaysLeft = (store.IsTimeLimited ? (store.ExpiryDate - DateTime.Now).Days : (store.ExpiryLimit - store.UsedExpiry + 1));
 			}
 			// License bits 1 to 6 map in order onto the feature flags; each apply overwrites all
 			// six entries.

@@ -183,7 +183,7 @@ namespace Licensing
             }
         }
 
-        public DateTime Expires
+        public DateTime ExpiryDate
         {
             get
             {
@@ -247,7 +247,7 @@ namespace Licensing
             }
         }
 
-        public bool IsExpiring
+        public bool IsTimeLimited
         {
             get
             {
@@ -364,7 +364,7 @@ namespace Licensing
             {
                 // Every failure is logged under MachineMismatch and reported as no match, so
                 // callers never see the exception.
-                ErrorLog[ActivationState.MachineMismatch] = exc;
+                ErrorLog[StoreMode.MachineMismatch] = exc;
                 return false;
             }
         }

@@ -11,13 +11,13 @@ namespace Licensing
 				// failures can be reported together. Only a load failure returns early. The later
 				// checks need the loaded data.
 				Mode = StoreMode.Valid;
-				if (!TryLoad())
+				if (!IsValid2())
 				{
 					return (Mode |= StoreMode.LoadFailed);
 				}
 				if ((Flags & StoreFlags.Prepare) != 0)
 				{
-					Prepare();
+					TryActivate();
 				}
 				if (ExistsInRegistry())
 				{
@@ -25,9 +25,9 @@ namespace Licensing
 				}
 				if ((Flags & StoreFlags.RecordUse) != 0)
 				{
-					RecordUse();
+					TryValidate();
 				}
-				if ((Flags & StoreFlags.CheckMachine) != 0 && !VerifyMachine())
+				if ((Flags & StoreFlags.CheckMachine) != 0 && !MatchesMachine())
 				{
 					Mode |= StoreMode.MachineMismatch;
 				}
@@ -51,22 +51,22 @@ namespace Licensing
 				}
 				if ((Flags & StoreFlags.CheckSession) != 0)
 				{
-					if (Backend.IsBlocked)
+					if (Backend.IsActive)
 					{
 						Mode |= StoreMode.Blocked;
 					}
 					else
 					{
-						Backend.Refresh();
-						if ((Flags & StoreFlags.CheckUsageCount) != 0 && Backend.UsageCount > MaxUsageCount)
+						Backend.RecordLaunch();
+						if ((Flags & StoreFlags.CheckUsageCount) != 0 && Backend.LaunchCount > TrialLimitValue)
 						{
 							Mode |= StoreMode.UsageLimitExceeded;
 						}
-						if ((Flags & StoreFlags.CheckDayCount) != 0 && Backend.DayCount > MaxDayCount)
+						if ((Flags & StoreFlags.CheckDayCount) != 0 && Backend.DaysUsed > ExpiryLimitValue)
 						{
 							Mode |= StoreMode.DayLimitExceeded;
 						}
-						if ((Flags & StoreFlags.CheckRunCount) != 0 && Backend.RunCount > MaxRunCount)
+						if ((Flags & StoreFlags.CheckRunCount) != 0 && Backend.DaysSinceFirstRun > FeatureLimitValue)
 						{
 							Mode |= StoreMode.RunLimitExceeded;
 						}
@@ -79,7 +79,7 @@ namespace Licensing
 						// Initial count equals the maximum, so each process takes one slot.
 						// WaitOne(0) does not block. It fails only when all MaxInstances slots are
 						// held by other instances.
-						instanceSemaphore = new SemaphoreHandle((int)MaxInstances, (int)MaxInstances, ProductId);
+						instanceSemaphore = new SemaphoreHandle((int)UserLimitValue, (int)UserLimitValue, ProductId);
 						if (!instanceSemaphore.WaitOne(0, true))
 						{
 							// No slot was acquired, so the handle is closed without Release.
@@ -100,7 +100,7 @@ namespace Licensing
 				{
 					try
 					{
-						firstTimer = new QueueTimer((uint)(FirstTimerMinutes * 1000 * 60), 0u, OnFirstTimerTick);
+						firstTimer = new QueueTimer((uint)(DeviceLimitValue * 1000 * 60), 0u, OnFirstTimerTick);
 					}
 					catch (global::System.Exception value2)
 					{
@@ -118,7 +118,7 @@ namespace Licensing
 						// means one shot after 40 minutes (2,400,000 ms) with period 0. A
 						// remaining value of 5 or less uses a 5-minute due time and a 5-minute
 						// period instead.
-						int remaining = SecondTimerMinutes - Backend.ElapsedMinutes;
+						int remaining = ProcessorLimitValue - Backend.Strikes;
 						if (remaining <= 0)
 						{
 							Mode |= StoreMode.SecondCheckElapsed;
@@ -163,7 +163,7 @@ namespace Licensing
 				// A 4-hour tolerance applies here. With LastCheckTime at 12:00, the flag is set
 				// only when the clock now reads earlier than 08:00. Small clock corrections or
 				// time zone shifts under 4 hours pass.
-				if ((Flags & StoreFlags.CheckClock) != 0 && LastCheckTime.AddHours(-4.0).ToFileTime() > global::System.DateTime.Now.ToFileTime())
+				if ((Flags & StoreFlags.CheckClock) != 0 && TrustedTime.AddHours(-4.0).ToFileTime() > global::System.DateTime.Now.ToFileTime())
 				{
 					Mode |= StoreMode.ClockRolledBack;
 				}
@@ -343,7 +343,7 @@ namespace Licensing
 				return false;
 			}
 			// Only the first 8 bytes of the public key token are compared.
-			if ((verifyOptions & VerifyOptions.PublicKeyToken) != 0 && !ByteHelper.RangeEquals(assemblyName.GetPublicKeyToken(), 0, expectedAssemblyName.GetPublicKeyToken(), 0, 8))
+			if ((verifyOptions & VerifyOptions.PublicKeyToken) != 0 && !ByteHelper.BytesEqual(assemblyName.GetPublicKeyToken(), 0, expectedAssemblyName.GetPublicKeyToken(), 0, 8))
 			{
 				return false;
 			}
@@ -407,8 +407,8 @@ namespace Licensing
 		{
 			// Each tick counts as exactly 5 minutes, which matches the 5-minute period chosen in
 			// Evaluate.
-			Backend.ElapsedMinutes += 5;
-			if (Backend.ElapsedMinutes >= SecondTimerMinutes)
+			Backend.Strikes += 5;
+			if (Backend.Strikes >= ProcessorLimitValue)
 			{
 				// Deleting the timer stops further 5-minute ticks once the limit is reached.
 				DisposeSecondTimer();

@@ -53,11 +53,11 @@ namespace Licensing
 				};
 				string[] values = new string[]
 				{
-					EncodeValue(ProductId),
+					EscapeValue(ProductId),
 					Convert.ToBase64String(GetMachineBytes()),
 					expiryStamp
 				};
-				string response = PostRequest(StringTable.GetString2(23902), names, values);
+				string response = CallService(StringTable.GetString2(23902), names, values);
 				if (!ByteHelper.IsNullOrEmpty(response))
 				{
 					response = DecodeValue(response);
@@ -74,7 +74,7 @@ namespace Licensing
 							// Plain assignment rather than OR, so the Processing bit and any other
 							// mode bits are cleared once activation succeeds.
 							Mode = StoreMode.Completed;
-							SaveState();
+							Save();
 							bool removed = DeleteRegistryKeys();
 						}
 					}
@@ -100,12 +100,12 @@ namespace Licensing
 				};
 				string[] values = new string[]
 				{
-					EncodeValue(ProductId),
+					EscapeValue(ProductId),
 					Convert.ToBase64String(GetMachineBytes()),
 					expiryStamp
 				};
 				string response;
-				response = PostRequest(StringTable.GetString2(23919), names, values);
+				response = CallService(StringTable.GetString2(23919), names, values);
 				if (!ByteHelper.IsNullOrEmpty(response))
 				{
 					response = DecodeValue(response);
@@ -139,12 +139,12 @@ namespace Licensing
 				};
 				string[] values = new string[]
 				{
-					EncodeValue(ProductId),
+					EscapeValue(ProductId),
 					Convert.ToBase64String(GetMachineBytes()),
 					expiryStamp
 				};
 				string response;
-				response = PostRequest(StringTable.GetString2(23982), names, values);
+				response = CallService(StringTable.GetString2(23982), names, values);
 				if (!ByteHelper.IsNullOrEmpty(response))
 				{
 					response = DecodeValue(response);
@@ -186,11 +186,11 @@ namespace Licensing
 				};
 				string[] values = new string[]
 				{
-					EncodeValue(ProductId),
+					EscapeValue(ProductId),
 					Convert.ToBase64String(GetMachineBytes()),
 					expiryStamp
 				};
-				string response = PostRequest(StringTable.GetString2(24013), names, values);
+				string response = CallService(StringTable.GetString2(24013), names, values);
 			}
 			catch
 			{
@@ -219,12 +219,12 @@ namespace Licensing
 				};
 				string[] values = new string[]
 				{
-					EncodeValue(key),
+					EscapeValue(key),
 					Convert.ToBase64String(GetMachineBytes()),
-					EncodeValue(owner),
+					EscapeValue(owner),
 					expiryStamp
 				};
-				string response = PostRequest(StringTable.GetString2(24064), names, values);
+				string response = CallService(StringTable.GetString2(24064), names, values);
 				response = DecodeValue(response);
 				if (response != null && response.Length > 0)
 				{
@@ -241,7 +241,7 @@ namespace Licensing
 		{
 		}
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		public string PostRequest(string action, string[] names, string[] values)
+		public string CallService(string action, string[] names, string[] values)
 		{
 			// This throws before any request is made; the Try* callers catch it and log it.
 			if (BaseUrl == null || BaseUrl.Length == 0)

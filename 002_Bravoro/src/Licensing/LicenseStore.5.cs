@@ -50,7 +50,7 @@ namespace Licensing {
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         public bool HasTier(LicenseTier tier, bool orHigher) {
-            if (!this.CanWrite && !this.EnsureLoaded()) {
+            if (!this.CanWrite && !this.IsValid2()) {
                 return false;
             }
             if (this.Tier == 0) {
@@ -72,7 +72,7 @@ namespace Licensing {
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         public bool IsBitSet(int bit, bool orHigher) {
-            if (!this.CanWrite && !this.EnsureLoaded()) {
+            if (!this.CanWrite && !this.IsValid2()) {
                 return false;
             }
             if (this.UsageBits == null) {
@@ -130,7 +130,7 @@ namespace Licensing {
                 string[] values = new string[] {
                     EscapeValue(licenseKey),
                     EscapeValue(owner),
-                    GetClientInfo(),
+                    GetMachineId(),
                     this.expiryStamp
                 };
                 string text = CallService(StringTable.GetString2(24753), names, values);
@@ -191,7 +191,7 @@ namespace Licensing {
 
         [ComVisible(false)]
         public Hashtable GetSettingsTable(string separator) {
-            this.EnsureLoaded();
+            this.IsValid2();
             return LicenseStore.ParseKeyValues(this.Owner, separator);
         }
 
@@ -224,14 +224,14 @@ namespace Licensing {
         }
 
         public void Flush() {
-            this.EnsureLoaded();
+            this.IsValid2();
             if ((this.Flags & StoreFlags.TrackUsage) != 0) {
                 this.Backend.Reset();
             }
         }
 
         public bool IsEnabled() {
-            this.EnsureLoaded();
+            this.IsValid2();
             return (this.Flags & StoreFlags.TrackUsage) != 0 && this.Backend.IsActive;
         }
 
@@ -268,7 +268,7 @@ namespace Licensing {
                 };
                 string[] values = new string[] {
                     EscapeValue(this.ProductId),
-                    Convert.ToBase64String(this.GetHardwareId()),
+                    Convert.ToBase64String(this.GetMachineBytes()),
                     this.expiryStamp
                 };
                 string text = CallService(StringTable.GetString2(24831), names, values);
@@ -286,7 +286,7 @@ namespace Licensing {
         public string LoadLicenseKey() {
             bool flag = false;
             try {
-                this.EnsureLoaded();
+                this.IsValid2();
                 if (this.CreateRegistryKeys()) {
                     string[] names = new string[] {
                         StringTable.GetString2(23811),
@@ -295,7 +295,7 @@ namespace Licensing {
                     };
                     string[] values = new string[] {
                         EscapeValue(this.ProductId),
-                        Convert.ToBase64String(this.GetHardwareId()),
+                        Convert.ToBase64String(this.GetMachineBytes()),
                         this.expiryStamp
                     };
                     string text = CallService(StringTable.GetString2(24013), names, values);
@@ -316,7 +316,7 @@ namespace Licensing {
 
         public string GetStoredKey() {
             try {
-                this.EnsureLoaded();
+                this.IsValid2();
                 if (this.CreateRegistryKeys()) {
                     return this.DecryptStoredKey();
                 }
@@ -478,7 +478,7 @@ namespace Licensing {
                 };
                 string[] values = new string[] {
                     EscapeValue(this.ProductId),
-                    Convert.ToBase64String(this.GetHardwareId()),
+                    Convert.ToBase64String(this.GetMachineBytes()),
                     this.expiryStamp
                 };
                 string text = CallService(StringTable.GetString2(25026), names, values);
@@ -502,7 +502,7 @@ namespace Licensing {
                 };
                 string[] values = new string[] {
                     EscapeValue(this.ProductId),
-                    Convert.ToBase64String(this.GetHardwareId()),
+                    Convert.ToBase64String(this.GetMachineBytes()),
                     this.expiryStamp
                 };
                 string text = CallService(StringTable.GetString2(25053), names, values);

@@ -16,11 +16,11 @@ namespace Licensing
             try
             {
                 string[] keys = new string[] { StringTable.GetString2(23869) }; string[] values = new string[] { expiryStamp };
-                string raw = QueryValue(StringTable.GetString2(25082), keys, values);
-                if (!ByteHelper.IsEmpty(raw))
+                string raw = CallService(StringTable.GetString2(25082), keys, values);
+                if (!ByteHelper.IsNullOrEmpty(raw))
                 {
                     raw = DecodeValue(raw);
-                    if (!ByteHelper.IsEmpty(raw))
+                    if (!ByteHelper.IsNullOrEmpty(raw))
                     {
                         // long.Parse throws on non-numeric text, which lands in the catch below
                         // rather than escaping.
@@ -104,7 +104,7 @@ namespace Licensing
         {
             // Loads state before reading the cached text so a fresh instance reflects the
             // registry.
-            get { bool loaded = LoadState(); return CachedText;
+            get { bool loaded = IsValid2(); return CachedText;
             }
             set
             {
@@ -132,7 +132,7 @@ namespace Licensing
         {
             get
             {
-                LoadState();
+                IsValid2();
                 return (Flags & StoreFlags.HasText) != 0;
             }
         }
@@ -141,7 +141,7 @@ namespace Licensing
         {
             get
             {
-                bool loaded = LoadState();
+                bool loaded = IsValid2();
                 return (Flags & StoreFlags.Registered) != 0;
             }
             
@@ -166,7 +166,7 @@ namespace Licensing
         {
             get
             {
-                bool loaded = LoadState();
+                bool loaded = IsValid2();
                 return (Flags & StoreFlags.TrialValid) != 0;
             }
             set

@@ -17,14 +17,14 @@ namespace Licensing
 
         #region Fields
 
-        private EventHandler ChangedHandler;
-        private QueueTimer PrimaryKey;
-        private EventHandler InvalidatedHandler;
-        private QueueTimer SecondaryKey;
-        private SemaphoreHandle Source;
+        private EventHandler firstElapsedHandler;
+        private QueueTimer firstTimer;
+        private EventHandler secondElapsedHandler;
+        private QueueTimer secondTimer;
+        private SemaphoreHandle instanceSemaphore;
 
         internal string ProductId;
-        internal ActivationState Mode;
+        internal StoreMode Mode;
         internal string BaseUrl;
         internal byte[] Salt;
         internal StoreFlags Flags;
@@ -60,15 +60,15 @@ namespace Licensing
             LicenseMode.Default;
         internal LicenseType KindValue =
             LicenseType.Product;
-        internal string Note = string.Empty;
-        internal string Owner2 = string.Empty;
-        internal string Contact = string.Empty;
+        internal string Product = string.Empty;
+        internal string Version = string.Empty;
+        internal string Edition = string.Empty;
         internal string Identifier = string.Empty;
         private EncryptionKind encryptionKind =
             EncryptionKind.Default;
         private string expiryStamp = string.Empty;
-        internal AssemblyName AssemblyIdentity;
-        internal Assembly LoadedAssembly;
+        internal AssemblyName expectedAssemblyName;
+        internal Assembly callerAssembly;
         internal string KeyName;
         internal string CachedText;
 
@@ -89,7 +89,7 @@ namespace Licensing
             ExpiresOn = DateTime.MaxValue;
             Certificate = null;
             Owner = string.Empty;
-            Mode = ActivationState.None;
+            Mode = StoreMode.Unevaluated;
             State = StoreState.Unchecked;
             EntryLimitValue = short.MaxValue;
             FeatureLimitValue = short.MaxValue;
@@ -108,7 +108,7 @@ namespace Licensing
         public LicenseStore(string identifier) :
             this()
         {
-            Key = identifier;
+            Identifier = identifier;
         }
 
         /// <summary>
@@ -134,14 +134,14 @@ namespace Licensing
             string value, string identifier) :
             this()
         {
-            Kind2 = kind;
+            KindValue = kind;
             if (kind == LicenseType.Product)
                 Product = value;
             if (kind == LicenseType.Version)
                 Version = value;
             if (kind == LicenseType.Edition)
                 Edition = value;
-            Key = identifier;
+            Identifier = identifier;
         }
 
         #endregion
@@ -166,7 +166,7 @@ namespace Licensing
 
                 ProductId = value;
                 KeyName = null;
-                Mode = ActivationState.None;
+                Mode = StoreMode.Unevaluated;
                 State = StoreState.Unchecked;
                 cachedSettings = null;
                 resolver = null;
@@ -181,7 +181,7 @@ namespace Licensing
         public void Reset()
         {
             KeyName = null;
-            Mode = ActivationState.None;
+            Mode = StoreMode.Unevaluated;
             State = StoreState.Unchecked;
             cachedSettings = null;
             resolver = null;
@@ -213,7 +213,7 @@ namespace Licensing
         /// Verify runs only while State is zero. Its outcome is stored in State, so every later
         /// call returns the cached answer without checking again. An exception counts as a failed
         /// check: State becomes Error, this returns false, and the exception is kept in ErrorLog
-        /// under ActivationState.Validation, replacing any earlier entry under that key.
+        /// under StoreMode.Validation, replacing any earlier entry under that key.
         /// </summary>
         internal bool IsValid2()
         {
@@ -226,7 +226,7 @@ namespace Licensing
                 catch (Exception e)
                 {
                     State = StoreState.Error;
-                    ErrorLog[ActivationState.Validation] = e;
+                    ErrorLog[StoreMode.Validation] = e;
                 }
             }
             return State == StoreState.Valid;

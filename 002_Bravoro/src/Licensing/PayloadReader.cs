@@ -33,7 +33,7 @@ namespace Licensing {
             // Byte 0 is 1 for the private layout and 0 for the public one. Bytes 1-2 hold the
             // private exponent's bit count.
             array9[0] = 1;
-            Byte[] bytes = BitConverter.GetBytes((Int16) this.privateExponent.BitCount);
+            Byte[] bytes = BitConverter.GetBytes((Int16) this.privateExponent.BitLength);
             bytes.CopyTo(array9, 1);
             Int32 offset = 3;
             offset = ForwardParameters.WriteField(array, array9, offset);
@@ -53,7 +53,7 @@ namespace Licensing {
             // The 7 extra bytes are the 3-byte header plus two length prefixes.
             Byte[] array3 = new Byte[array.Length + array2.Length + 7];
             array3[0] = 0;
-            Byte[] bytes = BitConverter.GetBytes((Int16) this.privateExponent.BitCount);
+            Byte[] bytes = BitConverter.GetBytes((Int16) this.privateExponent.BitLength);
             bytes.CopyTo(array3, 1);
             Int32 offset = 3;
             offset = ForwardParameters.WriteField(array, array3, offset);
@@ -160,10 +160,10 @@ namespace Licensing {
         }
 
         internal BitBuffer Modulus => this.modulus;
-        internal BitBuffer Exponent => this.exponent;
-        internal BitBuffer PrivateExponent => this.privateExponent;
-        internal BitBuffer P => this.p;
-        internal BitBuffer Q => this.q;
-        internal BitBuffer InverseQ => this.inverseQ;
+        internal BitBuffer P => this.exponent;
+        internal BitBuffer Q => this.privateExponent;
+        internal BitBuffer DP => this.p;
+        internal BitBuffer DQ => this.q;
+        internal BitBuffer QInv => this.inverseQ;
     }
 }

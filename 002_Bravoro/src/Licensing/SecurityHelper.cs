@@ -58,7 +58,7 @@ namespace Licensing
 		{
 			int keyBits = ReadKeyBits(key);
 			byte[] data = keyBits == 64
-				? ByteHelper.DecodeString(store.ProductId)
+				? ByteHelper.ToBytes(store.ProductId)
 				: Convert.FromBase64String(store.ProductId);
 
 			int payloadLength = data.Length - keyBits / 8;
@@ -77,7 +77,7 @@ namespace Licensing
 		{
 			byte[] decrypted = BlockCipher.Decrypt(signature, key);
 			byte[] hash = SelectHash(key, data);
-			return ByteHelper.CompareBytes(decrypted, 0, hash, 0, hash.Length);
+			return ByteHelper.BytesEqual(decrypted, 0, hash, 0, hash.Length);
 		}
 
 		// -------------------------------------------------------------
@@ -104,7 +104,7 @@ namespace Licensing
 		// -------------------------------------------------------------
 		internal static string ConcatToEncodedString(byte[] first, byte[] second)
 		{
-			string text = ByteHelper.EncodeBytes(Concat(first, second));
+			string text = ByteHelper.ToText(Concat(first, second));
 			text = ByteHelper.InsertSeparator(text, StringTable.GetString2(22649), 4);
 			return text;
 		}
@@ -120,7 +120,7 @@ namespace Licensing
 		internal static byte[] ReadPayload(byte[] key)
 		{
 			PayloadReader reader = PayloadReader.Parse(key);
-			return reader.GetPayload();
+			return reader.EncodePublic();
 		}
 
 		// -------------------------------------------------------------
