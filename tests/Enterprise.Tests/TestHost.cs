@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Geometry;
@@ -40,6 +41,43 @@ namespace Enterprise.Tests
         public static T Field<T>(object target, string field)
         {
             return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        /// <summary>
+        /// Does what a user would do in the next form of type T that opens, once it is shown.
+        /// </summary>
+        public static void WhenShown<T>(Action<T> act) where T : Form
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Stop();
+                form.BeginInvoke(act, form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Closes the next message box that opens and hands back its text.
+        /// </summary>
+        public static Func<string> WhenMessageShown()
+        {
+            string text = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                if (box == null)
+                    return;
+                timer.Stop();
+                text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                box.BeginInvoke(new Action(box.Close));
+            };
+            timer.Start();
+            return () => text;
         }
 
         public static string TempDirectory()

@@ -5,6 +5,8 @@ using Licensing;
 using Microsoft.Office.Interop.Visio;
 using Microsoft.Office.Tools.Ribbon;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Enterprise.Tests")]
+
 namespace Bravoro
 {
     /// <summary>
@@ -59,7 +61,7 @@ namespace Bravoro
             VisioSession.VisioApplication = Application;
             VisioSession.DocumentInfos = new Dictionary<Document, DiagramSynchronizer>();
             VisioSession.WindowInfos = new Dictionary<Window, Visio3DWindow>();
-            VisioSession.ShapeCache = Factory.ShapeInfos.FromFile(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ThisAddIn).Assembly.Location), "Data", "ShapeInfos.xml"));
+            VisioSession.ShapeCache = Factory.ShapeInfos.FromFile(System.IO.Path.Combine(GaltaRaViewControl.GetDataDirectory(), "ShapeInfos.xml"));
             LicenseManager2.CheckLicense();
             Application.DocumentOpened += OnDocumentOpened;
             Application.DocumentCreated += OnDocumentOpened;

@@ -64,9 +64,12 @@ namespace Geometry
             return Path.Combine(GetAssemblyDirectory(), "Data");
         }
 
+        /// <summary>
+        /// Where the assembly was loaded from, also when it runs from a shadow copy.
+        /// </summary>
         private static string GetAssemblyDirectory()
         {
-            return Path.GetDirectoryName(typeof(RenderOptions).Assembly.Location);
+            return Path.GetDirectoryName(new Uri(typeof(RenderOptions).Assembly.CodeBase).LocalPath);
         }
 
         /// <summary>
