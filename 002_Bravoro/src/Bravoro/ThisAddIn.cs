@@ -13,8 +13,7 @@ namespace Bravoro
     /// The add-in as its host loads it: the host makes it with its Visio application and its
     /// runtime factory, raises Startup, and asks for the ribbon. At startup the add-in takes the
     /// application, reads the shape list, checks the licence and follows the documents: each
-    /// opened document gets its synchronizer, wired to the application's events, which is dropped
-    /// when the document closes.
+    /// opened document gets its synchronizer, which is dropped when the document closes.
     /// </summary>
     public sealed class ThisAddIn
     {
@@ -81,7 +80,6 @@ namespace Bravoro
                 return;
             var synchronizer = new DiagramSynchronizer(document);
             VisioSession.DocumentInfos[document] = synchronizer;
-            synchronizer.Connect();
             synchronizer.Start();
             if (VisioSession.Ribbon != null)
                 VisioSession.Ribbon.EnableDocumentControls(true);

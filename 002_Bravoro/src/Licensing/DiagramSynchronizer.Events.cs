@@ -10,8 +10,8 @@ namespace Licensing
         private CellWriter cellWriter;
 
         /// <summary>
-        /// Follows the application's events with this document's handlers; each handler checks
-        /// that the event is about this document.
+        /// Follows the application's events with this document's handlers while the document has a
+        /// scene; each handler checks that the event is about this document.
         /// </summary>
         internal void Connect()
         {
@@ -35,6 +35,8 @@ namespace Licensing
 
         internal void Disconnect()
         {
+            if (cellWriter == null)
+                return;
             app.ShapeAdded -= OnShapeAdded;
             app.TextChanged -= OnShapeTextChanged;
             app.ShapeParentChanged -= OnShapeParentChanged;
@@ -50,6 +52,7 @@ namespace Licensing
             app.ExitScope -= OnExitScope;
             app.MarkerEvent -= OnMarkerEvent;
             app.NoEventsPending -= OnEventsDone;
+            cellWriter = null;
         }
 
         /// <summary>
@@ -68,10 +71,12 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The first refresh of a new 3D window: it loads what LoadPages queued.
+        /// The first refresh of a new scene: the document's events are followed from now on, and
+        /// what LoadPages queued is loaded.
         /// </summary>
         private void StartRefresh()
         {
+            Connect();
             RequestRefresh(true);
             OnEventsDone(app);
         }
@@ -85,10 +90,12 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Forgets what was queued for the scene that the last window took with it.
+        /// Forgets what was queued for the scene that the last window took with it, and stops
+        /// following the document's events.
         /// </summary>
         private void ResetScene()
         {
+            Disconnect();
             current_loaded_pages.Clear();
             current_extended_pages.Clear();
             current_loaded_shapes.Clear();
