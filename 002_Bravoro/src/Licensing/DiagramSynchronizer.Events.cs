@@ -8,6 +8,7 @@ namespace Licensing
     internal sealed partial class DiagramSynchronizer
     {
         private CellWriter cellWriter;
+        private System.Collections.Generic.List<SceneObject> lastSelection = new System.Collections.Generic.List<SceneObject>();
 
         /// <summary>
         /// Follows the application's events with this document's handlers while the document has a
@@ -77,6 +78,7 @@ namespace Licensing
         private void StartRefresh()
         {
             Connect();
+            sceneObjs.SelectionChanged += new Geometry.SceneObjectList.SelectionChangedEventHandler(OnSceneSelectionChanged);
             RequestRefresh(true);
             OnEventsDone(app);
         }
@@ -120,11 +122,16 @@ namespace Licensing
         private void OnSceneSelectionChanged()
         {
             var selected = this.Scene.GetSelected();
+            // The list also reports other changes; only a new selection is handed on.
+            if (selected.SequenceEqual(lastSelection))
+                return;
+            lastSelection = selected;
             SceneObject target = selected.LastOrDefault();
             if (Enabled)
             {
                 if (target == null)
                     return;
+                CollectLinkSources();
                 Page page = GetPg(target.Id);
                 if (page != null)
                     LinkSelectionToPage(page);

@@ -41,6 +41,9 @@ namespace Geometry
             get { return false; }
         }
 
+        /// <summary>
+        /// Adds the object, or puts it in the place of the satellite with its id.
+        /// </summary>
         public void Add(SceneObject item)
         {
             if (item == null || _items.Contains(item))
@@ -50,7 +53,11 @@ namespace Geometry
                 item._parent = _owner;
                 item.IsDirty = true;
             }
-            _items.Add(item);
+            int index = _items.FindIndex(other => other.Id != null && other.Id == item.Id);
+            if (index < 0)
+                _items.Add(item);
+            else
+                _items[index] = item;
             if (ItemAdded != null)
                 ItemAdded(_owner, item);
         }

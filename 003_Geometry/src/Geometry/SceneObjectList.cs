@@ -100,11 +100,21 @@ namespace Geometry
             NetVisioModels.Init(device);
         }
 
+        /// <summary>
+        /// Adds a top object, or puts it in the place of the top object with its id.
+        /// </summary>
         public void Add(SceneObject item)
         {
             if (item == null)
                 return;
-            _items.Add(item);
+            int index = _items.FindIndex(other => other.Id != null && other.Id == item.Id);
+            if (index < 0)
+                _items.Add(item);
+            else
+            {
+                Unhook(_items[index]);
+                _items[index] = item;
+            }
             Hook(item);
             AttachTree(item);
             OnChanged();

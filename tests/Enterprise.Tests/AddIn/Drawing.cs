@@ -79,6 +79,41 @@ namespace Enterprise.Tests.AddIn
             return shape;
         }
 
+        /// <summary>
+        /// A shape dropped from a new master of the document, described like a rectangle.
+        /// </summary>
+        public static Shape Dropped(Page page, string masterName, ShapeClass shapeClass, double x, double y)
+        {
+            Master master = page.Document.AddMaster(masterName);
+            Describe(master.Shapes[1], ShapeClass.Undefined);
+            return Describe(page.Drop(master, x, y), shapeClass);
+        }
+
+        /// <summary>
+        /// A wall of the given length along X, 0.3 thick and 2.5 high, with its plan outline.
+        /// </summary>
+        public static Shape Wall(Page page, double x, double y, double length)
+        {
+            Shape wall = Rectangle(page, new ShapeClass(3, 44, 0), x, y, length, 0.3);
+            Set(wall, WallHeight, 2.5);
+            Set(Describe(wall.DrawRectangle(0, 0, length, 0.3), ShapeClass.Undefined), WallOutline, 1);
+            return wall;
+        }
+
+        /// <summary>
+        /// A door or window of the given class set into the wall at x, with its plan outline.
+        /// </summary>
+        public static Shape Opening(Page page, Shape wall, ShapeClass shapeClass, double x)
+        {
+            Shape opening = Rectangle(page, shapeClass, x, wall.CellsU["PinY"].ResultIU, 1, 0.3);
+            Set(opening, "Depth", 2);
+            Set(opening, StringTable.GetString2(12363), 1.2);
+            Set(opening, StringTable.GetString2(12400), 1.5);
+            Describe(opening.DrawRectangle(0, 0, 1, 0.3), ShapeClass.Undefined);
+            opening.GlueTo(wall);
+            return opening;
+        }
+
         public static void Set(Shape shape, string cell, double value)
         {
             shape.CellsU[cell].ResultIU = value;
