@@ -123,5 +123,120 @@ namespace Enterprise.Tests.AddIn
             Assert.Contains(synchronizer.Scene.Connections.Values, c => c.Id == connector.get_UniqueID(1));
             document.Close();
         }
+    
+        [Fact]
+        public void TheThreeLayoutsPlaceThePagesAsTheirCodeComputesWithTheStoredSpacing()
+        {
+            AddInHost.Activate(AllModules);
+            Document document = Drawing.Open("layouts.vsdx");
+            Page[] pages = { document.Pages[1], Drawing.AddPage(document, "Second"), Drawing.AddPage(document, "Third") };
+            DiagramSynchronizer synchronizer = Show(document);
+            RegistrySettings.ConfirmExit = true;
+            Vector3[] Arrange(MakerKind kind, float spacing)
+            {
+                RegistrySettings.LineWidth = spacing;
+                RegistrySettings.SaveAll();
+                synchronizer.LayoutManager = MakerFactory.Create(kind);
+                synchronizer.LayoutManager.Arrange(synchronizer, false);
+                return pages.Select(p => synchronizer.GetPageSceneObject(p).Location).ToArray();
+            }
+
+            // Each page takes its thickness and the gap (the spacing less 3.5); the stack is centred.
+            Vector3[] stack = Arrange(MakerKind.Animator, 8);
+            Assert.All(stack, p => Assert.Equal(Vector2.Zero, new Vector2(p.X, p.Y)));
+            Assert.Equal(-(3 * (0.05f + 4.5f) - 4.5f) / 2, stack[0].Z, 3);
+            Assert.Equal(0.05f + 4.5f, stack[1].Z - stack[0].Z, 3);
+            Assert.Equal(0.05f + 4.5f, stack[2].Z - stack[1].Z, 3);
+
+            Vector3[] tape = Arrange(MakerKind.Arranger, 8);
+            Assert.Equal(11 + 8 - 3.5f, tape[1].X - tape[0].X, 3);
+            Assert.Equal(0, tape.Sum(p => p.X), 3);
+            Assert.Equal(tape[0].Z, tape[2].Z);
+
+            Vector3[] plane = Arrange(MakerKind.Panel, 8);
+            Assert.Equal(11 + 8 - 3.5f, plane[1].X - plane[0].X, 3);
+            Assert.Equal(plane[0].Y, plane[1].Y);
+            Assert.Equal(8.5f + 8 - 3.5f, plane[0].Y - plane[2].Y, 3);
+            Vector3[] wider = Arrange(MakerKind.Panel, 12);
+            Assert.Equal(4, (wider[1].X - wider[0].X) - (plane[1].X - plane[0].X), 3);
+            document.Close();
+        }
+
+        [Fact]
+        public void EditsInTheDrawingReachTheScene()
+        {
+            AddInHost.Activate(AllModules);
+            Document document = Drawing.Open("edits.vsdx");
+            Page page = document.Pages[1];
+            Shape space = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 3, 3, 2, 2);
+            Shape other = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 8, 3, 1, 1);
+            DiagramSynchronizer synchronizer = Show(document);
+            Application app = AddInHost.App;
+
+            Shape added = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 6, 6, 1, 1);
+            app.RaiseNoEventsPending();
+            Assert.NotNull(synchronizer.GetSceneObject(added));
+
+            Drawing.Place(space, 4, 3, 3, 2);
+            app.RaiseNoEventsPending();
+            SceneObject moved = synchronizer.GetSceneObject(space);
+            Assert.Equal(4 - 5.5f, moved.Location.X, 3);
+            Assert.Equal(3, moved.GetBoundingBox(false, true).Maximum.X - moved.GetBoundingBox(false, true).Minimum.X, 3);
+            Assert.Single(synchronizer.Scene, o => o.Id == moved.Id);
+
+            space.Text = "Kitchen";
+            Assert.Equal("Kitchen", synchronizer.GetSceneObject(space).Label);
+
+            Shape connector = page.DrawLine(4, 3, 8, 3);
+            connector.GlueTo(space);
+            connector.GlueTo(other);
+            app.RaiseNoEventsPending();
+            Assert.True(synchronizer.Scene.Connections.ContainsKey(connector.get_UniqueID(1)));
+            Assert.Single(synchronizer.Scene.NetVisioModels.GetBolts());
+
+            added.Delete();
+            Assert.Null(synchronizer.GetSceneObject(added));
+            Assert.DoesNotContain(synchronizer.Scene, o => o.Id == added.get_UniqueID(1));
+
+            Page second = Drawing.AddPage(document, "Second");
+            app.RaiseNoEventsPending();
+            Assert.NotNull(synchronizer.GetPageSceneObject(second));
+            document.Close();
+        }
+
+        [Fact]
+        public void SelectionGoesBothWaysBetweenTheDrawingAndTheScene()
+        {
+            AddInHost.Activate(AllModules);
+            Document document = Drawing.Open("selection.vsdx");
+            Page page = document.Pages[1];
+            Shape first = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 3, 3, 2, 2);
+            Shape second = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 8, 3, 1, 1);
+            Window drawing = AddInHost.App.ActiveWindow;
+            DiagramSynchronizer synchronizer = Show(document);
+
+            synchronizer.Scene.SelectObject(synchronizer.GetSceneObject(first), true);
+            Assert.Equal(new[] { first }, drawing.Selection.Cast<Shape>());
+
+            drawing.DeselectAll();
+            drawing.Select(second);
+            Drawing.Place(second, 8, 4, 1, 1);
+            AddInHost.App.RaiseNoEventsPending();
+            Assert.True(synchronizer.GetSceneObject(second).IsSelected);
+            document.Close();
+        }
+
+        [Fact]
+        public void WithoutTheSynchronizeModuleTheDocumentIsNotLinked()
+        {
+            AddInHost.Activate(AllModules.Where(m => m != FeatureFlags.Synchronize).ToArray());
+            Document document = Drawing.Open("unlinked.vsdx");
+            DiagramSynchronizer synchronizer = VisioSession.DocumentInfos[document];
+
+            synchronizer.Enabled = true;
+
+            Assert.False(synchronizer.Enabled);
+            document.Close();
+        }
     }
 }

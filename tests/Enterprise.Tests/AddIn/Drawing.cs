@@ -114,6 +114,21 @@ namespace Enterprise.Tests.AddIn
             return opening;
         }
 
+        /// <summary>
+        /// Moves and sizes a shape, in the stand-in's own cells and in the add-in's.
+        /// </summary>
+        public static void Place(Shape shape, double x, double y, double width, double height)
+        {
+            foreach (var cell in new[] { new { Own = "PinX", Read = PinX, Value = x }, new { Own = "PinY", Read = PinY, Value = y },
+                                         new { Own = "Width", Read = Width, Value = width }, new { Own = "Height", Read = Height, Value = height },
+                                         new { Own = "LocPinX", Read = (string)null, Value = width / 2 }, new { Own = "LocPinY", Read = (string)null, Value = height / 2 } })
+            {
+                Set(shape, cell.Own, cell.Value);
+                if (cell.Read != null)
+                    Set(shape, cell.Read, cell.Value);
+            }
+        }
+
         public static void Set(Shape shape, string cell, double value)
         {
             shape.CellsU[cell].ResultIU = value;

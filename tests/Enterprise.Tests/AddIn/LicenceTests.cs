@@ -29,6 +29,7 @@ namespace Enterprise.Tests.AddIn
         public void AKeyThatIsNotValidIsRefusedAndNotSavedAndTheTrialIsRefusedToo()
         {
             Assert.NotNull(AddInHost.AddIn);
+            LicenseManager2.ModuleStates.Clear();
             bool stillOpen = false;
             System.Func<string> refusedKey = null, refusedTrial = null;
             TestHost.WhenShown<LicenseDialog>(dialog =>

@@ -55,8 +55,11 @@ namespace Enterprise.Tests.Engine
                 case "model":
                     string dir = TestHost.TempDirectory();
                     TestHost.WriteMesh(System.IO.Path.Combine(dir, "Tetra.xnb"));
+                    ResourceContext content = AppServices.Current;
                     AppServices.Current = new ResourceContext(Device, dir);
-                    return new Model("m", "Tetra", Vector3.Zero);
+                    var model = new Model("m", "Tetra", Vector3.Zero);
+                    AppServices.Current = content;
+                    return model;
                 default:
                     var group = new Group("g", Vector3.Zero, Vector3.Zero);
                     group.Satellites.Add(new Box("g1", Vector3.Zero, new Vector3(2, 2, 2), Color.Red));

@@ -101,15 +101,27 @@ namespace ValviVan.GaltaRa
         }
 
         /// <summary>
-        /// Removes the ropes that end at the object, or all ropes for null.
+        /// Removes the ropes attached to the object: those with an end on it or on an object that
+        /// hangs on it. For null, the ropes with an end on no object of the scene.
         /// </summary>
         public void Detach(SceneObject obj, LinkScope scope)
         {
             foreach (Rope rope in GetBolts())
             {
-                if (obj == null || rope.NodeAId == obj.Id || rope.NodeBId == obj.Id)
+                SceneObject start = Find(rope.NodeAId), end = Find(rope.NodeBId);
+                if (obj == null ? start == null || end == null : HangsOn(start, obj) || HangsOn(end, obj))
                     RemoveBolt(rope.Id);
             }
+        }
+
+        private static bool HangsOn(SceneObject item, SceneObject obj)
+        {
+            for (ISceneObject2 current = item; current != null; current = current.Parent)
+            {
+                if (current == obj)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>
