@@ -44,9 +44,50 @@ namespace Enterprise.Tests.AddIn
             Assert.Equal(new Vector3(2, 1, 0.2f), slabObject.Size);
             Assert.Equal(0.5f, slabObject.Angle.Z, 4);
 
-            anchor.Close();
+            // A second window shares the scene; closing either keeps it for the other, closing both releases it.
+            AddInHost.Ribbon.RefreshButton.PerformClick();
+            Window[] anchors = VisioSession.WindowInfos.Where(w => w.Key.Document == document).Select(w => w.Key).ToArray();
+            Assert.Equal(2, anchors.Length);
+            Assert.Same(VisioSession.WindowInfos[anchors[0]].SceneObjects, VisioSession.WindowInfos[anchors[1]].SceneObjects);
+            anchors[0].Close();
+            Assert.NotNull(synchronizer.Scene);
+            anchors[1].Close();
             Assert.DoesNotContain(anchor, VisioSession.WindowInfos.Keys);
             Assert.Null(synchronizer.Scene);
+            document.Close();
+        }
+
+        [Fact]
+        public void ADocumentOpensIts3DWindowWhenTheSettingSaysSo()
+        {
+            AddInHost.Activate(AllModules);
+            RegistrySettings.AutoScroll = true;
+            RegistrySettings.SaveAll();
+            // A new document's page has none of the cells the add-in reads, so its first load reports a failure.
+            System.Func<string> failure = TestHost.WhenMessageShown();
+
+            Document document = AddInHost.App.Documents.Open("auto.vsdx");
+
+            Assert.Contains(VisioSession.WindowInfos.Keys, w => w.Document == document);
+            Assert.Equal(StringTable.GetString2(4203), failure());
+            document.Close();
+            Assert.DoesNotContain(VisioSession.WindowInfos.Keys, w => w.Document == document);
+        }
+
+        [Fact]
+        public void ALoadShowsItsProgressAndCancelStopsIt()
+        {
+            AddInHost.Activate(AllModules);
+            Document document = Drawing.Open("cancel.vsdx");
+            Page second = Drawing.AddPage(document, "Second");
+            Shape space = Drawing.Rectangle(document.Pages[1], new ShapeClass(5, 38, 0), 3, 3, 2, 2);
+            TestHost.WhenShown<Bravoro.UI.LoadingForm>(form => form.ButCancel.PerformClick());
+
+            DiagramSynchronizer synchronizer = Show(document);
+
+            Assert.NotNull(synchronizer.GetPageSceneObject(document.Pages[1]));
+            Assert.Null(synchronizer.GetPageSceneObject(second));
+            Assert.Null(synchronizer.GetSceneObject(space));
             document.Close();
         }
 
@@ -96,6 +137,7 @@ namespace Enterprise.Tests.AddIn
             Shape connector = page.DrawLine(3, 3, 6, 3);
             connector.GlueTo(slab);
             connector.GlueTo(space);
+            slab.Hyperlinks.Add().SubAddress = page.Name + "/" + ring.Name;
 
             DiagramSynchronizer synchronizer = Show(document);
             System.Func<Shape, SceneObject> of = synchronizer.GetSceneObject;
@@ -121,6 +163,11 @@ namespace Enterprise.Tests.AddIn
             Assert.Equal(StringTable.GetString2(4156), Assert.IsType<Group>(of(connector)).Tag);
             Assert.Contains(synchronizer.Scene.Connections.Values, c => c.Id == link.get_UniqueID(1));
             Assert.Contains(synchronizer.Scene.Connections.Values, c => c.Id == connector.get_UniqueID(1));
+            // The hyperlink puts a marker on each end and joins them.
+            string marker = StringTable.GetString2(3911);
+            Assert.Single(of(slab).Satellites, m => m.Id.Contains(marker));
+            Assert.Single(of(ring).Satellites, m => m.Id.Contains(marker));
+            Assert.Contains(synchronizer.Scene.Connections.Values, c => c.Id.StartsWith(slab.get_UniqueID(1)) && c.Id.Contains(StringTable.GetString2(3986)));
             document.Close();
         }
     
