@@ -48,16 +48,32 @@ namespace Enterprise.Tests
         /// </summary>
         public static void WhenShown<T>(Action<T> act) where T : Form
         {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
+            Application.AddMessageFilter(new ShownFilter<T>(act));
+        }
+
+        /// <summary>
+        /// Looks at each message that a loop takes, the load's own DoEvents included, for the form.
+        /// </summary>
+        private sealed class ShownFilter<T> : IMessageFilter where T : Form
+        {
+            private readonly Action<T> _act;
+            private bool _found;
+
+            public ShownFilter(Action<T> act)
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form == null)
-                    return;
-                timer.Stop();
-                form.BeginInvoke(act, form);
-            };
-            timer.Start();
+                _act = act;
+            }
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                T form = _found ? null : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    _found = true;
+                    form.BeginInvoke(new Action(() => { Application.RemoveMessageFilter(this); _act(form); }));
+                }
+                return false;
+            }
         }
 
         /// <summary>
@@ -78,6 +94,19 @@ namespace Enterprise.Tests
             };
             timer.Start();
             return () => text;
+        }
+
+        /// <summary>
+        /// Lets the timers of animations run for a while, as the host's message loop would.
+        /// </summary>
+        public static void Pump(int milliseconds)
+        {
+            var end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
         }
 
         public static string TempDirectory()
