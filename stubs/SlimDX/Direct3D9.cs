@@ -209,9 +209,9 @@ namespace SlimDX.Direct3D9 {
         internal int Width { get; }
         internal int Height { get; }
 
-        /// <summary>Writes a blank image of the surface's size (the rectangle is not applied).</summary>
+        /// <summary>Writes a blank image of the surface's size (the rectangle is not applied), black and opaque as an X8R8G8B8 back buffer is.</summary>
         public static Result ToFile(Surface surface, string fileName, ImageFileFormat format, Rectangle rectangle) {
-            using (var bitmap = new Bitmap(surface.Width, surface.Height)) {
+            using (var bitmap = new Bitmap(surface.Width, surface.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb)) {
                 bitmap.Save(fileName, format == ImageFileFormat.Jpg ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Png);
             }
             return new Result();

@@ -80,6 +80,36 @@ namespace Enterprise.Tests
             return () => text;
         }
 
+        /// <summary>
+        /// Does what a user would do in a common dialog (under Mono its own form) once it is shown.
+        /// </summary>
+        public static void WhenDialogShown(CommonDialog dialog, Action<Form> act)
+        {
+            var form = (Form)typeof(CommonDialog).GetField("form", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                if (!form.Visible)
+                    return;
+                timer.Stop();
+                form.BeginInvoke(act, form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Types the path into the file dialog and presses its Open or Save button.
+        /// </summary>
+        public static void WhenFileDialogShown(FileDialog dialog, string path)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            WhenDialogShown(dialog, form =>
+            {
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
+            });
+        }
+
         public static string TempDirectory()
         {
             string path = Path.Combine(Path.GetTempPath(), "enterprise-tests-" + Guid.NewGuid().ToString("N"));
