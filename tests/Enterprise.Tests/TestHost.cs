@@ -132,6 +132,8 @@ namespace Enterprise.Tests
         public static void WhenFileDialogShown(FileDialog dialog, string path)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            // Mono's dialog opens in the folder it last used, and stops at a message if that is gone.
+            dialog.InitialDirectory = Path.GetDirectoryName(path);
             WhenDialogShown(dialog, form =>
             {
                 ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;

@@ -1348,7 +1348,7 @@ namespace Licensing
 
             foreach (var item in wds)
             {
-                item.Value.UpdateView();
+                item.Value.FitSceneToScreen();
                 System.Windows.Forms.Application.DoEvents();
             }
         }

@@ -30,42 +30,12 @@ namespace Licensing
             scene.ApplyTransform((ElementKind)view, fit);
         }
 
-        public static void RotateToViewpoint(this Scene scene, ViewPreset view, bool fit)
-        {
-            scene.ApplyTransform((ElementKind)view, fit);
-        }
-
-        public static void SetView(this Scene scene, ViewPreset view, bool fit)
-        {
-            scene.ApplyTransform((ElementKind)view, fit);
-        }
-
-        public static void SetViewport(this Scene scene, ViewPreset view, bool fit)
-        {
-            scene.ApplyTransform((ElementKind)view, fit);
-        }
-
         public static void FitSceneToScreen(this Scene scene)
         {
             scene.Update();
         }
 
-        public static void UpdateView(this Scene scene)
-        {
-            scene.Update();
-        }
-
-        public static void UpdateCamera(this Scene scene)
-        {
-            scene.Update();
-        }
-
         public static void RedrawScene(this Scene scene)
-        {
-            scene.Refresh();
-        }
-
-        public static void Invalidate(this Scene scene)
         {
             scene.Refresh();
         }
@@ -82,11 +52,6 @@ namespace Licensing
         /// Holds back repaints while true; each true is matched by a false.
         /// </summary>
         public static void SetActive(this Scene scene, bool hold)
-        {
-            scene.SetSelected(hold);
-        }
-
-        public static void EnableContinuousRendering(this Scene scene, bool hold)
         {
             scene.SetSelected(hold);
         }

@@ -17,6 +17,7 @@ namespace Enterprise.Tests.AddIn
         public static readonly Application App;
         public static readonly ThisAddIn AddIn;
         public static readonly Ribbon Ribbon;
+        public static readonly FeatureFlags[] AllModules = (FeatureFlags[])Enum.GetValues(typeof(FeatureFlags));
 
         static AddInHost()
         {
@@ -41,6 +42,16 @@ namespace Enterprise.Tests.AddIn
             LicenseManager2.ModuleStates.Clear();
             foreach (FeatureFlags module in modules)
                 LicenseManager2.ModuleStates[module] = true;
+        }
+
+        /// <summary>
+        /// Opens the document's 3D window with the ribbon's Refresh, as a user would.
+        /// </summary>
+        public static DiagramSynchronizer Show(Document document)
+        {
+            App.ActiveWindow.Activate();
+            Ribbon.RefreshButton.PerformClick();
+            return VisioSession.DocumentInfos[document];
         }
     }
 }

@@ -12,19 +12,10 @@ namespace Enterprise.Tests.AddIn
 {
     public class DocumentTests
     {
-        private static readonly FeatureFlags[] AllModules = (FeatureFlags[])System.Enum.GetValues(typeof(FeatureFlags));
-
-        private static DiagramSynchronizer Show(Document document)
-        {
-            AddInHost.App.ActiveWindow.Activate();
-            AddInHost.Ribbon.RefreshButton.PerformClick();
-            return VisioSession.DocumentInfos[document];
-        }
-
         [Fact]
         public void The3DWindowShowsEachPageAndShapeAtThePlaceSizeAndAngleOfItsCells()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("window.vsdx");
             Page page = document.Pages[1];
             Shape slab = Drawing.Rectangle(page, new ShapeClass(3, 37, 43), 3, 2, 2, 1);
@@ -32,7 +23,7 @@ namespace Enterprise.Tests.AddIn
             Drawing.Set(slab, Drawing.SlabElevation, 0);
             slab.CellsU[Drawing.Angle].Result[VisUnitCodes.visRadians] = 0.5;
 
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
 
             Window anchor = VisioSession.WindowInfos.Single(w => w.Key.Document == document).Key;
             var pageObject = (VisioPage)synchronizer.GetPageSceneObject(page);
@@ -60,7 +51,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void ADocumentOpensIts3DWindowWhenTheSettingSaysSo()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             RegistrySettings.AutoScroll = true;
             RegistrySettings.SaveAll();
             // A new document's page has none of the cells the add-in reads, so its first load reports a failure.
@@ -77,13 +68,13 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void ALoadShowsItsProgressAndCancelStopsIt()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("cancel.vsdx");
             Page second = Drawing.AddPage(document, "Second");
             Shape space = Drawing.Rectangle(document.Pages[1], new ShapeClass(5, 38, 0), 3, 3, 2, 2);
             TestHost.WhenShown<Bravoro.UI.LoadingForm>(form => form.ButCancel.PerformClick());
 
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
 
             Assert.NotNull(synchronizer.GetPageSceneObject(document.Pages[1]));
             Assert.Null(synchronizer.GetPageSceneObject(second));
@@ -107,7 +98,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void EachMakerBuildsItsObjectAndUnclaimedShapesFallBackToTheGenericMaker()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("makers.vsdx");
             Page page = document.Pages[1];
             Shape wall = Drawing.Wall(page, 5.5, 1, 6);
@@ -139,7 +130,7 @@ namespace Enterprise.Tests.AddIn
             connector.GlueTo(space);
             slab.Hyperlinks.Add().SubAddress = page.Name + "/" + ring.Name;
 
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
             System.Func<Shape, SceneObject> of = synchronizer.GetSceneObject;
 
             var wallObject = Assert.IsType<GapWall>(of(wall));
@@ -174,10 +165,10 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TheThreeLayoutsPlaceThePagesAsTheirCodeComputesWithTheStoredSpacing()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("layouts.vsdx");
             Page[] pages = { document.Pages[1], Drawing.AddPage(document, "Second"), Drawing.AddPage(document, "Third") };
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
             RegistrySettings.ConfirmExit = true;
             Vector3[] Arrange(MakerKind kind, float spacing)
             {
@@ -212,12 +203,12 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void EditsInTheDrawingReachTheScene()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("edits.vsdx");
             Page page = document.Pages[1];
             Shape space = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 3, 3, 2, 2);
             Shape other = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 8, 3, 1, 1);
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
             Application app = AddInHost.App;
 
             Shape added = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 6, 6, 1, 1);
@@ -254,13 +245,13 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void SelectionGoesBothWaysBetweenTheDrawingAndTheScene()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("selection.vsdx");
             Page page = document.Pages[1];
             Shape first = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 3, 3, 2, 2);
             Shape second = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 8, 3, 1, 1);
             Window drawing = AddInHost.App.ActiveWindow;
-            DiagramSynchronizer synchronizer = Show(document);
+            DiagramSynchronizer synchronizer = AddInHost.Show(document);
 
             synchronizer.Scene.SelectObject(synchronizer.GetSceneObject(first), true);
             Assert.Equal(new[] { first }, drawing.Selection.Cast<Shape>());
@@ -276,7 +267,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void WithoutTheSynchronizeModuleTheDocumentIsNotLinked()
         {
-            AddInHost.Activate(AllModules.Where(m => m != FeatureFlags.Synchronize).ToArray());
+            AddInHost.Activate(AddInHost.AllModules.Where(m => m != FeatureFlags.Synchronize).ToArray());
             Document document = Drawing.Open("unlinked.vsdx");
             DiagramSynchronizer synchronizer = VisioSession.DocumentInfos[document];
 

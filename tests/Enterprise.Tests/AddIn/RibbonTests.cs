@@ -20,8 +20,6 @@ namespace Enterprise.Tests.AddIn
                 document.Close();
         }
 
-        private static readonly FeatureFlags[] AllModules = (FeatureFlags[])System.Enum.GetValues(typeof(FeatureFlags));
-
         private static Ribbon Ribbon
         {
             get { return AddInHost.Ribbon; }
@@ -44,9 +42,7 @@ namespace Enterprise.Tests.AddIn
             connector.GlueTo(first);
             connector.GlueTo(second);
             Drawing.AddPage(document, "Second");
-            AddInHost.App.ActiveWindow.Activate();
-            Ribbon.RefreshButton.PerformClick();
-            return VisioSession.DocumentInfos[document];
+            return AddInHost.Show(document);
         }
 
         private static SceneObject[] Tagged(DiagramSynchronizer synchronizer, int tag)
@@ -57,7 +53,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void LabelsAnimationAndAutoRotateFollowInEveryWindowAndAreStored()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             DiagramSynchronizer synchronizer = Building("display.vsdx");
             Scene window = VisioSession.FindWindowInfo(synchronizer);
             bool labels = window.DrawLabels, animate = window.AnimateSelection;
@@ -86,7 +82,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void GlassAndSchematicWallsChangeTheTaggedWallsAndComeBack()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             DiagramSynchronizer synchronizer = Building("walls.vsdx");
             SceneObject[] walls = Tagged(synchronizer, 3285);
             Assert.Equal(2, walls.Length);
@@ -112,7 +108,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void PagesCanBeHiddenMadeTransparentOrDrawnAsWireframes()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             RegistrySettings.MaxRecentFiles = (int)MakerKind.Animator;
             RegistrySettings.SaveAll();
             DiagramSynchronizer synchronizer = Building("pages.vsdx");
@@ -145,7 +141,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TheLayoutAndSpacingGalleriesStoreTheirIndexAndLayEveryDocumentOutAgain()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             DiagramSynchronizer synchronizer = Building("gallery.vsdx");
 
             Ribbon.StackLayoutGallery.PerformClick(1);
@@ -162,7 +158,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TraceLinksAndHideUnselectedSetTheLinksWhenTheirModuleIsOn()
         {
-            AddInHost.Activate(AllModules.Where(m => m != FeatureFlags.TraceLinks).ToArray());
+            AddInHost.Activate(AddInHost.AllModules.Where(m => m != FeatureFlags.TraceLinks).ToArray());
             RegistrySettings.ShowTooltips = false;
             RegistrySettings.SaveAll();
             DiagramSynchronizer synchronizer = Building("trace.vsdx");
@@ -171,7 +167,7 @@ namespace Enterprise.Tests.AddIn
             Ribbon.TraceLinksButton.PerformClick();
             Assert.False(RegistrySettings.ShowTooltips);
 
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Ribbon.TraceLinksButton.Checked = false;
             Ribbon.TraceLinksButton.PerformClick();
             Assert.True(RegistrySettings.ShowTooltips);

@@ -24,12 +24,9 @@ namespace Enterprise.Tests.AddIn
     /// </summary>
     public class WindowToolbarTests
     {
-        private static readonly FeatureFlags[] AllModules = (FeatureFlags[])Enum.GetValues(typeof(FeatureFlags));
-
         private static AnchorBarForm Show(Document document)
         {
-            AddInHost.App.ActiveWindow.Activate();
-            AddInHost.Ribbon.RefreshButton.PerformClick();
+            AddInHost.Show(document);
             return (AnchorBarForm)VisioSession.WindowInfos.Single(w => w.Key.Document == document).Value.Host.FindForm();
         }
 
@@ -47,7 +44,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void SaveAsWritesTheViewAsAPngOrJpgImage()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             RegistrySettings.UseDarkTheme = true;
             RegistrySettings.SaveAll();
             Document document = Drawing.Open("image.vsdx");
@@ -75,7 +72,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void SaveAsASceneFileWritesWhatTheViewerLoads()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("scenefile.vsdx");
             Shape space = Drawing.Rectangle(document.Pages[1], new ShapeClass(5, 38, 0), 3, 3, 2, 2);
             AnchorBarForm form = Show(document);
@@ -94,7 +91,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void WithoutTheirModulesSaveAsAndPrintShowTheTrialMessage()
         {
-            AddInHost.Activate(AllModules.Where(m => m != FeatureFlags.SaveSceneFiles && m != FeatureFlags.Print).ToArray());
+            AddInHost.Activate(AddInHost.AllModules.Where(m => m != FeatureFlags.SaveSceneFiles && m != FeatureFlags.Print).ToArray());
             Document document = Drawing.Open("trial.vsdx");
             AnchorBarForm form = Show(document);
 
@@ -110,7 +107,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void PrintDrawsTheViewShrunkToTheMarginsAndCentredAndThenDropsItsTemporaryImage()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("print.vsdx");
             AnchorBarForm form = Show(document);
             Size view = form.ValviVan.ClientSize;
@@ -144,7 +141,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TheViewsTurnTheCameraAndFitCentresTheScene()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("views.vsdx");
             Drawing.Rectangle(document.Pages[1], new ShapeClass(5, 38, 0), 9, 7, 2, 2);
             AnchorBarForm form = Show(document);
@@ -184,7 +181,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void FullScreenTakesTheFormOutOfItsAnchorWindowAndEscapeBringsItBack()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("fullscreen.vsdx");
             AnchorBarForm form = Show(document);
             Window anchor = form.AnchorBar;
@@ -207,7 +204,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void LinkModeLinksTheDrawingsSelectionToThePageOrShapeChosenInTheScene()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("link.vsdx");
             Page page = document.Pages[1];
             Shape source = Drawing.Rectangle(page, new ShapeClass(5, 38, 0), 3, 3, 2, 2);
@@ -237,7 +234,7 @@ namespace Enterprise.Tests.AddIn
             Assert.True(synchronizer.Enabled);
             document.Close();
 
-            AddInHost.Activate(AllModules.Where(m => m != FeatureFlags.ModifyDocumentAndShapes).ToArray());
+            AddInHost.Activate(AddInHost.AllModules.Where(m => m != FeatureFlags.ModifyDocumentAndShapes).ToArray());
             document = Drawing.Open("nolink.vsdx");
             Assert.False(Item<ToolStripButton>(Show(document), "toolStripLinkMode").Available);
             document.Close();
@@ -246,7 +243,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TheTipsPanelShowsTheTipsWhenTheSettingSaysSoAndCloses()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             RegistrySettings.ShowLineNumbers = true;
             RegistrySettings.SaveAll();
             Document document = Drawing.Open("tips.vsdx");
@@ -280,7 +277,7 @@ namespace Enterprise.Tests.AddIn
         [Fact]
         public void TheHidden3DShapeMenuHasNoHandlers()
         {
-            AddInHost.Activate(AllModules);
+            AddInHost.Activate(AddInHost.AllModules);
             Document document = Drawing.Open("shapemenu.vsdx");
             Shape space = Drawing.Rectangle(document.Pages[1], new ShapeClass(5, 38, 0), 3, 3, 2, 2);
             AnchorBarForm form = Show(document);

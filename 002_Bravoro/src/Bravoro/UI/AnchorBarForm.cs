@@ -72,37 +72,37 @@ namespace Bravoro.UI
 
         private void topToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Top, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Top, true);
         }
 
         private void leftToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Left, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Left, true);
         }
 
         private void toolStripFront_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Front, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Front, true);
         }
 
         private void toolStripBack_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Behind, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Behind, true);
         }
 
         private void rightStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Right, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Right, true);
         }
 
         private void bottomToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Bottom, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Bottom, true);
         }
 
         private void defaultToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.RotateToViewpoint(ViewPreset.Default, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Default, true);
         }
 
         private void AnchorBarForm_Load(object sender, EventArgs e)
@@ -248,13 +248,13 @@ namespace Bravoro.UI
                         // Pages are shown and walls made opaque only while the scene is written,
                         // so the file holds them that way. Afterwards both go back to the
                         // RegistrySettings values.
-                        ValviVan.Scene.EnableContinuousRendering(true);
+                        ValviVan.Scene.SetActive(true);
                         ShowPages(true);
                         GlassWalls(false);
                         StorageFactory.Get().Save(ValviVan.Scene, streamWriter);
                         ShowPages(RegistrySettings.ConfirmExit);
                         GlassWalls(RegistrySettings.ShowGrid);
-                        ValviVan.Scene.EnableContinuousRendering(false);
+                        ValviVan.Scene.SetActive(false);
                     }
                     break;
             }

@@ -105,7 +105,7 @@ namespace Bravoro.UI
 
             ValviVan.Scene.WorldMatrix = Matrix.Identity;
             CorrectBaseElevation();
-            ValviVan.Scene.UpdateCamera();
+            ValviVan.Scene.FitSceneToScreen();
 
             BoundingBox model_bb = model.GetBoundingBox(false, true);
             // Each axis runs from minus to plus the box diagonal. A 1×2×2 box has a diagonal of 3,
@@ -358,37 +358,37 @@ namespace Bravoro.UI
 
         private void topToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Top, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Top, true);
         }
 
         private void leftToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Left, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Left, true);
         }
 
         private void toolStripFront_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Front, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Front, true);
         }
 
         private void toolStripBack_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Back, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Back, true);
         }
 
         private void rightStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Right, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Right, true);
         }
 
         private void bottomToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Bottom, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Bottom, true);
         }
 
         private void defaultToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ValviVan.Scene.SetView(ViewPreset.Default, true);
+            ValviVan.Scene.ApplyViewPreset(ViewPreset.Default, true);
         }
 
         private void UpdateUI()

@@ -177,8 +177,8 @@ namespace Bravoro.UI
                 model.AllMaterialsChanging = si.IsCustom;
                 ValviVan.Engine.SceneObjects.Add(model);
                 AssignParams(ref model, si.ModelParams);
-                ValviVan.Engine.SetViewport(ViewPreset.Default, true);
-                ValviVan.Engine.Invalidate();
+                ValviVan.Engine.ApplyViewPreset(ViewPreset.Default, true);
+                ValviVan.Engine.RedrawScene();
             }
             // Clear is enabled only when the entry is custom.
             butClear.Enabled = si.IsCustom;
@@ -238,8 +238,8 @@ namespace Bravoro.UI
                     model.IsSelectable = false;
                     AssignParams(ref model, si.ModelParams);
                     ValviVan.Engine.SceneObjects.Add(model);
-                    ValviVan.Engine.SetViewport(ViewPreset.Default, true);
-                    ValviVan.Engine.Invalidate();
+                    ValviVan.Engine.ApplyViewPreset(ViewPreset.Default, true);
+                    ValviVan.Engine.RedrawScene();
                     // Only edits that end with a model are recorded. An edit that drops the model
                     // from a custom entry resets it instead.
                     _changedInfos.Add(si);
@@ -323,8 +323,8 @@ namespace Bravoro.UI
                 Model model = new Model("Model", si2.Model.FileName, Vector3.Zero) { IsSelectable = false, AllMaterialsChanging = false };
                 ValviVan.Engine.SceneObjects.Add(model);
                 AssignParams(ref model, si2.ModelParams);
-                ValviVan.Engine.SetViewport(ViewPreset.Default, true);
-                ValviVan.Engine.Invalidate();
+                ValviVan.Engine.ApplyViewPreset(ViewPreset.Default, true);
+                ValviVan.Engine.RedrawScene();
             }
         }
 
