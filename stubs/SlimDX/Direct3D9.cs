@@ -244,7 +244,6 @@ namespace SlimDX.Direct3D9 {
         private readonly Dictionary<TransformState, Matrix> _transforms = new Dictionary<TransformState, Matrix>();
         private readonly Dictionary<RenderState, int> _renderStates = new Dictionary<RenderState, int>();
         private readonly Dictionary<int, Light> _lights = new Dictionary<int, Light>();
-        private readonly Dictionary<int, bool> _lightsEnabled = new Dictionary<int, bool>();
         private readonly Dictionary<int, BaseTexture> _textures = new Dictionary<int, BaseTexture>();
         private readonly Dictionary<int, Surface> _renderTargets = new Dictionary<int, Surface>();
         private PresentParameters _presentParameters;
@@ -266,7 +265,6 @@ namespace SlimDX.Direct3D9 {
             _transforms.Clear();
             _renderStates.Clear();
             _lights.Clear();
-            _lightsEnabled.Clear();
             _textures.Clear();
             _renderTargets.Clear();
             SetRenderState(RenderState.Lighting, true);
@@ -300,8 +298,7 @@ namespace SlimDX.Direct3D9 {
 
         public Light GetLight(int index) => _lights.TryGetValue(index, out Light light) ? light : new Light();
         public Result SetLight(int index, Light light) { _lights[index] = light; return new Result(); }
-        public Result EnableLight(int index, bool enable) { _lightsEnabled[index] = enable; return new Result(); }
-        public bool GetLightEnable(int index) => _lightsEnabled.TryGetValue(index, out bool enabled) && enabled;
+        public Result EnableLight(int index, bool enable) => new Result();
 
         public BaseTexture GetTexture(int sampler) => _textures.TryGetValue(sampler, out BaseTexture texture) ? texture : null;
         public Result SetTexture(int sampler, BaseTexture texture) { _textures[sampler] = texture; return new Result(); }
