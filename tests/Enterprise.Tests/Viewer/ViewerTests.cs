@@ -20,7 +20,7 @@ namespace Enterprise.Tests.Viewer
         private static readonly Color WallColour = Color.FromArgb(255, 200, 180, 150);
 
         /// <summary>
-        /// A scene file as the engine writes it: a page with two models joined by a link, and two walls.
+        /// A scene file as the engine writes it: a page with two models joined by a link, two walls and a door model.
         /// </summary>
         internal static string SampleScene()
         {
@@ -29,6 +29,7 @@ namespace Enterprise.Tests.Viewer
             scene.SceneObjects.Add(page);
             scene.SceneObjects.Add(new GapWall("wall1", new List<Vector3> { Vector3.Zero, new Vector3(10, 0, 0), new Vector3(10, 0.3f, 0), new Vector3(0, 0.3f, 0) }, 3) { Tag = "groundpaintaaa", Color = WallColour });
             scene.SceneObjects.Add(new Box("wall2", new Vector3(10, 5, 1.5f), new Vector3(0.3f, 10, 3), WallColour) { Tag = "groundpaintaaa" });
+            scene.SceneObjects.Add(new Model("door", "Door", new Vector3(4, 0.15f, 0)));
             page.Satellites.Add(new Box("server", new Vector3(3, 5, 0.5f), new Vector3(1, 1, 1), Color.Red));
             page.Satellites.Add(new Box("client", new Vector3(7, 7, 0.5f), new Vector3(1, 1, 1), Color.Green));
             scene.SceneObjects.Connections.Add("link", new Connection { Id = "link", StartId = "server", EndId = "client", StartPageId = "page", EndPageId = "page", Color = Color.Yellow });
@@ -53,7 +54,7 @@ namespace Enterprise.Tests.Viewer
         [Fact]
         public void TheViewerStartsWithAndWithoutASceneOnItsCommandLine()
         {
-            string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Viewer.exe");
+            string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_App", "bin", "Debug", "Viewer.exe");
             foreach (string args in new[] { "", "\"" + SampleScene() + "\"" })
             {
                 using (Process viewer = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + args) { UseShellExecute = false, RedirectStandardError = true }))
@@ -73,7 +74,7 @@ namespace Enterprise.Tests.Viewer
             TestHost.Call(form, "Open3DModelFile", SampleScene());
 
             Scene scene = control.Controller;
-            Assert.Equal(new[] { "page", "server", "client", "wall1", "wall2" }, scene.SceneObjects.Select(o => o.Id));
+            Assert.Equal(new[] { "page", "server", "client", "wall1", "wall2", "door" }, scene.SceneObjects.Select(o => o.Id));
             Assert.All(scene.SceneObjects.Where(o => o.Tag == "groundpaintaaa"), wall => Assert.Equal(WallColour.ToArgb(), ((Color)wall["OriginalColor"]).ToArgb()));
             var links = (NetVisioModelSettings)scene.SceneObjects.NetVisioModels;
             Assert.Equal(300, links.Width);
@@ -107,7 +108,7 @@ namespace Enterprise.Tests.Viewer
             Click(form, "openClick");
 
             Assert.Same(before, control.Controller.SceneObjects);
-            Assert.Equal(5, before.Count);
+            Assert.Equal(6, before.Count);
         }
 
         [Fact]
