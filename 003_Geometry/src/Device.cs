@@ -417,7 +417,8 @@ _fixedFunctionMaterial;
             InternalDevice.SetTextureStageState(0, TextureStage.AlphaArg1, TextureArgument.Texture);
             InternalDevice.SetTextureStageState(0, TextureStage.AlphaArg2, TextureArgument.Diffuse);
             InternalDevice.SetTextureStageState(0, TextureStage.AlphaOperation, TextureOperation.BlendDiffuseAlpha);
-            InternalDevice.SetSamplerState(0, SamplerState.SrgbTexture, TextureFilter.Linear);
+            InternalDevice.SetSamplerState(0, SamplerState.MinFilter, TextureFilter.Linear);
+            InternalDevice.SetSamplerState(0, SamplerState.MagFilter, TextureFilter.Linear);
             InternalDevice.SetRenderState(RenderState.FillMode, FillMode.Solid);
             InternalDevice.SetRenderState(RenderState.MultisampleAntialias, true);
             // Drawing is clipped to the scissor rectangle.
@@ -603,11 +604,11 @@ Resize(int width, int height) {
             // The base directions are transformed, never the lights' current directions, so
             // repeated calls don't compound.
             Vector3 Light1TransformedDirection = Vector3.
-                TransformCoordinate(LightDirection0, worldViewTransform);
+                TransformNormal(LightDirection0, worldViewTransform);
             Vector3 Light2TransformedDirection = Vector3.
-                TransformCoordinate(LightDirection1, worldViewTransform);
+                TransformNormal(LightDirection1, worldViewTransform);
             Vector3 Light3TransformedDirection = Vector3.
-                TransformCoordinate(LightDirection2, worldViewTransform);
+                TransformNormal(LightDirection2, worldViewTransform);
             // Light directions are renormalized because the transform can change their length.
             Light1TransformedDirection.Normalize();
             Light2TransformedDirection.Normalize();
@@ -703,7 +704,7 @@ Resize(int width, int height) {
         }
 
         public void DrawPrimitives(PrimitiveType primitiveType, int startIndex, int primitiveCount) {
-            InternalDevice.DrawPrimitives(primitiveType, 0, primitiveCount);
+            InternalDevice.DrawPrimitives(primitiveType, startIndex, primitiveCount);
         }
 
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, int minVertexNumber, int vertexCount, int primitiveCount, ushort[] indexData, SlimDX.Direct3D9.

@@ -1,6 +1,6 @@
 // Stand-in for SlimDX.Direct3D9: a plain device that draws nothing. Drawing, clearing and
 // presenting do nothing and succeed; the device keeps the state the engine reads back
-// (transforms, render states, material, viewport, lights, textures, buffers' bytes).
+// (transforms, render states, material, viewport, lights, sampler states, textures, buffers' bytes).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,7 +21,7 @@ namespace SlimDX.Direct3D9 {
     public enum TextureStage { ColorOperation, ColorArg1, ColorArg2, AlphaOperation, AlphaArg1, AlphaArg2 }
     public enum TextureArgument { Diffuse = 0, Texture = 2 }
     public enum TextureOperation { SelectArg1 = 2, BlendDiffuseAlpha = 12 }
-    public enum SamplerState { SrgbTexture }
+    public enum SamplerState { MagFilter = 5, MinFilter = 6, SrgbTexture = 11 }
     public enum TextureFilter { Linear = 2 }
     public enum ColorSource { Material = 0 }
     public enum Cull { Clockwise = 2, Counterclockwise = 3 }
@@ -244,6 +244,7 @@ namespace SlimDX.Direct3D9 {
         private readonly Dictionary<TransformState, Matrix> _transforms = new Dictionary<TransformState, Matrix>();
         private readonly Dictionary<RenderState, int> _renderStates = new Dictionary<RenderState, int>();
         private readonly Dictionary<int, Light> _lights = new Dictionary<int, Light>();
+        private readonly Dictionary<(int, SamplerState), int> _samplerStates = new Dictionary<(int, SamplerState), int>();
         private readonly Dictionary<int, BaseTexture> _textures = new Dictionary<int, BaseTexture>();
         private readonly Dictionary<int, Surface> _renderTargets = new Dictionary<int, Surface>();
         private PresentParameters _presentParameters;
@@ -265,6 +266,7 @@ namespace SlimDX.Direct3D9 {
             _transforms.Clear();
             _renderStates.Clear();
             _lights.Clear();
+            _samplerStates.Clear();
             _textures.Clear();
             _renderTargets.Clear();
             SetRenderState(RenderState.Lighting, true);
@@ -309,7 +311,8 @@ namespace SlimDX.Direct3D9 {
 
         public Result SetTextureStageState(int stage, TextureStage type, TextureArgument value) => new Result();
         public Result SetTextureStageState(int stage, TextureStage type, TextureOperation value) => new Result();
-        public Result SetSamplerState(int sampler, SamplerState type, TextureFilter value) => new Result();
+        public int GetSamplerState(int sampler, SamplerState type) => _samplerStates.TryGetValue((sampler, type), out int value) ? value : 0;
+        public Result SetSamplerState(int sampler, SamplerState type, TextureFilter value) { _samplerStates[(sampler, type)] = (int)value; return new Result(); }
         public Result SetStreamSource(int stream, VertexBuffer streamData, int offsetInBytes, int stride) => new Result();
 
         public Result BeginScene() => new Result();

@@ -149,9 +149,9 @@ namespace Geometry
 
         public static Vector3 Midpoint(Vector3 from, Vector3 to)
         {
-            // result = from + (from - to)/2. Worked example: from=(0,0,0), to=(2,0,0) gives
-            // (-1,0,0). This lies past from, away from to, and is not between the points.
-            Vector3 result = from - to;
+            // result = from + (to - from)/2. Worked example: from=(0,0,0), to=(2,0,0) gives
+            // (1,0,0), halfway between the points.
+            Vector3 result = to - from;
             result *= 0.5f;
             result = from + result;
             return result;

@@ -95,9 +95,9 @@ namespace Geometry
                 if (reader.LocalName == "NetBase")
                 {
                     object obj = serializer.Deserialize(reader);
-                    // The "as NetNode" cast adds null to the list for anything deserialized that
-                    // is not a NetNode, and later lookups dereference each entry's Id.
-                    netObjects.Add(obj as NetNode);
+                    // WriteXml writes nodes and ropes alike under "NetBase", so each is kept as a
+                    // NetBase.
+                    netObjects.Add(obj as NetBase);
                 }
                 else if (reader.LocalName == "NetNode")
                 {
@@ -380,8 +380,8 @@ namespace Geometry
         }
 
         /// <summary>
-        /// Fills x and y from the first node's page only for Internal ropes; the result is true on
-        /// every path.
+        /// Fills x and y from the first node's page only for Internal ropes; the result is false
+        /// when they were not filled.
         /// </summary>
         protected bool TryGetPagePosition(Rope rope, ref float x, ref float y)
         {
@@ -395,7 +395,7 @@ namespace Geometry
                     return true;
                 }
             }
-            return true;
+            return false;
         }
 
         protected bool TryGetPageLocation(string p_pageId, ref float x, ref float y)

@@ -62,14 +62,17 @@ namespace Geometry
 			{
 				return 1;
 			}
-			if (this.end.Y > this.start.Y)
+			// The ends are swapped in the local copies only, so a query leaves the segment as it is.
+			if (endY > startY)
 			{
-				this.SwapEnds();
+				double swapX = startX; startX = endX; endX = swapX;
+				double swapY = startY; startY = endY; endY = swapY;
 			}
 			double length = this.Length();
 			// The cross product of the direction and the start-to-point vector, divided by the
-			// squared length; only its sign is used. Example: start (0,0), end (0,2), point (1,0)
-			// gives (0*0 - (-1)*2) / 4 = 0.5, which is positive, so the result is -1.
+			// squared length; only its sign is used. Example: start (0,0), end (0,2) is taken as start
+			// (0,2), end (0,0), and point (1,0) gives (2*0 - (-1)*(-2)) / 4 = -0.5, which is negative,
+			// so the result is 1.
 			double side = ((startY - pointY) * (endX - startX) - (startX - pointX) * (endY - startY)) / (length * length);
 			// Values within 1E-05 of zero count as on the line, so near-collinear points return 0.
 			if (Math.Abs(side - 0.0) < 1E-05)

@@ -260,7 +260,7 @@ namespace Geometry
         {
             // Returns at the first part hit, in the order caps, cylinder, sphere, not the nearest
             // hit.
-            if (RayCollides(topPiece, ray, (int)cylUVForTopDetail * 2 * 3, out distance))
+            if (RayCollides(topPiece, ray, isSolid ? (int)cylUVForTopDetail * 2 + 2 : (int)cylUVForTopDetail * 2 * 3, out distance))
                 return true;
             if (RayCollides(cylinder, ray, cylDrawVertNum, out distance))
                 return true;

@@ -250,13 +250,11 @@ namespace Geometry
       if (c == 0) return null;
       var result = new SlimDX.Vector3[c];
 
-      // Only X and Y come from the contour; every Z is replaced by offset.Z, so a tilted contour
-      // comes back flattened to the plane of the offset.
       for (uint i = 0; i < c; ++i)
       {
         result[i].X = offset.X + points[i].X;
         result[i].Y = offset.Y + points[i].Y;
-        result[i].Z = offset.Z;
+        result[i].Z = offset.Z + points[i].Z;
       }
       return result;
     }

@@ -93,9 +93,9 @@ namespace Geometry
 
         public void Render(GraphicsDevice device, RenderOptions options)
         {
-            // Zigzag draws nothing. An empty list also returns here before any movement, so pulses
-            // that have all run off their links cannot be refilled from generators on this path.
-            if (Particles.Count == 0 || mMode == LightningScene.DrawStyle.Zigzag)
+            // Zigzag draws nothing. An empty list returns here too, except in the default style,
+            // whose generators refill it once pulses have all run off their links.
+            if ((Particles.Count == 0 && mMode != default(LightningScene.DrawStyle)) || mMode == LightningScene.DrawStyle.Zigzag)
                 return;
 
             if (mMode == default(LightningScene.DrawStyle))
@@ -108,9 +108,9 @@ namespace Geometry
             }
 
             Vector3 position = Vector3.Zero;
-            // The scale is applied first and the saved world transform after it, so the marker
-            // size is in model units. The translation is added per pulse below.
-            Matrix scaling = Matrix.Scaling(new Vector3(mParticleSize)) * device.WorldTransform;
+            // The scale is applied first, then the translation per pulse below and the saved world
+            // transform last, so the marker size and position are in model units.
+            Matrix scaling = Matrix.Scaling(new Vector3(mParticleSize));
             Matrix world = device.WorldTransform;
 
             foreach (DistanceProbe particle in Particles)
@@ -120,7 +120,7 @@ namespace Geometry
 
                 device.DiffuseColor = new Color4(mCentorColor);
                 device.LightingEnabled = true;
-                device.WorldTransform = scaling * Matrix.Translation(position);
+                device.WorldTransform = scaling * Matrix.Translation(position) * world;
                 Marker.Draw(device, options);
             }
 

@@ -483,6 +483,7 @@ namespace Geometry
             {
                 this.curvePoints = null;
                 this.segmentLengths = null;
+                this.vertices = null;
             }
 
             // This runs even when a node is missing, so the lengths are then reset to zero.

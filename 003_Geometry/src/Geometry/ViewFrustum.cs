@@ -66,14 +66,14 @@ namespace Geometry
         }
 
         /// <summary>
-        /// Slot order is Near 0, Far 1, Left 2, Right 3, Bottom 4, Top 5, matching the extraction
+        /// Slot order is Near 0, Far 1, Left 2, Right 3, Top 4, Bottom 5, matching the extraction
         /// above.
         /// </summary>
         internal Plane Top
         {
             get
             {
-                return this.planes[5];
+                return this.planes[4];
             }
         }
 
@@ -113,7 +113,7 @@ namespace Geometry
         {
             get
             {
-                return this.planes[4];
+                return this.planes[5];
             }
         }
     }

@@ -203,11 +203,6 @@ namespace Geometry
 							}
 							
 							
-							other.Wave = wave;
-							
-				
-							
-							
 							ValviVan.Net.NetObjects.NetNode[] sameIdNodes = FindNodesById(nets, other.NetId);
 							
 							
@@ -216,14 +211,16 @@ namespace Geometry
 								foreach(ValviVan.Net.NetObjects.NetNode sameIdNode in sameIdNodes)
 								{
 									// A copy of the neighbour's id is queued only while still at
-									// -1; one reached twice in the same cycle can still be queued
-									// twice.
+									// -1, so the neighbour's wave is set only after this check.
 									if(sameIdNode.Wave >= 0) continue;
 									
 									
 									nextNodes.Add(sameIdNode);
 								}
 							}
+							
+							
+							other.Wave = wave;
 						}
 					}
 				}
@@ -446,10 +443,8 @@ namespace Geometry
 				//start node
 				if(net.NetType == ValviVan.Net.NetObjects.NetBase.NodeType.Node && net == node)
 				{
-					// Only the given node is a root. The wave argument should be 0 for levels to
-					// start at that node; other values find no node at that level, so the loop
-					// stops at once.
-					net.Wave = 0;
+					// Only the given node is a root, at the given wave, where the levels start.
+					net.Wave = wave;
 					continue;
 				}
 				

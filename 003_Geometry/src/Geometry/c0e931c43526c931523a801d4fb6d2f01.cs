@@ -41,7 +41,8 @@ public static SlimDX.BoundingBox GetBounds(this System.Collections.Generic.IColl
 {
   // An empty collection gives a zero-size box at the origin.
   if(objects.Count<=0) { return new SlimDX.BoundingBox(); }
-  SlimDX.BoundingBox bounds=objects.FirstOrDefault().GetBoundingBox(recursive, true);
+  // A visible object seeds the box, so a hidden first object does not widen it.
+  SlimDX.BoundingBox bounds=(objects.FirstOrDefault(o => o.IsVisible)??objects.First()).GetBoundingBox(recursive, true);
   foreach(ValviVan.GaltaRa.SceneObject item in objects) {
     if(!item.IsVisible) { continue; }
     bounds=SlimDX.BoundingBox.Merge(bounds, item.GetBoundingBox(recursive, true));
@@ -243,7 +244,7 @@ public SphereMesh(GraphicsDevice device, float diameter, int tessellation)
   int verticalSegments=tessellation;
   int horizontalSegments=tessellation*2;
   float radius=diameter/2.0f;
-  AddVertex(SlimDX.Vector3.UnitY*radius, SlimDX.Vector3.UnitY);
+  AddVertex(-SlimDX.Vector3.UnitY*radius, -SlimDX.Vector3.UnitY);
   int i;
   for(i=0; i<verticalSegments-1; i++) {
     float latitude=(i+1)*GeometryUtils.Pi/verticalSegments-GeometryUtils.PiOver2;
@@ -258,7 +259,7 @@ public SphereMesh(GraphicsDevice device, float diameter, int tessellation)
       AddVertex(normal*radius, normal);
     }
   }
-  AddVertex(-SlimDX.Vector3.UnitY*radius, -SlimDX.Vector3.UnitY);
+  AddVertex(SlimDX.Vector3.UnitY*radius, SlimDX.Vector3.UnitY);
   int k;
   for(k=0; k<horizontalSegments; k++) {
     AddIndex(0);

@@ -98,9 +98,9 @@ namespace Geometry
                 // neighbours are checked for the exact point, and any other point throws.
                 if (point != x.Point)
                 {
-                    if (point == x.Previous.Point)
+                    if (point == x.Previous?.Point)
                         x = x.Previous;
-                    else if (point == x.Next.Point)
+                    else if (point == x.Next?.Point)
                         x = x.Next;
                     else
                         throw new Exception(StringTable.ReadString(368));
@@ -122,9 +122,10 @@ namespace Geometry
                         break;
                 }
             }
-            // If a scan runs off the chain, x is null here and lastAccessed becomes null, which
-            // the next search dereferences.
-            this.lastAccessed = x;
+            // If a scan runs off the chain, x is null here; the cursor stays where it was, so the
+            // next search still has a start node.
+            if (x != null)
+                this.lastAccessed = x;
             return x;
         }
 

@@ -1,7 +1,9 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Geometry;
 using SlimDX;
 using ValviVan.Collections;
@@ -29,7 +31,8 @@ namespace Enterprise.Tests.Engine
         public void LinksArcOverTheirPageAreTracedFromTheSelectionAndCarryPulses()
         {
             var list = new SceneObjectList();
-            list.Init(GraphicsDevice.Acquire(System.IntPtr.Zero, 64, 64));
+            var device = GraphicsDevice.Acquire(System.IntPtr.Zero, 64, 64);
+            list.Init(device);
             var page = new Box("page", Vector3.Zero, new Vector3(30, 30, 0.2f), Color.White);
             list.Add(page);
             var a = new Box("a", new Vector3(-5, 0, 1), new Vector3(2, 2, 2), Color.Red);
@@ -53,9 +56,18 @@ namespace Enterprise.Tests.Engine
             Assert.Equal(models.GetBolts().Max(r => r.CurvePoints.Max(p => p.Z)), models.GetMaxLinkedZ("page"), 3);
             Assert.Equal(0, Pulses(models));
 
+            models.AnimationSpeed = 100000;
+            models.MaxDistance = 1000;
             list.SelectSceneObject(a, true);
             Assert.Equal(0, ab.Wave);
             Assert.Equal(-1, cd.Wave);
+            Assert.True(Pulses(models) > 0);
+            // Pulses that have all run off their ropes are sent out again once a round has passed.
+            Thread.Sleep(10);
+            models.RenderToHost(device, null);
+            Assert.Equal(0, Pulses(models));
+            Thread.Sleep(1100);
+            models.RenderToHost(device, null);
             Assert.True(Pulses(models) > 0);
 
             models.State = NetVisioModelSettings.LinkState.Inactive;
@@ -66,6 +78,18 @@ namespace Enterprise.Tests.Engine
             Assert.DoesNotContain(models.NetObjects, n => n.Id == "c" || n.Id == "cd");
             models.Detach(a, NetVisioModelSet.LinkScope.Attached);
             Assert.Empty(models.GetBolts());
+        }
+
+        [Fact]
+        public void WavesAssignedFromANodeReachTheNextLevel()
+        {
+            NetNode a = new NetNode("a") { NetId = "a" }, b = new NetNode("b") { NetId = "b" }, c = new NetNode("c") { NetId = "c" };
+            var bc = new Rope("bc") { NodeA = b, NodeB = c };
+            var nets = new List<NetBase> { a, b, c, new Rope("ab") { NodeA = a, NodeB = b }, bc };
+            var waves = new WaveTraversal();
+            waves.ResetNetState(nets);
+            waves.AssignWavesFrom(nets, a, 0, Rope.Direction2.Unset);
+            Assert.Equal(1, bc.Wave);
         }
     }
 }

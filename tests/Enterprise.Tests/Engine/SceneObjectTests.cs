@@ -131,5 +131,52 @@ namespace Enterprise.Tests.Engine
             box.Satellites.Add(sat);
             Assert.Equal(11, box.GetBoundingBox(true, true).Maximum.X, 3);
         }
+
+        [Fact]
+        public void BoundsKeepToVisibleTurnedAndMovedObjects()
+        {
+            var group = new Group("g", Vector3.Zero, Vector3.Zero);
+            group.Satellites.Add(new Box("g1", Vector3.Zero, new Vector3(2, 2, 2), Color.Red) { IsVisible = false });
+            group.Satellites.Add(new Box("g2", new Vector3(5, 2, 0), new Vector3(2, 2, 2), Color.Red));
+            Assert.Equal(4, Built(group).GetBoundingBox(true, true).Minimum.X, 3);
+
+            var turned = Built(new Box("t", Vector3.Zero, new Vector3(2, 4, 6), Color.Red) { Angle = new Vector3(0, 0, (float)System.Math.PI / 2) });
+            foreach (BoundingBox box in new[] { turned.GetBoundingBox(false, true), turned.GetBoundingBox(o => true, true) })
+            {
+                Assert.Equal(-2, box.Minimum.X, 3);
+                Assert.Equal(2, box.Maximum.X, 3);
+            }
+
+            var curve = (SmoothCurve)Built(Make("curve"));
+            curve.Color = Color.Red;
+            curve.Location = new Vector3(0, 0, 1);
+            Assert.Equal(Color.Red, curve.Color);
+            Assert.Equal(1, curve.GetBoundingBox(false, true).Minimum.Z, 3);
+            Device.WorldTransform = Matrix.Identity;
+            curve.DoDraw(Device, null);
+            Assert.Equal(1, Device.WorldTransform.M43, 3);
+        }
+
+        [Fact]
+        public void GeometryHelpersKeepTheirShapes()
+        {
+            Vector3[] sphere = ((GeometricObject)Built(Make("sphere"))).GetVertices(true, false);
+            for (int i = 0; i < sphere.Length; i += 3)
+                Assert.True(Vector3.Distance(sphere[i], sphere[i + 1]) < 1 && Vector3.Distance(sphere[i], sphere[i + 2]) < 1);
+
+            Assert.Equal(new Vector3(1, 0, 0), GeometryMath.Midpoint(Vector3.Zero, new Vector3(2, 0, 0)));
+
+            var nodes = new[] { new TreeNode(new PointNode(0, 0)), new TreeNode(new PointNode(0, 1)), new TreeNode(new PointNode(2, 0)) };
+            nodes[0].Next = nodes[1]; nodes[1].Previous = nodes[0]; nodes[1].Next = nodes[2]; nodes[2].Previous = nodes[1];
+            var tree = new IntervalTree(nodes[0], nodes[2]);
+            Assert.Same(nodes[1], tree.FindExact(nodes[1].Point));
+            Assert.Null(tree.FindExact(new PointNode(5, 0)));
+            Assert.Same(nodes[1], tree.Find(new PointNode(1, 0)));
+
+            var up = new TriangulationSite(0, 0, 0);
+            var segment = new LineSegment(up, new TriangulationSite(0, 2, 1));
+            Assert.True(new LineSegment(new TriangulationSite(0, 0.5f, 2), new TriangulationSite(0, 1, 3)).Contains(segment));
+            Assert.Same(up, segment.Start);
+        }
     }
 }

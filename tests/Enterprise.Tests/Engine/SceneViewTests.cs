@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Geometry;
 using SlimDX;
+using SlimDX.Direct3D9;
 using ValviVan.GaltaRa;
 using ValviVan.GaltaRa.Geometric;
 using Xunit;
@@ -37,6 +38,12 @@ namespace Enterprise.Tests.Engine
             Assert.Equal(scene.ArcBall.CurrentRotation * Matrix.LookAtRH(scene.ArcBall.EyeVector, Vector3.Zero, Vector3.UnitY), device.ViewTransform);
             Assert.Equal(scene.WorldMatrix, device.WorldTransform);
             Assert.True(loaded);
+            // Textures are filtered linearly, with no sRGB conversion.
+            Assert.Equal((int)TextureFilter.Linear, device.InternalDevice.GetSamplerState(0, SamplerState.MagFilter));
+            Assert.Equal(0, device.InternalDevice.GetSamplerState(0, SamplerState.SrgbTexture));
+            // A transform's translation does not move the lights' directions.
+            device.TransformLights(Matrix.Translation(5, 0, 0));
+            Assert.Equal(GraphicsDevice.LightDirection1, device.InternalDevice.GetLight(1).Direction);
         }
 
         [Fact]
@@ -140,6 +147,27 @@ namespace Enterprise.Tests.Engine
             TestHost.Mouse(control, "OnMouseClick", MouseButtons.Left, 2, 2);
             Assert.Empty(scene.SceneObjects.GetSelectedObjects());
             Assert.True(PulseTimer.IsStopped);
+        }
+
+        [Fact]
+        public void AnObjectsPlaceAndTransparencyFollowItsChanges()
+        {
+            RenderOptions control = TestHost.NewControl(400, 300);
+            Scene scene = control.DrawingStyle;
+            var box = new Box("a", new Vector3(3, 0, 0), new Vector3(1, 1, 1), Color.Red);
+            var glass = new Box("b", new Vector3(0, 0, -5), new Vector3(1, 1, 1), Color.Blue);
+            scene.SceneObjects.Add(box);
+            scene.SceneObjects.Add(glass);
+            control.Render();
+            box.Location = new Vector3(3, 0, 2);
+            control.Render();
+            Assert.Equal(new Vector3(3, 0, 2), box.AbsoluteLocation);
+            Assert.Equal(new Vector3(1, 0, 0), box.ToLocal(new Vector3(4, 0, 2)));
+            Assert.Equal(new Vector3(4, 0, 2), box.ToWorld(new Vector3(1, 0, 0)));
+
+            // A see-through object sorts after the opaque ones, whatever its depth.
+            glass.Transparency = 128;
+            Assert.Equal(1, glass.CompareTo(box));
         }
     }
 }

@@ -2,12 +2,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Geometry;
 using SlimDX;
 using ValviVan.Collections;
 using ValviVan.GaltaRa;
 using ValviVan.GaltaRa.Geometric;
 using ValviVan.GaltaRa.Specific;
+using ValviVan.Net.NetObjects;
 using VisStorage;
 using Xunit;
 
@@ -56,6 +58,22 @@ namespace Enterprise.Tests.Engine
             Assert.Equal(new Vector3(30, 60, 90), viewer.DrawingStyle.DefaultViewAngles);
             Assert.True(loaded.IsLoading);
             Assert.NotEmpty(wallCopy.GetVertices(true, false));
+        }
+
+        [Fact]
+        public void SavedLinksLoadBackAsTheirNodesAndRopes()
+        {
+            var links = new LightningScene();
+            links.AddBolt("ab", "p", "p", "a", "b", "a", "b", Color.Lime);
+            var serializer = new XmlSerializer(typeof(LightningScene));
+            var text = new StringWriter();
+            serializer.Serialize(text, links);
+
+            var loaded = (LightningScene)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal(new[] { "a", "b", "ab" }, loaded.NetObjects.Select(n => n.Id));
+            Assert.Equal(NetBase.NodeType.Node, loaded.NetObjects[0].NetType);
+            Assert.Equal("b", loaded.GetBolts().Single().NodeBId);
+            Assert.Equal(Color.Lime.ToArgb(), loaded.GetBolts().Single().Color.ToArgb());
         }
     }
 }

@@ -746,6 +746,9 @@ namespace ValviVan.GaltaRa
             if (_background != null)
                 _background.Dispose();
 
+            PulseTimer.Pulsed -= new EventHandler(PulseTimer_Changed);
+            PulseTimer.Stopped -= new EventHandler(PulseTimer_Changed);
+
             if (Changed != null)
                 Changed(this);
         }

@@ -342,7 +342,7 @@ namespace ValviVan.GaltaRa
             get
             {
                 // The location is recomputed only while the dirty flag is still set. Reading
-                // AbsoluteTransform clears that flag.
+                // AbsoluteTransform clears that flag and recomputes the location with it.
                 if (_isDirty)
                     _absoluteLocation = Vector3.TransformCoordinate(Vector3.Zero, AbsoluteTransform);
 
@@ -394,6 +394,7 @@ namespace ValviVan.GaltaRa
                     cumulateTransform *= parent.LocalTransformWithoutScale;
 
                 _absoluteTransfrom = cumulateTransform;
+                _absoluteLocation = Vector3.TransformCoordinate(Vector3.Zero, cumulateTransform);
                 _isDirty = false;
                 return _absoluteTransfrom;
             }
@@ -509,6 +510,7 @@ namespace ValviVan.GaltaRa
             set
             {
                 _color = Color.FromArgb(_color.R, _color.G, _color.B, GeometryUtils.ThisOrBetween(value, 0, 255));
+                _isTransparent = _color.A < 255;
                 OnPropertyChanged();
             }
         }
@@ -652,12 +654,12 @@ namespace ValviVan.GaltaRa
 
         public Vector3 ToLocal(Vector3 point)
         {
-            return Vector3.TransformCoordinate(point, AbsoluteTransform);
+            return Vector3.TransformCoordinate(point, Matrix.Invert(AbsoluteTransform));
         }
 
         public Vector3 ToWorld(Vector3 point)
         {
-            return Vector3.TransformCoordinate(point, Matrix.Invert(AbsoluteTransform));
+            return Vector3.TransformCoordinate(point, AbsoluteTransform);
         }
 
         public virtual void SetStyle(GraphicsDevice device, RenderOptions options)

@@ -400,6 +400,7 @@ namespace ValviVan.GaltaRa.Geometric
 
                 if (_texture != null)
                     _texture.Dispose();
+                _texture = null;
 
                 _texture = Texture.FromFile(GraphicsDevice.ExtractDevice(device), tempFile, Usage.None, Pool.Managed);
 
@@ -412,7 +413,7 @@ namespace ValviVan.GaltaRa.Geometric
             finally
             {
                 // The bitmap is released whether or not the upload worked, so an image is tried
-                // only once. If the upload fails, the texture is left as null, or left disposed
+                // only once. If the upload fails, the texture is left as it was, or left as null
                 // when the failure comes after the old one was released.
                 if (_textureBitmap != null)
                     _textureBitmap.Dispose();

@@ -535,7 +535,7 @@ namespace ValviVan.GaltaRa.Geometric
 				_vertices.RemoveAt(0);
 			}
 
-			for (int i = 1; i < _vertices.Count - 2; i++)
+			for (int i = 1; i < _vertices.Count - 1; i++)
 			{
 				if (PolygonMath.GetAlignment(_vertices[i - 1], _vertices[i], _vertices[i + 1]) == AlignMode.Right)
 				{

@@ -204,9 +204,12 @@ namespace ValviVan.GaltaRa.Geometric {
             BoundingBox box;
 
             if (absolute) {
-                Vector3 minimum = Vector3.TransformCoordinate(_boundingBox.Minimum, AbsoluteTransform);
-                Vector3 maximum = Vector3.TransformCoordinate(_boundingBox.Maximum, AbsoluteTransform);
-                box = new BoundingBox(minimum, maximum);
+                // All eight corners are transformed, so a rotated or mirrored object still gets an
+                // ordered box around it; an empty box stays as it is.
+                Vector3 minimum = _boundingBox.Minimum, maximum = _boundingBox.Maximum;
+                box = minimum.X > maximum.X ? _boundingBox : BoundingBox.FromPoints(Enumerable.Range(0, 8).Select(i => Vector3.TransformCoordinate(
+                    new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z),
+                    AbsoluteTransform)).ToArray());
             }
             else {
                 box = _boundingBox;
@@ -231,9 +234,12 @@ namespace ValviVan.GaltaRa.Geometric {
             BoundingBox box;
 
             if (absolute) {
-                Vector3 minimum = Vector3.TransformCoordinate(_boundingBox.Minimum, AbsoluteTransform);
-                Vector3 maximum = Vector3.TransformCoordinate(_boundingBox.Maximum, AbsoluteTransform);
-                box = new BoundingBox(minimum, maximum);
+                // All eight corners are transformed, so a rotated or mirrored object still gets an
+                // ordered box around it; an empty box stays as it is.
+                Vector3 minimum = _boundingBox.Minimum, maximum = _boundingBox.Maximum;
+                box = minimum.X > maximum.X ? _boundingBox : BoundingBox.FromPoints(Enumerable.Range(0, 8).Select(i => Vector3.TransformCoordinate(
+                    new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z),
+                    AbsoluteTransform)).ToArray());
             }
             else {
                 box = _boundingBox;

@@ -38,8 +38,7 @@ namespace ValviVan.GaltaRa.Geometric
       _color = color;
       _points = points;
 
-      // The constructor clamps smoothness to 1..1000, but the Smoothness setter stores any value
-      // unclamped.
+      // The constructor and the Smoothness setter both clamp smoothness to 1..1000.
       _smoothness = GeometryUtils.Clamp<float>(smoothness, 1f, 1000f);
     }
 
@@ -58,7 +57,7 @@ namespace ValviVan.GaltaRa.Geometric
     {
       get { return _smoothness; }
       // Setting Smoothness rebuilds the smooth points at once and flags the object as modified.
-      set { _smoothness =  value; GenerateSmoothPoints(); DidModify = true; }
+      set { _smoothness = GeometryUtils.Clamp<float>(value, 1f, 1000f); GenerateSmoothPoints(); DidModify = true; }
     }
 
     /// <summary>
@@ -89,10 +88,11 @@ namespace ValviVan.GaltaRa.Geometric
       get { return _color; }
       set
       {
-        // The setter only forwards to the existing segments; the value takes effect on segments
-        // created by a later DoPlot only through _color.
+        // The value goes to the existing segments and to _color, which a later DoPlot gives the
+        // new segments.
         foreach (Line s in _segments)
           s.Color = value;
+        base.Color = value;
       }
     }
 
@@ -104,6 +104,7 @@ namespace ValviVan.GaltaRa.Geometric
       {
         foreach (Line s in _segments)
           s.Location = value;
+        base.Location = value;
       }
     }
 
@@ -115,6 +116,7 @@ namespace ValviVan.GaltaRa.Geometric
       {
         foreach (Line s in _segments)
           s.Pivot = value;
+        base.Pivot = value;
       }
     }
 
@@ -126,6 +128,7 @@ namespace ValviVan.GaltaRa.Geometric
       {
         foreach (Line s in _segments)
           s.Angle = value;
+        base.Angle = value;
       }
     }
 
@@ -138,6 +141,7 @@ namespace ValviVan.GaltaRa.Geometric
       {
         foreach (Line s in _segments)
           s.PivotAngle = value;
+        base.PivotAngle = value;
       }
     }
 
@@ -149,6 +153,7 @@ namespace ValviVan.GaltaRa.Geometric
       {
         foreach (Line s in _segments)
           s.Scale = value;
+        base.Scale = value;
       }
     }
 
@@ -159,8 +164,8 @@ namespace ValviVan.GaltaRa.Geometric
     /// <param name="device"></param>
     public override void DoPlot(GraphicsDevice device)
     {
-      // The stored colour and angle are reapplied to the segments before plotting, because these
-      // setters only touch segments and never the backing fields.
+      // The stored colour and angle are reapplied before plotting; the setters keep them in the
+      // backing fields.
       this.Color = _color;
       this.Angle = _angle;
 
@@ -169,13 +174,14 @@ namespace ValviVan.GaltaRa.Geometric
       // The points are rebuilt at every plot, so changes to Points or Smoothness take effect here.
       GenerateSmoothPoints();
 
-      //now laydown line segments
+      //now laydown line segments, in place of those of the last plot
+      foreach (Line s in _segments)
+        s.Dispose();
+      _segments.Clear();
       for (int i = 1; i < _smoothPoints.Count; i++)
       {
-        Line l = new Line(_id + "_line_" + i, _smoothPoints[i - 1], _smoothPoints[i], _color);
+        Line l = new Line(_id + "_line_" + i, _smoothPoints[i - 1], _smoothPoints[i], _color) { Location = _location, Pivot = _pivot, Angle = _angle, PivotAngle = _pivotAngle, Scale = _scale };
         l.DoPlot(device);
-        // New segments are appended without clearing, so plotting again keeps the earlier lines in
-        // the list as well.
         _segments.Add(l);
       }
 
@@ -186,8 +192,14 @@ namespace ValviVan.GaltaRa.Geometric
 
     public override void DoDraw(GraphicsDevice device, RenderOptions options)
     {
+      // Each segment applies the curve's transform to the device's world, so that world is set
+      // back before each one.
+      Matrix world = device.WorldTransform;
       foreach (Line s in _segments)
+      {
+        device.WorldTransform = world;
         s.DoDraw(device, options);
+      }
     }
 
     public void GenerateSmoothPoints()
@@ -236,6 +248,9 @@ namespace ValviVan.GaltaRa.Geometric
       {
         _smoothPoints.Add(GetPosition(i));
       }
+      // A fractional end time gets a sample of its own, so the curve still reaches the last point.
+      if (i - 1 < _smoothness * (_points.Count - 1))
+        _smoothPoints.Add(GetPosition(_smoothness * (_points.Count - 1)));
     }
 
     private void RemoveStraightLines()

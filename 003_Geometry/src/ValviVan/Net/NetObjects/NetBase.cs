@@ -38,18 +38,16 @@ namespace ValviVan.Net.NetObjects
         }
 
         /// <summary>
-        /// With only a getter, the XML serializer writes this value but cannot set it again when
-        /// reading.
+        /// The setter lets the XML serializer write this value and set it again when reading.
         /// </summary>
         [System.Xml.Serialization.XmlElement]
-        public NodeType NetType { get { return this._type; } }
+        public NodeType NetType { get { return this._type; } set { this._type = value; } }
 
         /// <summary>
-        /// Read-only as well, so the id is written to XML but a loaded object keeps the empty
-        /// default.
+        /// Settable as well, so a loaded object gets back the id that was written to XML.
         /// </summary>
         [System.Xml.Serialization.XmlElement]
-        public string Id { get { return this._id; } }
+        public string Id { get { return this._id; } set { this._id = value; } }
 
         /// <summary>
         /// Marks, waves, drawing style and selection counts are runtime state and are left out of
@@ -79,7 +77,7 @@ namespace ValviVan.Net.NetObjects
             }
         }
 
-        [System.Xml.Serialization.XmlElement]
+        [System.Xml.Serialization.XmlElement(Type = typeof(Geometry.ColorRecord))]
         public virtual Color Color
         {
             get { return _color; }
