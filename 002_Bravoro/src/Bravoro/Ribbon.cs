@@ -199,8 +199,9 @@ namespace Bravoro {
         }
         
         private void SettingsGroup_DialogLauncherClick(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            Bravoro.UI.SettingsForm settingsForm = new Bravoro.UI.SettingsForm();
-            settingsForm.ShowDialog();
+            using (Bravoro.UI.SettingsForm settingsForm = new Bravoro.UI.SettingsForm()) {
+                settingsForm.ShowDialog();
+            }
         }
         
         private void StackLayoutGallery_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
@@ -232,13 +233,15 @@ namespace Bravoro {
             if ((Licensing.LicenseManager2.IsModuleEnabled(Licensing.FeatureFlags.ModelManager) == false)) {
                 return;
             }
-            Bravoro.UI.ModelManagerForm modelManagerForm = new Bravoro.UI.ModelManagerForm();
-            modelManagerForm.ShowDialog();
+            using (Bravoro.UI.ModelManagerForm modelManagerForm = new Bravoro.UI.ModelManagerForm()) {
+                modelManagerForm.ShowDialog();
+            }
         }
         
         private void AboutButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            Bravoro.UI.AboutForm aboutForm = new Bravoro.UI.AboutForm();
-            aboutForm.ShowDialog();
+            using (Bravoro.UI.AboutForm aboutForm = new Bravoro.UI.AboutForm()) {
+                aboutForm.ShowDialog();
+            }
         }
         
         private void UserGuideButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
@@ -338,6 +341,7 @@ namespace Bravoro {
                         }
                     };
                 process.Start();
+                process.Dispose();
             }
             catch (System.Exception ex) {
                 // Failures are reported to the user instead of being ignored like the other
@@ -348,8 +352,9 @@ namespace Bravoro {
         
         private void SettingsFormButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             // This opens the same settings form as the group's dialog launcher.
-            Bravoro.UI.SettingsForm settingsForm = new Bravoro.UI.SettingsForm();
-            settingsForm.ShowDialog();
+            using (Bravoro.UI.SettingsForm settingsForm = new Bravoro.UI.SettingsForm()) {
+                settingsForm.ShowDialog();
+            }
         }
         
         private void WireframePagesButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {

@@ -241,8 +241,8 @@ namespace Licensing
             if (application.ActiveDocument != doc || ignoreEvents)
                 return;
 
-            // These scopes suspend window updates while they run. OnExitScope re-enables updates
-            // for the scopes that need a final pass.
+            // These scopes suspend window updates while they run. OnExitScope re-enables updates,
+            // or for 1080 and 1795 asks for the refresh that releases them.
             switch (scopeId)
             {
                 case 1066:
@@ -288,6 +288,14 @@ namespace Licensing
                     ProcessSelection();
                     EnableUpdates(true);
                     break;
+                case 1192:
+                case 1193:
+                case 1427:
+                case 1479:
+                case 1670:
+                case 1687:
+                    EnableUpdates(true);
+                    break;
                 case 1186:
                 case 1187:
                     UpdateSelectionLocations();
@@ -330,6 +338,7 @@ namespace Licensing
                 loadingForm = new Bravoro.UI.LoadingForm(this) { ProgressBar = { Maximum = count } };
                 loadingForm.ButCancel.Click += new EventHandler(OnCancelClick);
                 loadingForm.ShowDialog();
+                loadingForm.Dispose();
             }
             else
             {
@@ -1294,9 +1303,10 @@ namespace Licensing
             int temp = WindowActiveCount;
             int delta = iActivate ? 1 : -1;
 
-            // Each activation adds one to WindowActiveCount and each deactivation takes one away.
-            // ReleaseAnchorWindows uses this count to undo every pending activation.
-            this.WindowActiveCount = temp + delta;
+            // Each activation adds one to WindowActiveCount and each deactivation takes one away,
+            // down to zero as in the scenes' own count. ReleaseAnchorWindows uses this count to
+            // undo every pending activation.
+            this.WindowActiveCount = Math.Max(0, temp + delta);
 
             foreach (var item in VisioSession.WindowInfos)
             {

@@ -89,8 +89,8 @@ namespace Licensing
 			this.starts.Add(this.items[0].Location);
 			// This centres the row on the origin. With widths 4 and 6, no extents and spacing 0,
 			// the total is 10 and the first centre is -3. The second centre is then -3+2+3=2, so
-			// the row spans -5 to 5.
-			float startX = (widths[0] - totalWidth) / 2f;
+			// the row spans -5 to 5. The first item's left extent moves its centre right.
+			float startX = (widths[0] - totalWidth) / 2f + leftExtents[0];
 			SlimDX.Vector3 target = new SlimDX.Vector3(startX, 0f, -maxDepth / 2f);
 			this.targets.Add(target);
 			// Each step is 1/100 of the move, so progress values 25, 50, 75 and 100 give four

@@ -331,9 +331,10 @@ namespace Licensing {
         /// </summary>
         public static void ResetAll() {
             try {
-                // The old settingsKey handle refers to the deleted key, so it is replaced on the
-                // next line before anything reads through it.
+                // The old settingsKey handle refers to the deleted key, so it is closed and
+                // replaced before anything reads through it.
                 global::Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(global::Licensing.StringTable.GetString2(13713));
+                settingsKey?.Close();
                 settingsKey = global::Microsoft.Win32.Registry.CurrentUser.CreateSubKey(global::Licensing.StringTable.GetString2(13713));
                 LoadAll();
             }

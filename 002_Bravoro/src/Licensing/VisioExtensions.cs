@@ -887,9 +887,8 @@ namespace Licensing
 				return vertices;
 			}
 
-			// The size always includes the drawing scale, even when process is false. In that case
-			// the unscaled points are offset by a scaled half-size.
-			SizeF size = shape.GetShapeSize(true);
+			// The size follows process, so points and offset share one scale.
+			SizeF size = shape.GetShapeSize(process);
 			Vector3 sizehalf = new Vector3(size.Width / 2f, size.Height / 2f, 0);
 			float scalar = process ? (float)shape.ContainingPage.GetDrawingScale() : 1;
 			Visio.Path subpath = subpaths[row];
@@ -1330,11 +1329,11 @@ namespace Licensing
 				string tag = shape.GetShapeUniqueId() + StringTable.GetString2(17785);
 				int count = shape.GetAllConnectionPoints(false).Count;
 
-				// Removal uses indexes starting at 1, while CreateSceneObjectCore names its
-				// spheres from index 0 with other suffixes.
-				for (short i = 1; i <= count; i++)
+				// Removal uses the names that CreateSceneObjectCore gives its spheres, from index 0.
+				for (short i = 0; i < count; i++)
 				{
-					synchronizer.RemoveConnection(tag + StringTable.GetString2(17849) + i);
+					synchronizer.RemoveConnection(tag + StringTable.GetString2(4189) + i);
+					synchronizer.RemoveConnection(tag + StringTable.GetString2(4198) + i);
 				}
 			}
 			catch

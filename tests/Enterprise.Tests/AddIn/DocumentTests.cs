@@ -243,6 +243,28 @@ namespace Enterprise.Tests.AddIn
         }
 
         [Fact]
+        public void EachScopeThatHoldsThe3DWindowsRepaintsReleasesThemAtItsEnd()
+        {
+            AddInHost.Activate(AddInHost.AllModules);
+            Document document = Drawing.Open("scopes.vsdx");
+            AddInHost.Show(document);
+            Scene window = VisioSession.WindowInfos.Single(w => w.Key.Document == document).Value;
+            int repaints = 0;
+            window.Host.Invalidated += (sender, e) => repaints++;
+
+            foreach (int scope in new[] { 1066, 1192, 1193, 1427, 1479, 1670, 1687, 1080, 1795 })
+            {
+                AddInHost.App.BeginScope(scope, "Edit");
+                AddInHost.App.EndScope(scope);
+                AddInHost.App.RaiseNoEventsPending();
+                repaints = 0;
+                window.Refresh();
+                Assert.True(repaints == 1, "held after scope " + scope);
+            }
+            document.Close();
+        }
+
+        [Fact]
         public void SelectionGoesBothWaysBetweenTheDrawingAndTheScene()
         {
             AddInHost.Activate(AddInHost.AllModules);

@@ -195,6 +195,21 @@ namespace Enterprise.Tests.AddIn
         }
 
         [Fact]
+        public void TheManagersShapeListStaysUsableWhenUnreadableAndCopiesEntriesWithoutParameters()
+        {
+            string list = Path.Combine(TestHost.TempDirectory(), "ShapeInfos.xml");
+            File.WriteAllText(list, "<ShapeInfos><ShapeInfo>");
+            System.Func<string> message = TestHost.WhenMessageShown();
+            ShapeInfos shapes = ShapeInfos.FromFile(list);
+            Assert.NotNull(message());
+            Assert.False(shapes.Contains("door"));
+
+            File.WriteAllText(list, "<ShapeInfos><ShapeInfo><Id>door</Id><Model><FileName>Doors/door.</FileName></Model></ShapeInfo></ShapeInfos>");
+            ShapeInfo copy = ShapeInfos.FromFile(list).FindShapeById("door").GetCustomCopy();
+            Assert.True(copy.IsCustom && copy.Model.FileName == "Doors/door." && copy.ModelParams == null);
+        }
+
+        [Fact]
         public void TheSettingsFormStoresOnOkAndKeepsOnCancelAndTheAboutFormShowsTheLicence()
         {
             AddInHost.Activate(FeatureFlags.LicenseFeature);

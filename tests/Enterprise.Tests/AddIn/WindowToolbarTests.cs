@@ -54,7 +54,7 @@ namespace Enterprise.Tests.AddIn
             Item<ToolStripMenuItem>(form, "saveBackgroundToolStrip").PerformClick();
             Assert.False(RegistrySettings.UseDarkTheme);
 
-            foreach (var file in new[] { new { Name = "view.png", Format = ImageFormat.Png }, new { Name = "view.jpg", Format = ImageFormat.Jpeg } })
+            foreach (var file in new[] { new { Name = "view.png", Format = ImageFormat.Png }, new { Name = "view.jpg", Format = ImageFormat.Jpeg }, new { Name = "view.jpeg", Format = ImageFormat.Jpeg } })
             {
                 SaveAs(form, Path.Combine(directory, file.Name));
                 using (var image = new Bitmap(Path.Combine(directory, file.Name)))
@@ -135,6 +135,20 @@ namespace Enterprise.Tests.AddIn
             TestHost.WhenDialogShown(TestHost.Field<PrintDialog>(form, "printDialog1"), dialog => dialog.DialogResult = DialogResult.Cancel);
             Item<ToolStripSplitButton>(form, "toolStripPrint").PerformButtonClick();
             Assert.False(File.Exists(image));
+            // A view overflowing both margins by as much is shrunk until it fits both.
+            margins = new Rectangle(50, 50, view.Width - 40, view.Height - 40);
+            using (var paper = new Bitmap(view.Width + 100, view.Height + 100))
+            {
+                using (Graphics graphics = Graphics.FromImage(paper))
+                {
+                    graphics.Clear(Color.White);
+                    TestHost.Call(form, "PrintDocument1OnPrintPage", null, new PrintPageEventArgs(graphics, margins, new Rectangle(0, 0, paper.Width, paper.Height), null));
+                }
+                Assert.Equal(Color.Black.ToArgb(), paper.GetPixel(50 + margins.Width / 2, 50 + margins.Height / 2).ToArgb());
+                foreach (Point outside in new[] { new Point(45, 50 + margins.Height / 2), new Point(55 + margins.Width, 50 + margins.Height / 2), new Point(50 + margins.Width / 2, 45), new Point(50 + margins.Width / 2, 55 + margins.Height) })
+                    Assert.Equal(Color.White.ToArgb(), paper.GetPixel(outside.X, outside.Y).ToArgb());
+            }
+            File.Delete(TestHost.Field<string>(form, "_tempFile"));
             document.Close();
         }
 

@@ -82,8 +82,8 @@ namespace Bravoro.Factory
             // still shared by reference.
             var copy = (ShapeInfo)MemberwiseClone();
             copy.IsCustom = true;
-            copy.ModelParams = ModelParams.Clone() as ModelParameters;
-            copy.Model = Model.Clone() as ModelInfo;
+            copy.ModelParams = ModelParams?.Clone() as ModelParameters;
+            copy.Model = Model?.Clone() as ModelInfo;
             return copy;
         }
     }

@@ -60,8 +60,12 @@ namespace Bravoro.Factory
             catch
             {
                 // On any read failure the message is shown and the instance is still returned. If
-                // the main file fails, it is an empty catalogue whose _customShapes may be null;
-                // if only custom.xml fails, the main shapes stay loaded.
+                // the main file fails, it is an empty catalogue; if only custom.xml fails, the main
+                // shapes stay loaded. Either way an unread custom set is empty.
+                if (shapeInfos._customShapes == null)
+                {
+                    shapeInfos._customShapes = new ShapeInfos();
+                }
                 MessageBox.Show(UiResources.CorruptShapesXml,
                     UiResources.ApplicationName, MessageBoxButtons.OK,
                     MessageBoxIcon.Information);

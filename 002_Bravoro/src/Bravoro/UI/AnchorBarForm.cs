@@ -108,6 +108,7 @@ namespace Bravoro.UI
         private void AnchorBarForm_Load(object sender, EventArgs e)
         {
             toolStripPrintbackground.Checked = RegistrySettings.ConfirmDelete;
+            printDocument1.PrintPage -= PrintDocument1OnPrintPage;
             printDocument1.PrintPage += PrintDocument1OnPrintPage;
         }
 
@@ -124,10 +125,11 @@ namespace Bravoro.UI
             // The texture has the same size and format as the back buffer. A Direct3D9 render
             // target must live in Pool.Default.
             using (var texture = new Texture(device, p.BackBufferWidth, p.BackBufferHeight, 0, Usage.RenderTarget, p.BackBufferFormat, Pool.Default))
+            using (Surface surface = texture.GetSurfaceLevel(0))
             {
                 // One frame is rendered into an off-screen texture, so the background can be left
                 // out without changing the view on screen.
-                device.SetRenderTarget(0, texture.GetSurfaceLevel(0));
+                device.SetRenderTarget(0, surface);
                 scene.ShowBackground = toolStripPrintbackground.Checked;
                 scene.Render(scene.Host);
                 // The on-screen view always shows the background; the setting applies only to the
@@ -135,9 +137,10 @@ namespace Bravoro.UI
                 scene.ShowBackground = true;
                 // The back buffer becomes the target again before the texture is disposed at the
                 // end of the using block, so later frames draw to the screen.
-                device.SetRenderTarget(0, device.GetBackBuffer(0, 0));
+                using (Surface backBuffer = device.GetBackBuffer(0, 0))
+                    device.SetRenderTarget(0, backBuffer);
                 // Only the control's client rectangle of the surface is written to the file.
-                Surface.ToFile(texture.GetSurfaceLevel(0), _tempFile, ImageFileFormat.Png, ValviVan.ClientRectangle);
+                Surface.ToFile(surface, _tempFile, ImageFileFormat.Png, ValviVan.ClientRectangle);
             }
             var image = new Bitmap(_tempFile);
             Size controlSize = ValviVan.ClientSize;
@@ -149,14 +152,11 @@ namespace Bravoro.UI
             int dHeight = printerSize.Height - controlSize.Height;
 
             // Scaling only ever shrinks the image. When the view overflows the margins, the side
-            // with the larger overflow sets the ratio; a view that fits prints at its own size.
+            // that needs the smaller scale sets the ratio; a view that fits prints at its own size.
             // Example: margins 700x900 and a 1000x600 view give dWidth -300 and dHeight 300, so
             // ratio is 0.7 and the image is 700x420.
-            if (dWidth < 0 && dWidth < dHeight)
-                ratio = (float)printerSize.Width / controlSize.Width;
-            else
-                if (dHeight < 0 && dHeight < dWidth)
-                    ratio = (float)printerSize.Height / controlSize.Height;
+            if (dWidth < 0 || dHeight < 0)
+                ratio = Math.Min((float)printerSize.Width / controlSize.Width, (float)printerSize.Height / controlSize.Height);
 
             // These offsets centre the scaled image inside the margins. In the example above, x1
             // is 0 and y1 is (900 - 420) / 2 = 240.
@@ -229,17 +229,19 @@ namespace Bravoro.UI
                     PresentParameters p = scene.Device.PresentParameters;
                     Device device = scene.Device.InternalDevice;
                     using (var texture = new Texture(device, p.BackBufferWidth, p.BackBufferHeight, 0, Usage.RenderTarget, p.BackBufferFormat, Pool.Default))
+                    using (Surface surface = texture.GetSurfaceLevel(0))
                     {
-                        device.SetRenderTarget(0, texture.GetSurfaceLevel(0));
+                        device.SetRenderTarget(0, surface);
                         scene.ShowBackground = saveBackgroundToolStrip.Checked;
                         scene.Render(scene.Host);
                         scene.ShowBackground = true;
-                        device.SetRenderTarget(0, device.GetBackBuffer(0, 0));
+                        using (Surface backBuffer = device.GetBackBuffer(0, 0))
+                            device.SetRenderTarget(0, backBuffer);
                         if (Path.GetExtension(saveFileDialog1.FileName) == ".png")
-                            Surface.ToFile(texture.GetSurfaceLevel(0), saveFileDialog1.FileName, ImageFileFormat.Png, ValviVan.ClientRectangle);
+                            Surface.ToFile(surface, saveFileDialog1.FileName, ImageFileFormat.Png, ValviVan.ClientRectangle);
                         else
-                            if (Path.GetExtension(saveFileDialog1.FileName) == ".jpg")
-                                Surface.ToFile(texture.GetSurfaceLevel(0), saveFileDialog1.FileName, ImageFileFormat.Jpg, ValviVan.ClientRectangle);
+                            if (Path.GetExtension(saveFileDialog1.FileName) == ".jpg" || Path.GetExtension(saveFileDialog1.FileName) == ".jpeg")
+                                Surface.ToFile(surface, saveFileDialog1.FileName, ImageFileFormat.Jpg, ValviVan.ClientRectangle);
                     }
                     break;
                 default:
@@ -251,10 +253,16 @@ namespace Bravoro.UI
                         ValviVan.Scene.SetActive(true);
                         ShowPages(true);
                         GlassWalls(false);
-                        StorageFactory.Get().Save(ValviVan.Scene, streamWriter);
-                        ShowPages(RegistrySettings.ConfirmExit);
-                        GlassWalls(RegistrySettings.ShowGrid);
-                        ValviVan.Scene.SetActive(false);
+                        try
+                        {
+                            StorageFactory.Get().Save(ValviVan.Scene, streamWriter);
+                        }
+                        finally
+                        {
+                            ShowPages(RegistrySettings.ConfirmExit);
+                            GlassWalls(RegistrySettings.ShowGrid);
+                            ValviVan.Scene.SetActive(false);
+                        }
                     }
                     break;
             }

@@ -42,7 +42,7 @@ namespace Bravoro.UI
             LoadFolders();
             LoadModels();
 
-            if (ShapeInfo.HasModel)
+            if (ShapeInfo != null && ShapeInfo.HasModel)
             {
                 foreach (var item in comboFolderXnb.Items)
                 {
@@ -202,6 +202,7 @@ namespace Bravoro.UI
                 // The imported mesh is written as a text X file under the .xnb extension, in the
                 // selected folder.
                 Result ok = Mesh.ToXFile(mesh, model_fname, XFileFormat.Text);
+                mesh.Dispose();
 
                 Model model = new Model("Primitive", comboFolderXnb.Text + "/" +
                     Path.GetFileNameWithoutExtension(openFileDialog1.SafeFileName), Vector3.Zero);
@@ -221,18 +222,21 @@ namespace Bravoro.UI
             finally
             {
                 // This runs after both a successful and a failed import, but not when the user
-                // declines to overwrite. An entry with the same name is removed first to avoid a
-                // duplicate. Selecting the entry raises list3DModels_SelectedIndexChanged, which
-                // reloads "Primitive".
-                Bravoro.Factory.ModelInfo item = new Bravoro.Factory.ModelInfo();
-                item.DisplayName = item.FileName = model_fname.Replace(RootDir, "").Replace("xnb", "");
-                item.IsCustom = true;
+                // declines to overwrite, and lists the entry only when its file was written. An
+                // entry with the same name is removed first to avoid a duplicate. Selecting the
+                // entry raises list3DModels_SelectedIndexChanged, which reloads "Primitive".
+                if (File.Exists(model_fname))
+                {
+                    Bravoro.Factory.ModelInfo item = new Bravoro.Factory.ModelInfo();
+                    item.DisplayName = item.FileName = model_fname.Replace(RootDir, "").Replace("xnb", "");
+                    item.IsCustom = true;
 
-                int pos = this.list3DModels.FindStringExact(item.ToString());
-                if(pos != -1)
-                    this.list3DModels.Items.RemoveAt(pos);
-                int num = this.list3DModels.Items.Add(item);
-                this.list3DModels.SelectedIndex = this.list3DModels.FindStringExact(item.ToString());
+                    int pos = this.list3DModels.FindStringExact(item.ToString());
+                    if(pos != -1)
+                        this.list3DModels.Items.RemoveAt(pos);
+                    int num = this.list3DModels.Items.Add(item);
+                    this.list3DModels.SelectedIndex = this.list3DModels.FindStringExact(item.ToString());
+                }
             }
         }
 
@@ -257,7 +261,8 @@ namespace Bravoro.UI
                 bool hasPrim = ValviVan.Scene.SceneObjects.Remove("Primitive");
                 if (list3DModels.SelectedItem != null)
                     list3DModels.Items.Remove(list3DModels.SelectedItem);
-                ShapeInfo.Model = null;
+                if (ShapeInfo.Model != null && ShapeInfo.Model.FileName == name)
+                    ShapeInfo.Model = null;
                 // This selects the last remaining entry. With an empty list the index is -1 and
                 // the selection clears.
                 list3DModels.SelectedIndex = list3DModels.Items.Count - 1;
@@ -296,8 +301,8 @@ namespace Bravoro.UI
                     ScaleHeight = checkScaleHeight.Checked
                 };
 
-                if (comboHang.SelectedIndex == 1) ShapeInfo.PutOnTable = true;
-                else if (comboHang.SelectedIndex == 2) ShapeInfo.HangOnWall = true;
+                ShapeInfo.PutOnTable = comboHang.SelectedIndex == 1;
+                ShapeInfo.HangOnWall = comboHang.SelectedIndex == 2;
                 
                 ShapeInfo.LinksToCenter = checkLinksToCenter.Checked;
             }

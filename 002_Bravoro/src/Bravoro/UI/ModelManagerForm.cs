@@ -88,7 +88,7 @@ namespace Bravoro.UI
                     // through the IsSupportedShape filter below. Generic and unmade shapes skip
                     // it.
                     bool isGeneric = ShapeFactory.GetMaker(sp) == null ? false : !gm.IsTypeOf(sp);
-                    if (listShapes.Items.Contains(sp.Master.Name))
+                    if (listShapes.Items.Cast<ShapeInfo>().Any(_ => _.DisplayName == sp.Master.Name))
                         continue;
                     if (isGeneric && !VisioExtensions.IsSupportedShape(sp))
                         continue;
@@ -287,9 +287,9 @@ namespace Bravoro.UI
                     }
                 }
             }
-            var emf = new EditModelForm {ShapeInfo = si};
             // Any result other than OK returns null.
-            return emf.ShowDialog() != DialogResult.OK ? null : emf.ShapeInfo;
+            using (var emf = new EditModelForm {ShapeInfo = si})
+                return emf.ShowDialog() != DialogResult.OK ? null : emf.ShapeInfo;
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Bravoro.UI
 			// The preview falls back to the original, non-custom model, and material changes are
 			// turned off for it.
 			ShapeInfo si2 = VisioSession.ShapeCache.FindBaseShapeById(item.Id);
-            if (si2.HasModel)
+            if (si2 != null && si2.HasModel)
             {
                 var needAttach = ValviVan.Engine.SceneObjects.ContainsKey("Model");
                 Model model = new Model("Model", si2.Model.FileName, Vector3.Zero) { IsSelectable = false, AllMaterialsChanging = false };
