@@ -271,6 +271,14 @@ namespace SlimDX {
             }
             return box;
         }
+
+        /// <summary>The eight corners, each taking X, Y and Z from either the minimum or the maximum.</summary>
+        public Vector3[] GetCorners() {
+            var corners = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                corners[i] = new Vector3((i & 1) == 0 ? Minimum.X : Maximum.X, (i & 2) == 0 ? Minimum.Y : Maximum.Y, (i & 4) == 0 ? Minimum.Z : Maximum.Z);
+            return corners;
+        }
     }
 
     [Serializable]

@@ -206,10 +206,8 @@ namespace ValviVan.GaltaRa.Geometric {
             if (absolute) {
                 // All eight corners are transformed, so a rotated or mirrored object still gets an
                 // ordered box around it; an empty box stays as it is.
-                Vector3 minimum = _boundingBox.Minimum, maximum = _boundingBox.Maximum;
-                box = minimum.X > maximum.X ? _boundingBox : BoundingBox.FromPoints(Enumerable.Range(0, 8).Select(i => Vector3.TransformCoordinate(
-                    new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z),
-                    AbsoluteTransform)).ToArray());
+                box = _boundingBox.Minimum.X > _boundingBox.Maximum.X ? _boundingBox : BoundingBox.FromPoints(
+                    _boundingBox.GetCorners().Select(corner => Vector3.TransformCoordinate(corner, AbsoluteTransform)).ToArray());
             }
             else {
                 box = _boundingBox;
@@ -236,10 +234,8 @@ namespace ValviVan.GaltaRa.Geometric {
             if (absolute) {
                 // All eight corners are transformed, so a rotated or mirrored object still gets an
                 // ordered box around it; an empty box stays as it is.
-                Vector3 minimum = _boundingBox.Minimum, maximum = _boundingBox.Maximum;
-                box = minimum.X > maximum.X ? _boundingBox : BoundingBox.FromPoints(Enumerable.Range(0, 8).Select(i => Vector3.TransformCoordinate(
-                    new Vector3((i & 1) == 0 ? minimum.X : maximum.X, (i & 2) == 0 ? minimum.Y : maximum.Y, (i & 4) == 0 ? minimum.Z : maximum.Z),
-                    AbsoluteTransform)).ToArray());
+                box = _boundingBox.Minimum.X > _boundingBox.Maximum.X ? _boundingBox : BoundingBox.FromPoints(
+                    _boundingBox.GetCorners().Select(corner => Vector3.TransformCoordinate(corner, AbsoluteTransform)).ToArray());
             }
             else {
                 box = _boundingBox;
