@@ -155,10 +155,10 @@ namespace Enterprise.Tests.Viewer
 
             walls[0].Color = Color.FromArgb(255, 1, 2, 3);
             TestHost.Field<ToolStripButton>(form, "GlassWalls").Checked = true;
-            Click(form, "glassWallsCheckedChanged");
+            Click(form, "glassWallsClick");
             Assert.All(walls, wall => Assert.Equal(100, wall.Color.A));
             TestHost.Field<ToolStripButton>(form, "GlassWalls").Checked = false;
-            Click(form, "glassWallsCheckedChanged");
+            Click(form, "glassWallsClick");
             Assert.All(walls, wall => Assert.Equal(WallColour.ToArgb(), wall.Color.ToArgb()));
         }
 

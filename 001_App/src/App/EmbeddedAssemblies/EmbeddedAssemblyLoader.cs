@@ -25,7 +25,7 @@ namespace App.EmbeddedAssemblies
 					if (assemblyName == text)
 					{
 						Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(assemblyName);
-						byte[] assemblyBytes = ResourceDecoder.c05f6f2c2ea469aefcb8d03ef0ffc1c57(manifestResourceStream);
+						byte[] assemblyBytes = ResourceDecoder.Decode(manifestResourceStream);
 						embeddedAssembly = Assembly.Load(assemblyBytes);
 						break;
 					}

@@ -8,7 +8,7 @@ namespace App.EmbeddedAssemblies
     /// </summary>
     internal static class ResourceDecoder
     {
-        internal static byte[] c05f6f2c2ea469aefcb8d03ef0ffc1c57(Stream stream)
+        internal static byte[] Decode(Stream stream)
         {
             using (var memory = new MemoryStream())
             {
