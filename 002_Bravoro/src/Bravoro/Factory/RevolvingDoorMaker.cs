@@ -11,9 +11,9 @@ namespace Bravoro.Factory
     /// both must change together.
     /// </summary>
     [Attributes.ShapeClass(3, 10, 64)]
-    sealed class RevolvongDoorMaker : DoorMaker
+    sealed class RevolvingDoorMaker : DoorMaker
     {
-        public RevolvongDoorMaker()
+        public RevolvingDoorMaker()
         {
             ModelName = "Fıldak Kapı";
         }
