@@ -26,8 +26,8 @@ namespace Licensing
             app.PageChanged += OnPageChanged;
             app.BeforePageDelete += RemovePage;
             app.CellChanged += cellWriter.Write;
-            app.ConnectionsAdded += ToModelDeleteCnt;
-            app.ConnectionsDeleted += ToModelDeleteCntD;
+            app.ConnectionsAdded += OnConnectionsAdded;
+            app.ConnectionsDeleted += OnConnectionsDeleted;
             app.EnterScope += OnEnterScope;
             app.ExitScope += OnExitScope;
             app.MarkerEvent += OnMarkerEvent;
@@ -47,8 +47,8 @@ namespace Licensing
             app.PageChanged -= OnPageChanged;
             app.BeforePageDelete -= RemovePage;
             app.CellChanged -= cellWriter.Write;
-            app.ConnectionsAdded -= ToModelDeleteCnt;
-            app.ConnectionsDeleted -= ToModelDeleteCntD;
+            app.ConnectionsAdded -= OnConnectionsAdded;
+            app.ConnectionsDeleted -= OnConnectionsDeleted;
             app.EnterScope -= OnEnterScope;
             app.ExitScope -= OnExitScope;
             app.MarkerEvent -= OnMarkerEvent;

@@ -473,7 +473,7 @@ namespace Licensing
         /// 重新加载连接线的端点。
         /// </summary>
         /// <param name="cs">Connects集合。</param>
-        private void ToModelDeleteCnt(Connects cs)
+        private void OnConnectionsAdded(Connects cs)
         {
             if (!LicenseManager2.IsModuleEnabled(FeatureFlags.Synchronize))
                 return;
@@ -483,16 +483,16 @@ namespace Licensing
 
             AdjustSuspendCount(true);
 
-            Shape eOS, backW;
-            foreach (Connect tsC in cs)
+            Shape fromShape, toShape;
+            foreach (Connect connect in cs)
             {
-                eOS = tsC.FromSheet;
-                backW = tsC.ToSheet;
-                if (eOS != null)
-                    QueueShapeForRefresh(eOS);
+                fromShape = connect.FromSheet;
+                toShape = connect.ToSheet;
+                if (fromShape != null)
+                    QueueShapeForRefresh(fromShape);
 
-                if (backW != null)
-                    QueueShapeForRefresh(backW);
+                if (toShape != null)
+                    QueueShapeForRefresh(toShape);
             }
             RequestRefresh(true);
         }
@@ -501,7 +501,7 @@ namespace Licensing
         /// 重新加载连接线的端点。
         /// </summary>
         /// <param name="cs">Connects集合。</param>
-        private void ToModelDeleteCntD(Connects cs)
+        private void OnConnectionsDeleted(Connects cs)
         {
             if (!LicenseManager2.IsModuleEnabled(FeatureFlags.Synchronize))
                 return;
@@ -511,16 +511,16 @@ namespace Licensing
 
             AdjustSuspendCount(true);
 
-            Shape eOS, backW;
-            foreach (Connect tsC in cs)
+            Shape fromShape, toShape;
+            foreach (Connect connect in cs)
             {
-                eOS = tsC.FromSheet;
-                backW = tsC.ToSheet;
-                if (eOS != null)
-                    QueueShapeForRefresh(eOS);
+                fromShape = connect.FromSheet;
+                toShape = connect.ToSheet;
+                if (fromShape != null)
+                    QueueShapeForRefresh(fromShape);
 
-                if (backW != null)
-                    QueueShapeForRefresh(backW);
+                if (toShape != null)
+                    QueueShapeForRefresh(toShape);
             }
             RequestRefresh(true);
         }
@@ -708,7 +708,7 @@ namespace Licensing
         /// <summary>
         /// 选择活动页图形。
         /// </summary>
-        private void SelectModel2()
+        private void ReselectActivePage()
         {
             if (app.ActiveWindow.Type != (short)VisWinTypes.visDrawing)
                 return;
@@ -818,8 +818,8 @@ namespace Licensing
             {
                 CollectPageDescendants(backPage);
 
-                List<Page> pPath = VisioExtensions.GetForegroundPages(backPage);
-                foreach (Page vp in pPath)
+                List<Page> foregroundPages = VisioExtensions.GetForegroundPages(backPage);
+                foreach (Page vp in foregroundPages)
                 {
                     foreach (Shape shp in vp.Shapes)
                     {
