@@ -116,7 +116,7 @@ namespace Licensing
 		/// <returns>Populated <see cref="Vector3"/> instance.</returns>
 		public static Vector3 GetShapeCenter(this Visio.Shape shape, bool process = true)
 		{
-			Vector3 size3 = new Vector3();
+			Vector3 center = new Vector3();
 			// The scale is read outside the try block, so a failure to read it propagates to the
 			// caller and does not yield a zero vector.
 			float scalar = process ? (float)shape.ContainingPage.GetDrawingScale() : 1;
@@ -133,20 +133,20 @@ namespace Licensing
 				// then moved into coordinates centered on the parent.
 				shape.ComputeCenterOnPage(x / 2d, y / 2d, out x2, out y2);
 
-				size3.X = (float)(x2 * scalar);
-				size3.Y = (float)(y2 * scalar);
+				center.X = (float)(x2 * scalar);
+				center.Y = (float)(y2 * scalar);
 				// Z is the stroke offset, and that offset always includes half the limited page
 				// scale, so Z is never zero for a shape on a page.
-				size3.Z = shape.GetStrokeOffset(true);
+				center.Z = shape.GetStrokeOffset(true);
 			}
 			catch
 			{
 				// Any interop failure returns the vector as filled so far. If the failure occurs
 				// before the assignments, that vector is all zeros.
-				return size3;
+				return center;
 			}
 
-			return size3;
+			return center;
 		}
 
 		/// <summary>
@@ -201,11 +201,11 @@ namespace Licensing
 		/// <see cref="Visio.Shape"/> of which the X and Y values are given in relevant to.
 		/// </param>
 		/// <param name="connected"><see cref="Visio.Shape"/> the values are transformed to.</param>
-		/// <param name="fromCell">X value.</param>
-		/// <param name="toCell">Y value.</param>
+		/// <param name="x">X value.</param>
+		/// <param name="y">Y value.</param>
 		/// <returns></returns>
-		public static Vector3 GetPositionRelativeTo(this Visio.Shape shape, Visio.Shape connected, double fromCell,
-															double toCell)
+		public static Vector3 GetPositionRelativeTo(this Visio.Shape shape, Visio.Shape connected, double x,
+															double y)
 		{
 			Vector3 local = new Vector3();
 			
@@ -221,7 +221,7 @@ namespace Licensing
 			double localX, localY;
 			// The point is moved into the connected shape's local space, shifted to that shape's
 			// center, and only then scaled. Z is always 0.
-			shape.TransformXYTo(connected, fromCell, toCell, out localX, out localY);
+			shape.TransformXYTo(connected, x, y, out localX, out localY);
 			
 			localX -= widthvalue / 2f;
 			localY -= heightvalue / 2f;
@@ -1055,9 +1055,9 @@ namespace Licensing
 		{
 			// 71 cm is multiplied by the relative scale and then formatted in page units. A scale
 			// of 0.5 gives 35.5 cm.
-			double positivegFactor = 71d * shape.GetRelativeScale();
+			double length = 71d * shape.GetRelativeScale();
 			
-			string result = VisioSession.VisioApplication.FormatResult(positivegFactor, Visio.VisUnitCodes.visCentimeters, Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
+			string result = VisioSession.VisioApplication.FormatResult(length, Visio.VisUnitCodes.visCentimeters, Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
 
 			shape.ApplyDimensionLabel(result, forced);
 		}
@@ -1066,8 +1066,8 @@ namespace Licensing
 		{
 			// 135 cm is multiplied by the relative scale before formatting, in the same way as the
 			// short label.
-			double negativeFactor = 135d * shape.GetRelativeScale();
-			string result = VisioSession.VisioApplication.FormatResult(negativeFactor, Visio.VisUnitCodes.visCentimeters, Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
+			double length = 135d * shape.GetRelativeScale();
+			string result = VisioSession.VisioApplication.FormatResult(length, Visio.VisUnitCodes.visCentimeters, Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
 
 			shape.ApplyDimensionLabel(result, forced);
 		}
@@ -1295,7 +1295,7 @@ namespace Licensing
 				}
 				// Stale synchronizer connections for this shape are removed before the new scene
 				// object is built.
-				shape.RegisterSatelliteNames();
+				shape.RemoveConnections();
 				float scaleFactor;
 				float radius = shape.ContainingPage.GetPageScale(out scaleFactor);
 
@@ -1321,7 +1321,7 @@ namespace Licensing
 		/// from the document's synchronizer.
 		/// </summary>
 		/// <param name="shape"></param>
-		public static void RegisterSatelliteNames(this Visio.Shape shape)
+		public static void RemoveConnections(this Visio.Shape shape)
 		{
 			try
 			{
@@ -1354,11 +1354,11 @@ namespace Licensing
 		/// <returns></returns>
 		public static float GetPageScale(this Visio.Page page, out float scaleFactor)
 		{
-			SizeF scalar = page.GetPageSize(true);
+			SizeF size = page.GetPageSize(true);
 			
 			// A 20000 by 10000 scaled page gives a scale factor of 10. The radius is that factor
 			// times the stored setting.
-			scaleFactor = Math.Min(scalar.Width, scalar.Height) / 1000.0f;
+			scaleFactor = Math.Min(size.Width, size.Height) / 1000.0f;
 			
 			return scaleFactor * (float)RegistrySettings.DecimalPlaces;
 		}
