@@ -34,13 +34,13 @@ internal sealed class CloudMaker : IMaker {
     try {
       var page = shape.ContainingPage;
       var scale = VisioExtensions.GetDrawingScale(page);
-      var contextEx = VisioSession.DocumentInfos[shape.Document];
+      var synchronizer = VisioSession.DocumentInfos[shape.Document];
       VisioExtensions.AddDefaultUserRow(shape);
       var size = VisioExtensions.GetShapeSize(shape, true);
-      if (contextEx.GetPageSceneObject(page) is { } e) {
+      if (synchronizer.GetPageSceneObject(page) is { } pageObject) {
         // Objects tagged "cloud" are left out, so other clouds do not raise the height shown. The
         // tag set below must match this filter.
-        var bound = e.GetBoundingBox(s => s.Tag != "cloud", true);
+        var bound = pageObject.GetBoundingBox(s => s.Tag != "cloud", true);
         var number = (bound.Maximum.Z - bound.Minimum.Z) / scale;
         var app = VisioSession.VisioApplication;
         // Heights up to twice the shape's own height are labelled as 1. For example, a 0.5 height

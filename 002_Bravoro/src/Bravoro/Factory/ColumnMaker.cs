@@ -40,10 +40,10 @@ namespace Bravoro.Factory
                 double ScaleFactor = VisioExtensions.GetRelativeScale(shape);
                 double calculatedHeight = VisioSession.VisioApplication.ConvertResult(Height, Microsoft.Office.Interop.Visio.VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * PageScale * ScaleFactor;
 
-                double Input = (shape.Cells["Prop.Height"].ResultIU * ScaleFactor * PageScale);
+                double PropHeight = (shape.Cells["Prop.Height"].ResultIU * ScaleFactor * PageScale);
                 // A Prop.Height of zero falls back to the fixed 260 cm height, scaled the same
                 // way.
-                double Depth = Input == 0 ? calculatedHeight : Input;
+                double Depth = PropHeight == 0 ? calculatedHeight : PropHeight;
                 System.Drawing.Color color = VisioExtensions.GetFillColor(shape, false);
 
                 ValviVan.GaltaRa.Geometric.GapWall model = new ValviVan.GaltaRa.Geometric.GapWall(VisioExtensions.GetShapeUniqueId(shape), controlPointList, (float)Depth);

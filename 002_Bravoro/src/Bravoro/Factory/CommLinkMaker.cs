@@ -26,19 +26,19 @@ namespace Bravoro.Factory
 			{
 				var p = shape.ContainingPage;
 				float diam = p.GetPageScale(out float multiplier);
-				DiagramSynchronizer geomMaker = VisioSession.DocumentInfos[shape.Document];
+				DiagramSynchronizer synchronizer = VisioSession.DocumentInfos[shape.Document];
 				List<Vector3> pts = shape.GetPathPointsScaled(1, true, CommLinkHeight);
 				SceneObject source = null, target = null;
 				Microsoft.Office.Interop.Visio.Shape aShape;
 				if (shape.Connects.Count > 0)
 				{
 					aShape = shape.Connects[1].ToSheet;
-					source = geomMaker.GetSceneObject(aShape);
+					source = synchronizer.GetSceneObject(aShape);
 				}
 				if (shape.Connects.Count > 1)
 				{
 					aShape = shape.Connects[2].ToSheet;
-					target = geomMaker.GetSceneObject(aShape);
+					target = synchronizer.GetSceneObject(aShape);
 				}
 
 				Vector3 loc = shape.GetShapeCenter(true);
@@ -72,7 +72,7 @@ namespace Bravoro.Factory
 
 				string pageName = p.GetPageId();
 				parent["Page"] = pageName;
-				geomMaker.AddConnection(shape.GetShapeUniqueId(), pageName, pageName, sphere1, sphere2, color);
+				synchronizer.AddConnection(shape.GetShapeUniqueId(), pageName, pageName, sphere1, sphere2, color);
 
 				return parent;
 			}

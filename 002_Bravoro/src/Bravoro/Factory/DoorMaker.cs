@@ -53,7 +53,7 @@ namespace Bravoro.Factory
         virtual protected SceneObject CreateModel(Visio.Shape shape)
         {
             string label = shape.GetShapeUniqueId();
-            double relativeScale = shape.ContainingPage.GetDrawingScale();
+            double drawingScale = shape.ContainingPage.GetDrawingScale();
             float height = GetHeight(shape);
             Vector3 location = shape.GetShapeCenter(true);
             // Raises the model by half its height so it sits on the floor rather than straddling
@@ -61,14 +61,14 @@ namespace Bravoro.Factory
             location.Z += height / 2;
             Model model = new Model(label, ModelName, location);
             BoundingBox boundingBox = model.GetBoundingBox(false, true);
-            double modelWidth = Math.Abs(boundingBox.Maximum.X - boundingBox.Minimum.X) * relativeScale;
-            double modelDepth = Math.Abs(boundingBox.Maximum.Z - boundingBox.Minimum.Z) * relativeScale;
+            double modelWidth = Math.Abs(boundingBox.Maximum.X - boundingBox.Minimum.X) * drawingScale;
+            double modelDepth = Math.Abs(boundingBox.Maximum.Z - boundingBox.Minimum.Z) * drawingScale;
             SizeF size = shape.GetShapeSize(true);
             // Stretches the mesh to the shape's width and to the gap height; a zero-sized mesh
             // extent would divide by zero.
-            model.Scale = new Vector3((float)(relativeScale * size.Width / modelWidth),
-                                      (float)(relativeScale * shape.GetRelativeScale()),
-                                      (float)(relativeScale * height / modelDepth));
+            model.Scale = new Vector3((float)(drawingScale * size.Width / modelWidth),
+                                      (float)(drawingScale * shape.GetRelativeScale()),
+                                      (float)(drawingScale * height / modelDepth));
             Vector3 angle = shape.GetRotationVector(false);
             
             // Either enabled cell rotates the model by the same correction that GetGap applies to
@@ -86,10 +86,10 @@ namespace Bravoro.Factory
         /// </summary>
         public override float GetHeight(Visio.Shape shape)
         {
-            double relativeScale = shape.ContainingPage.GetDrawingScale();
+            double drawingScale = shape.ContainingPage.GetDrawingScale();
             // The depth cell is the door's height, scaled by the page scale and the shape's own
             // relative scale.
-            float gapHeight = (float)(shape[Bravoro.Properties.Resources.CellDepth][VisioExtensions.InchUnits] * relativeScale * shape.GetRelativeScale());
+            float gapHeight = (float)(shape[Bravoro.Properties.Resources.CellDepth][VisioExtensions.InchUnits] * drawingScale * shape.GetRelativeScale());
             return gapHeight;
         }
 

@@ -32,11 +32,11 @@ namespace Bravoro.Factory
         /// </summary>
         public virtual Gap GetGap(Visio.Shape shape, Visio.Shape wall)
         {
-            float relativeScale = (float)shape.ContainingPage.GetDrawingScale();
-            Visio.Cell elem = shape.CellsU[Bravoro.Properties.Resources.CellWidth];
-            Visio.Cell cold = shape.CellsU[Bravoro.Properties.Resources.CellHeight];
-            float width = (float)elem[VisioExtensions.InchUnits];
-            float height = (float)cold[VisioExtensions.InchUnits];
+            float drawingScale = (float)shape.ContainingPage.GetDrawingScale();
+            Visio.Cell widthCell = shape.CellsU[Bravoro.Properties.Resources.CellWidth];
+            Visio.Cell heightCell = shape.CellsU[Bravoro.Properties.Resources.CellHeight];
+            float width = (float)widthCell[VisioExtensions.InchUnits];
+            float height = (float)heightCell[VisioExtensions.InchUnits];
             SizeF size = wall.GetShapeSize(true);
             
             double x, y;
@@ -47,9 +47,9 @@ namespace Bravoro.Factory
             Color gapColor = Color.FromArgb(100, Color.Blue);
             // Shifts the origin from the wall's corner to its centre and sets height relative to
             // the wall's own offset.
-            Vector3 gapLocation = new Vector3((float)(x * relativeScale - size.Width / 2), (float)(y * relativeScale - size.Height / 2), GetBaseElevation(shape) - wall.GetStrokeOffset(true));
-            Vector3 gapSize = new Vector3(width * relativeScale, 
-                                          height * relativeScale, 
+            Vector3 gapLocation = new Vector3((float)(x * drawingScale - size.Width / 2), (float)(y * drawingScale - size.Height / 2), GetBaseElevation(shape) - wall.GetStrokeOffset(true));
+            Vector3 gapSize = new Vector3(width * drawingScale, 
+                                          height * drawingScale, 
                                           GetHeight(shape));
             Box gap = new Box(shape.GetShapeUniqueId() + "_gap", gapLocation, gapSize, gapColor);
             // Rotation is relative to the wall, since the gap is placed in the wall's frame.
@@ -75,9 +75,9 @@ namespace Bravoro.Factory
             // Only walls with a Para.DefThickness cell add their thickness; otherwise the
             // extension is just the gap's own height.
             if (wall.get_CellExistsU("Para.DefThickness", 0) != 0)
-                extendableHeight = (float)Math.Abs(wall.CellsU["Para.DefThickness"][VisioExtensions.InchUnits] * relativeScale);
+                extendableHeight = (float)Math.Abs(wall.CellsU["Para.DefThickness"][VisioExtensions.InchUnits] * drawingScale);
             
-            float extension = extendableHeight + height * relativeScale;
+            float extension = extendableHeight + height * drawingScale;
             // Lengthens the box along Y so it cuts through the whole wall, e.g. thickness 0.2 plus
             // height 0.9 adds 1.1.
             gapObj.Box.Size += new Vector3(0, extension, 0);

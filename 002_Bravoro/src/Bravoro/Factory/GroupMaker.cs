@@ -24,15 +24,15 @@ namespace Bravoro.Factory
 
             Group model = new Group(Name, Location, Angle);
 
-            DiagramSynchronizer Propagation = VisioSession.DocumentInfos[shape.Document];
+            DiagramSynchronizer synchronizer = VisioSession.DocumentInfos[shape.Document];
 
             foreach (Shape subShape in shape.Shapes)
             {
                 // An existing scene object for a member shape is removed first, so it does not
                 // appear both on its own and inside the group.
-                SceneObject art_alan = Propagation.GetSceneObject(subShape);
+                SceneObject existing = synchronizer.GetSceneObject(subShape);
 
-                if (art_alan != null) Propagation.Scene.Remove(art_alan);
+                if (existing != null) synchronizer.Scene.Remove(existing);
 
                 SceneObject subModel = ShapeFactory.CreateShape(subShape);
 

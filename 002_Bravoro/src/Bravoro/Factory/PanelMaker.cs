@@ -40,11 +40,11 @@ namespace Bravoro.Factory
                 var points = VisioExtensions.GetPathPoints(shape, 1, true, 0.01f);
                 points.Reverse();
                 var scale = VisioExtensions.GetDrawingScale(shape.ContainingPage);
-                var pageArc = VisioExtensions.GetRelativeScale(shape);
+                var relativeScale = VisioExtensions.GetRelativeScale(shape);
                 // 180 cm to inches, then scaled by the page drawing scale and the shape's relative
                 // scale.
-                var eight = VisioSession.VisioApplication.ConvertResult(Height, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * scale * pageArc;
-                var result = new ValviVan.GaltaRa.Geometric.GapWall(VisioExtensions.GetShapeUniqueId(shape), points, (float)eight)
+                var height = VisioSession.VisioApplication.ConvertResult(Height, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * scale * relativeScale;
+                var result = new ValviVan.GaltaRa.Geometric.GapWall(VisioExtensions.GetShapeUniqueId(shape), points, (float)height)
                 {
                     Location = VisioExtensions.GetShapeCenter(shape, true),
                     Angle = VisioExtensions.GetRotationVector(shape, false)
@@ -56,11 +56,11 @@ namespace Bravoro.Factory
                 result.Color = RegistrySettings.ShowGrid ? System.Drawing.Color.FromArgb(100, originalColor.R, originalColor.G, originalColor.B) : originalColor;
                 // Stores the true height before DebugMode may replace it with the 20 cm value.
                 result[StringTable.GetString2(3253)] = result.Height;
-                var eightHTVVERYLEDGE = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * scale * pageArc);
+                var schematicHeight = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * scale * relativeScale);
                 if (RegistrySettings.DebugMode)
-                    result.Height = eightHTVVERYLEDGE;
+                    result.Height = schematicHeight;
 
-                result[StringTable.GetString2(3266)] = eightHTVVERYLEDGE;
+                result[StringTable.GetString2(3266)] = schematicHeight;
                 result.Tag = StringTable.GetString2(3285);
                 return result;
             }

@@ -38,10 +38,10 @@ namespace Bravoro.Factory
                 Location.Z = Location.Z + Height / 2;
                 ValviVan.GaltaRa.Geometric.Model model = new ValviVan.GaltaRa.Geometric.Model(Name, ModelName, Location);
 
-                BoundingBox o = model.GetBoundingBox(false, true);
+                BoundingBox Bounds = model.GetBoundingBox(false, true);
 
-                float DimX = Math.Abs(o.Maximum.X - o.Minimum.X) * PageScale;
-                float DimZ = Math.Abs(o.Maximum.Z - o.Minimum.Z) * PageScale;
+                float DimX = Math.Abs(Bounds.Maximum.X - Bounds.Minimum.X) * PageScale;
+                float DimZ = Math.Abs(Bounds.Maximum.Z - Bounds.Minimum.Z) * PageScale;
 
                 SizeF DesiredSize = VisioExtensions.GetShapeSize(shape, true);
 

@@ -38,7 +38,7 @@ namespace Bravoro.Factory
             try
             {
                 Visio.Page page = shape.ContainingPage;
-                double relativeScale = page.GetDrawingScale();
+                double drawingScale = page.GetDrawingScale();
                 DiagramSynchronizer synchronizer = VisioSession.DocumentInfos[shape.Document];
                 // Ensures the default user row exists before any label or dimension cells are
                 // written to the shape.
@@ -53,7 +53,7 @@ namespace Bravoro.Factory
                     BoundingBox box = dataSource.GetBoundingBox(pred, true);
                     // Height of the page's other objects converted back to drawing units, e.g. a
                     // 3.0 extent at scale 100 gives 0.03.
-                    double dataHeight = (box.Maximum.Z - box.Minimum.Z) / relativeScale;
+                    double dataHeight = (box.Maximum.Z - box.Minimum.Z) / drawingScale;
                     // Heights up to 0.14 are treated as no data and shown as 1.
                     string dataDepth = VisioSession.VisioApplication.FormatResult(dataHeight <= RingHeight * 2 ? 1 : dataHeight, VisioExtensions.InchUnits, Visio.VisUnitCodes.visPageUnits, Bravoro.Properties.Resources.CellWidth);
                     shape.ApplyDimensionLabel(dataDepth, false);

@@ -265,20 +265,20 @@ namespace Bravoro.Factory
         {
             // ToString is called on the result before the empty check, so only an empty string
             // returns early here.
-            var class1N = VisioExtensions.GetShapeClass(shape).ToString();
+            var shapeClass = VisioExtensions.GetShapeClass(shape).ToString();
 
-            if (string.IsNullOrEmpty(class1N))
+            if (string.IsNullOrEmpty(shapeClass))
             {
                 return null;
             }
 
-            foreach (var kvp in _customShapes._shapes.Where(_ => _.Value.Class == class1N))
+            foreach (var kvp in _customShapes._shapes.Where(_ => _.Value.Class == shapeClass))
             {
                 return kvp.Value;
             }
 
             return _shapes
-                .Where(_ => _.Value.Class == class1N)
+                .Where(_ => _.Value.Class == shapeClass)
                 .Select(_ => _.Value)
                 .FirstOrDefault();
         }

@@ -32,36 +32,36 @@ namespace Bravoro.Factory {
             try {
                 var size = VisioExtensions.GetShapeSize(shape, true);
                 var page = shape.ContainingPage;
-                var unitArc = VisioExtensions.GetDrawingScale(page);
+                var drawingScale = VisioExtensions.GetDrawingScale(page);
                 // Cell values are read in inches, then multiplied by the page drawing scale and
                 // the shape's relative scale, so h and z are in the same units as size and
                 // location.
-                var h = shape.Cells[StringTable.GetString2(16206)].Result[VisioExtensions.InchUnits] * unitArc * VisioExtensions.GetRelativeScale(shape);
-                var z = shape.Cells[StringTable.GetString2(16235)].Result[VisioExtensions.InchUnits] * unitArc * VisioExtensions.GetRelativeScale(shape);
-                Color station = VisioExtensions.GetFillColor(shape, false);
+                var h = shape.Cells[StringTable.GetString2(16206)].Result[VisioExtensions.InchUnits] * drawingScale * VisioExtensions.GetRelativeScale(shape);
+                var z = shape.Cells[StringTable.GetString2(16235)].Result[VisioExtensions.InchUnits] * drawingScale * VisioExtensions.GetRelativeScale(shape);
+                Color color = VisioExtensions.GetFillColor(shape, false);
                 Vector3 location = VisioExtensions.GetShapeCenter(shape, true);
                 // A box is positioned by its centre, so lifting by z + h/2 puts the slab bottom at
                 // elevation z. For example, h = 20 and z = 100 give a centre at 110, plus the
                 // page's half-limited scale.
                 location += new Vector3(0, 0, (float)(z + h / 2.0d + VisioExtensions.GetHalfLimitedScale(page)));
 
-                var result = new ValviVan.GaltaRa.Geometric.Box(VisioExtensions.GetShapeUniqueId(shape), location, new Vector3(size.Width, size.Height, (float)h), station);
+                var result = new ValviVan.GaltaRa.Geometric.Box(VisioExtensions.GetShapeUniqueId(shape), location, new Vector3(size.Width, size.Height, (float)h), color);
                 // The unmodified fill colour is stored before Color may be made translucent, so it
                 // can be recovered later.
-                result[StringTable.GetString2(3242)] = station;
+                result[StringTable.GetString2(3242)] = color;
                 // With ShowGrid on, alpha 100 of 255 makes the slab partly transparent while
                 // keeping its RGB.
-                result.Color = RegistrySettings.ShowGrid ? Color.FromArgb(100, station.R, station.G, station.B) : station;
+                result.Color = RegistrySettings.ShowGrid ? Color.FromArgb(100, color.R, color.G, color.B) : color;
                 // Stores the real height before DebugMode may overwrite Size.Z.
                 result[StringTable.GetString2(3253)] = result.Size.Z;
                 // 20 cm converted to drawing units, using the same page scale as h.
-                var eight = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * unitArc);
+                var schematicHeight = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * drawingScale);
                 if(RegistrySettings.DebugMode) {
-                    var sizzze = result.Size;
-                    sizzze.Z = eight;
-                    result.Size = sizzze;
+                    var schematicSize = result.Size;
+                    schematicSize.Z = schematicHeight;
+                    result.Size = schematicSize;
                 }
-                result[StringTable.GetString2(3266)] = eight;
+                result[StringTable.GetString2(3266)] = schematicHeight;
                 result.Angle = VisioExtensions.GetRotationVector(shape, false);
                 result.Tag = StringTable.GetString2(3285);
                 return result;

@@ -41,9 +41,9 @@ namespace Bravoro.Factory
                 // Only the first inner shape that has the cell supplies the path.
                 foreach (Microsoft.Office.Interop.Visio.Shape innerShape in innerShapes)
                 {
-                    short seriesCount = innerShape.get_CellExistsU(StringTable.GetString2(12616), 0);
+                    short cellExists = innerShape.get_CellExistsU(StringTable.GetString2(12616), 0);
 
-                    if (seriesCount.Equals(0)) continue;
+                    if (cellExists.Equals(0)) continue;
 
                     // The smoothing step grows with the relative scale, e.g. scale 2 gives 0.02.
                     float bump = Smoothness * (float)scale;
