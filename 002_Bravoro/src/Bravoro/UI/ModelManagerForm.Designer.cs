@@ -70,7 +70,7 @@ namespace Bravoro.UI
             this.listShapes.Size = new System.Drawing.Size(304, 444);
             this.listShapes.Sorted = true;
             this.listShapes.TabIndex = 0;
-            this.listShapes.SelectedIndexChanged += new System.EventHandler(this.checkedListBox1_SelectedIndexChanged);
+            this.listShapes.SelectedIndexChanged += new System.EventHandler(this.listShapes_SelectedIndexChanged);
             // 
             // butOk
             // 

@@ -87,10 +87,10 @@ namespace Bravoro.UI
                     // Only shapes that have a factory maker and are not claimed by GenericMaker go
                     // through the IsSupportedShape filter below. Generic and unmade shapes skip
                     // it.
-                    bool isGeneric = ShapeFactory.GetMaker(sp) == null ? false : !gm.IsTypeOf(sp);
+                    bool hasOwnMaker = ShapeFactory.GetMaker(sp) == null ? false : !gm.IsTypeOf(sp);
                     if (listShapes.Items.Cast<ShapeInfo>().Any(_ => _.DisplayName == sp.Master.Name))
                         continue;
-                    if (isGeneric && !VisioExtensions.IsSupportedShape(sp))
+                    if (hasOwnMaker && !VisioExtensions.IsSupportedShape(sp))
                         continue;
                     // Shapes on background pages are never listed.
                     if (!VisioExtensions.IsBackgroundPage(sp.ContainingPage))
@@ -104,10 +104,10 @@ namespace Bravoro.UI
                                 // first. Image.FromStream needs its stream for the image's
                                 // lifetime, so a MemoryStream lets the file be deleted straight
                                 // away.
-                                string tidFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
-                                sp.Master.Export(tidFile);
-                                si.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(tidFile)));
-                                File.Delete(tidFile);
+                                string tempFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+                                sp.Master.Export(tempFile);
+                                si.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(tempFile)));
+                                File.Delete(tempFile);
                             }
                             // Cached entries are refreshed from the current drawing on every load,
                             // so the class, scale and size match the page where this master was
@@ -150,7 +150,7 @@ namespace Bravoro.UI
         /// <summary>
         /// Does all the work shapeInfo manipulation+asign of 3D
         /// </summary>
-        private void checkedListBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void listShapes_SelectedIndexChanged(object sender, EventArgs e)
         {
             ShapeInfo item = listShapes.SelectedItem as ShapeInfo;
             if (item == null)
@@ -316,13 +316,13 @@ namespace Bravoro.UI
             _changedInfos.Add(si);
 			// The preview falls back to the original, non-custom model, and material changes are
 			// turned off for it.
-			ShapeInfo si2 = VisioSession.ShapeCache.FindBaseShapeById(item.Id);
-            if (si2 != null && si2.HasModel)
+			ShapeInfo baseInfo = VisioSession.ShapeCache.FindBaseShapeById(item.Id);
+            if (baseInfo != null && baseInfo.HasModel)
             {
                 var needAttach = ValviVan.Engine.SceneObjects.ContainsKey("Model");
-                Model model = new Model("Model", si2.Model.FileName, Vector3.Zero) { IsSelectable = false, AllMaterialsChanging = false };
+                Model model = new Model("Model", baseInfo.Model.FileName, Vector3.Zero) { IsSelectable = false, AllMaterialsChanging = false };
                 ValviVan.Engine.SceneObjects.Add(model);
-                AssignParams(ref model, si2.ModelParams);
+                AssignParams(ref model, baseInfo.ModelParams);
                 ValviVan.Engine.ApplyViewPreset(ViewPreset.Default, true);
                 ValviVan.Engine.RedrawScene();
             }
