@@ -224,13 +224,13 @@ namespace Licensing
             {
                 SceneObject parent = GetPageSceneObject(shape.Parent as Page);
                 if (parent != null)
-                    sceneObject.Parent = (LayoutShape)parent;
+                    sceneObject.Parent = parent;
             }
             else
             {
                 SceneObject parent = GetSceneObject(shape.Parent as Shape);
                 if (parent != null)
-                    sceneObject.Parent = (LayoutShape)parent;
+                    sceneObject.Parent = parent;
             }
 
             QueueShapeForRefresh(shape);
@@ -632,7 +632,7 @@ namespace Licensing
             Sphere startMarker = new Sphere(sourceId + StringTable.GetString2(3911) + targetId, sourceScale, 10, sourceLoc, color);
             startMarker.Tag = StringTable.GetString2(3936);
             startMarker[StringTable.GetString2(3967)] = sourceAngle;
-            startMarker.NetParent = (LayoutShape)sourceObj;
+            startMarker.NetParent = sourceObj;
             sourceObj.Satellites.Add(startMarker);
 
             // The page marker sits just outside the page's lower-left corner. For example, a
@@ -641,7 +641,7 @@ namespace Licensing
             Sphere endMarker = new Sphere(targetId + StringTable.GetString2(3911) + sourceId, targetScale, 10, targetLoc, color);
             endMarker.Tag = StringTable.GetString2(3936);
             endMarker[StringTable.GetString2(3967)] = targetAngle;
-            endMarker.NetParent = (LayoutShape)targetObj;
+            endMarker.NetParent = targetObj;
             targetObj.Satellites.Add(endMarker);
 
             string startPgId = VisioExtensions.GetPageId(source.ContainingPage);
@@ -675,7 +675,7 @@ namespace Licensing
             Sphere startMarker = new Sphere(sourceId + StringTable.GetString2(3911) + targetId, sourceScale, 10, sourceLoc, color);
             startMarker.Tag = StringTable.GetString2(3936);
             startMarker[StringTable.GetString2(3967)] = sourceAngle;
-            startMarker.NetParent = (LayoutShape)sourceObj;
+            startMarker.NetParent = sourceObj;
             sourceObj.Satellites.Add(startMarker);
 
             bbox = targetObj.GetBoundingBox(false, true);
@@ -683,7 +683,7 @@ namespace Licensing
             Sphere endMarker = new Sphere(targetId + StringTable.GetString2(3911) + sourceId, targetScale, 10, targetLoc, color);
             endMarker.Tag = StringTable.GetString2(3936);
             endMarker[StringTable.GetString2(3967)] = targetAngle;
-            endMarker.NetParent = (LayoutShape)targetObj;
+            endMarker.NetParent = targetObj;
             targetObj.Satellites.Add(endMarker);
 
             AddConnection(sourceId + StringTable.GetString2(3986) + targetId, startPgId, endPgId, startMarker, endMarker, color);

@@ -133,7 +133,7 @@ namespace Licensing
 		{
 			for (int i = 0; i < this.items.Count; i++)
 			{
-				this.items[i].Location = this.starts[i] + this.steps[i] * (float)this.progress;
+				this.items[i].Location = this.starts[i] + this.steps[i] * this.progress;
 			}
 			this.progress += 25;
 			// The tick at progress 100 places items on their targets. The counter then reaches

@@ -55,7 +55,7 @@ namespace Bravoro.Factory
 				var sphere1 = new Sphere(shape.GetShapeUniqueId() + "_1", diam, 10, vec, color);
 				sphere1.Tag = "visual";
 				sphere1["mult"] = multiplier;
-				sphere1.NetParent = (LayoutShape)source;
+				sphere1.NetParent = source;
 				parent.Satellites.Add(sphere1);
 
 				bounds = target?.GetBoundingBox(false, true) ?? new BoundingBox();
@@ -64,7 +64,7 @@ namespace Bravoro.Factory
 				var sphere2 = new Sphere(shape.GetShapeUniqueId() + "_2", diam, 10, vec, color);
 				sphere2.Tag = "visual";
 				sphere2["mult"] = multiplier;
-				sphere2.NetParent = (LayoutShape)target;
+				sphere2.NetParent = target;
 				parent.Satellites.Add(sphere2);
 
 				parent["1"] = sphere1;

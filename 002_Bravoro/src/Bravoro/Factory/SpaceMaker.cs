@@ -33,7 +33,7 @@ namespace Bravoro.Factory
 				double scale = VisioExtensions.GetRelativeScale(shape);
 				// The wall height is one centimetre converted to drawing units, then multiplied by
 				// the page drawing scale and the shape's relative scale.
-				double height = (double)VisioSession.VisioApplication.ConvertResult(1f, Microsoft.Office.Interop.Visio.VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * zoom * scale;
+				double height = VisioSession.VisioApplication.ConvertResult(1f, Microsoft.Office.Interop.Visio.VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * zoom * scale;
 				Color color = VisioExtensions.GetFillColor(shape, false);
 				GapWall gapWall = new GapWall(VisioExtensions.GetShapeUniqueId(shape), allVertices, (float)height);
 				// The wall is raised by half its height so that its base sits on the shape's plane
