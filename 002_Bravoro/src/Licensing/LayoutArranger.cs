@@ -52,7 +52,7 @@ namespace Licensing
 			this.steps.Clear();
 			// Starting at 25 means the first tick already moves a quarter of the way instead of
 			// redrawing the start position.
-			this.progress = 25;
+			this.progress = ProgressStep;
 			this.items = new List<LayoutItem>();
 			List<float> widths = new List<float>();
 			List<float> leftExtents = new List<float>();
@@ -95,14 +95,14 @@ namespace Licensing
 			this.targets.Add(target);
 			// Each step is 1/100 of the move, so progress values 25, 50, 75 and 100 give four
 			// equal ticks that end exactly on the target.
-			SlimDX.Vector3 step = (target - this.items[0].Location) / 100f;
+			SlimDX.Vector3 step = (target - this.items[0].Location) / TotalProgress;
 			this.steps.Add(step);
 			for (int i = 1; i < this.items.Count; i++)
 			{
 				this.starts.Add(this.items[i].Location);
 				target = this.targets[i - 1] + new SlimDX.Vector3(widths[i - 1] / 2f + rightExtents[i - 1] + this.Spacing + leftExtents[i] + widths[i] / 2f, 0f, 0f);
 				this.targets.Add(target);
-				step = (target - this.items[i].Location) / 100f;
+				step = (target - this.items[i].Location) / TotalProgress;
 				this.steps.Add(step);
 			}
 			// When every item is already in place, nothing moves and LayoutComplete is not raised.
@@ -135,13 +135,13 @@ namespace Licensing
 			{
 				this.items[i].Location = this.starts[i] + this.steps[i] * this.progress;
 			}
-			this.progress += 25;
+			this.progress += ProgressStep;
 			// The tick at progress 100 places items on their targets. The counter then reaches
 			// 125, the timer stops and progress is reset for the next run.
-			if ((float)this.progress > 100f)
+			if (this.progress > TotalProgress)
 			{
 				this.timer.Stop();
-				this.progress = 25;
+				this.progress = ProgressStep;
 				if (this.LayoutComplete != null)
 				{
 					this.LayoutComplete();

@@ -325,7 +325,7 @@ namespace Bravoro.UI
                 // WS_VISIBLE.
                 oldLong = NativeMethods.GetWindowLongW(hWndPanel, NativeMethods.GWL_STYLE);
                 // WS_VISIBLE
-                if (NativeMethods.SetWindowLongW(hWndPanel, NativeMethods.GWL_STYLE, 0x10000000) == 0)
+                if (NativeMethods.SetWindowLongW(hWndPanel, NativeMethods.GWL_STYLE, NativeMethods.WS_VISIBLE) == 0)
                 {
                     // A zero return can be a valid previous style, so only a nonzero last error
                     // counts as failure.
