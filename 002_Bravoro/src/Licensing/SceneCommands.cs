@@ -90,7 +90,6 @@ namespace Licensing
         /// <summary>
         /// The half turn of a flipped door or window.
         /// </summary>
-        internal const float MetersAngle = Pi;
         internal const float FlipAngle = Pi;
 
         internal static float Clamp(float value, float min, float max)

@@ -74,7 +74,7 @@ namespace Bravoro.Factory
             // Either enabled cell rotates the model by the same correction that GetGap applies to
             // the opening.
             if (shape.IsCellEnabled(Bravoro.Properties.Resources.CellX) || shape.IsCellEnabled(Bravoro.Properties.Resources.CellYinch))
-                angle.Z += Constants.MetersAngle;
+                angle.Z += Constants.FlipAngle;
             
             model.Angle = angle;
             model.Color = shape.GetFillColor(false);

@@ -84,7 +84,7 @@ namespace Bravoro.Factory
             gapObj.Extension = extension;
             Vector3 correctionAngle = SlimDX.Vector3.Zero;
             if (shape.IsCellEnabled(Bravoro.Properties.Resources.CellX) || shape.IsCellEnabled(Bravoro.Properties.Resources.CellYinch))
-                correctionAngle.Z += Constants.MetersAngle;
+                correctionAngle.Z += Constants.FlipAngle;
 
             gapObj.CorrectionAngle = correctionAngle;
 
