@@ -1300,13 +1300,12 @@ namespace Licensing
 
         public void AdjustSuspendCount(bool iActivate)
         {
-            int temp = WindowActiveCount;
             int delta = iActivate ? 1 : -1;
 
             // Each activation adds one to WindowActiveCount and each deactivation takes one away,
             // down to zero as in the scenes' own count. ReleaseAnchorWindows uses this count to
             // undo every pending activation.
-            this.WindowActiveCount = Math.Max(0, temp + delta);
+            this.WindowActiveCount = Math.Max(0, WindowActiveCount + delta);
 
             foreach (var item in VisioSession.WindowInfos)
             {

@@ -1275,8 +1275,7 @@ namespace Licensing
 				sphere1[StringTable.GetString2(3967)] = scaleFactor;
 				sceneObject.Satellites.Add(sphere1);
 
-				Vector3 point2 = outlinePoints[i][1];
-				Sphere sphere2 = new Sphere(tag + StringTable.GetString2(4198) + i, radius, 10, point2, color);
+				Sphere sphere2 = new Sphere(tag + StringTable.GetString2(4198) + i, radius, 10, outlinePoints[i][1], color);
 				sphere2.Tag = StringTable.GetString2(3936);
 				sphere2[StringTable.GetString2(3967)] = scaleFactor;
 				sceneObject.Satellites.Add(sphere2);

@@ -98,7 +98,7 @@ namespace Bravoro.Factory
             }
             catch (Exception ex)
             {
-                var res = MessageBox.Show(ex.Message,
+                MessageBox.Show(ex.Message,
                     UiResources.ApplicationName, MessageBoxButtons.OK,
                     MessageBoxIcon.Information);
             }

@@ -70,7 +70,7 @@ namespace Bravoro.UI {
         /// <param name="window">Окно визуализации.</param>
         static void AnchorWindowClosed(M.Window window) {
             // Unregisters the window before its final state is saved.
-            var result = VisioSession.WindowInfos.Remove(window);
+            VisioSession.WindowInfos.Remove(window);
             SaveAnchorState(window);
         }
         #endregion

@@ -99,9 +99,9 @@ namespace Bravoro.UI
         {
             // The axes are removed by name before being re-added, so repeated calls never leave
             // duplicate "X", "Y" or "Z" objects. Every scale change calls this.
-            bool hasX = ValviVan.Scene.SceneObjects.Remove("X");
-            bool hasY = ValviVan.Scene.SceneObjects.Remove("Y");
-            bool hasZ = ValviVan.Scene.SceneObjects.Remove("Z"); 
+            ValviVan.Scene.SceneObjects.Remove("X");
+            ValviVan.Scene.SceneObjects.Remove("Y");
+            ValviVan.Scene.SceneObjects.Remove("Z"); 
 
             ValviVan.Scene.WorldMatrix = Matrix.Identity;
             CorrectBaseElevation();
@@ -132,7 +132,7 @@ namespace Bravoro.UI
             list3DModels.Items.Clear();
             ValviVan.Scene.SceneObjects.Remove("Primitive");
             // This creates the folder when it is absent and does nothing when it already exists.
-            DirectoryInfo dir = Directory.CreateDirectory(RootDir);
+            Directory.CreateDirectory(RootDir);
             string[] files = Directory.GetFiles(RootDir, "*xnb", SearchOption.AllDirectories);
             this.UseWaitCursor = true;
             foreach (string file in files)
@@ -169,7 +169,7 @@ namespace Bravoro.UI
             ResetOptions();
             // The scene holds at most one preview model, under the name "Primitive". Every other
             // method finds it by that name.
-            bool hasPrim = ValviVan.Scene.SceneObjects.Remove("Primitive");
+            ValviVan.Scene.SceneObjects.Remove("Primitive");
 
             Model model = new Model("Primitive", item.FileName, Vector3.Zero);
             model.IsSelectable = false;
@@ -198,10 +198,10 @@ namespace Bravoro.UI
                 SlimDX.Direct3D9.Mesh mesh;
                 mesh = Mesh.FromFile(DeviceHelper.GetDevice(ValviVan.Scene.Device),
                     openFileDialog1.FileName, MeshFlags.Dynamic);
-                DirectoryInfo dir_xnb = Directory.CreateDirectory(RootDir + "/" + comboFolderXnb.Text + "/");
+                Directory.CreateDirectory(RootDir + "/" + comboFolderXnb.Text + "/");
                 // The imported mesh is written as a text X file under the .xnb extension, in the
                 // selected folder.
-                Result ok = Mesh.ToXFile(mesh, model_fname, XFileFormat.Text);
+                Mesh.ToXFile(mesh, model_fname, XFileFormat.Text);
                 mesh.Dispose();
 
                 Model model = new Model("Primitive", comboFolderXnb.Text + "/" +
@@ -212,7 +212,7 @@ namespace Bravoro.UI
             }
             catch (Exception)
             {
-                DialogResult dr = MessageBox.Show(
+                MessageBox.Show(
                     "Sorry, you can't import any file to game, as source file is not ok. " +
                     "Maybe it is corrupted or contians wrong format.  " +
                     "Please report about this problem.",
@@ -234,7 +234,7 @@ namespace Bravoro.UI
                     int pos = this.list3DModels.FindStringExact(item.ToString());
                     if(pos != -1)
                         this.list3DModels.Items.RemoveAt(pos);
-                    int num = this.list3DModels.Items.Add(item);
+                    this.list3DModels.Items.Add(item);
                     this.list3DModels.SelectedIndex = this.list3DModels.FindStringExact(item.ToString());
                 }
             }
@@ -258,7 +258,7 @@ namespace Bravoro.UI
             {
                 string fname = RootDir + name + "xnb";
                 File.Delete(fname);
-                bool hasPrim = ValviVan.Scene.SceneObjects.Remove("Primitive");
+                ValviVan.Scene.SceneObjects.Remove("Primitive");
                 if (list3DModels.SelectedItem != null)
                     list3DModels.Items.Remove(list3DModels.SelectedItem);
                 if (ShapeInfo.Model != null && ShapeInfo.Model.FileName == name)
@@ -270,7 +270,7 @@ namespace Bravoro.UI
             }
             catch (Exception ee)
             {
-                DialogResult dr = MessageBox.Show(
+                MessageBox.Show(
                     ee.Message + Environment.NewLine + ee.TargetSite,
                     Application.ProductName + " v" + Application.ProductVersion);
             }
@@ -468,7 +468,7 @@ namespace Bravoro.UI
             foreach (var item in dirs)
             {
                 var name = item.Replace(RootDir, "");
-                int num = this.comboFolderXnb.Items.Add(name);
+                this.comboFolderXnb.Items.Add(name);
             }
             if(dirs.Length > 0)
                 this.comboFolderXnb.SelectedIndex = 0;

@@ -50,9 +50,8 @@ namespace Bravoro.UI
             }
             catch (Exception ex)
             {
-                DialogResult result =
-                    MessageBox.Show(ex.Message + Environment.NewLine + ex.TargetSite,
-                                    System.Reflection.Assembly.GetExecutingAssembly().FullName);
+                MessageBox.Show(ex.Message + Environment.NewLine + ex.TargetSite,
+                                System.Reflection.Assembly.GetExecutingAssembly().FullName);
             }
 
             // Selecting the first item raises SelectedIndexChanged, which fills the image and 3D
@@ -251,9 +250,8 @@ namespace Bravoro.UI
             }
             catch (Exception ex)
             {
-                DialogResult result =
-                    MessageBox.Show(ex.Message + Environment.NewLine + ex.TargetSite,
-                                    System.Reflection.Assembly.GetExecutingAssembly().FullName);
+                MessageBox.Show(ex.Message + Environment.NewLine + ex.TargetSite,
+                                System.Reflection.Assembly.GetExecutingAssembly().FullName);
             }
         }
 
