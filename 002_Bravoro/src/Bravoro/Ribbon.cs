@@ -79,20 +79,20 @@ namespace Bravoro {
         }
         
         internal void SyncControlStates() {
-            this.DisplayLabelsButton.Checked = Licensing.RegistrySettings.SoundEnabled;
-            this.AnimateSelectionButton.Checked = Licensing.RegistrySettings.NotificationsEnabled;
-            this.ShowPagesButton.Checked = Licensing.RegistrySettings.ConfirmExit;
-            this.GlassWallsButton.Checked = Licensing.RegistrySettings.ShowGrid;
-            this.SchematicWallsButton.Checked = Licensing.RegistrySettings.DebugMode;
-            // Auto-rotate has no flag of its own. It counts as on whenever the stored Opacity is
+            this.DisplayLabelsButton.Checked = Licensing.RegistrySettings.DrawLabels;
+            this.AnimateSelectionButton.Checked = Licensing.RegistrySettings.AnimateSelection;
+            this.ShowPagesButton.Checked = Licensing.RegistrySettings.ShowPages;
+            this.GlassWallsButton.Checked = Licensing.RegistrySettings.GlassWalls;
+            this.SchematicWallsButton.Checked = Licensing.RegistrySettings.SchematicWalls;
+            // Auto-rotate has no flag of its own. It counts as on whenever the stored ArcBallViscosity is
             // above DefaultViscosity. AutoRotateButton_Click stores exactly DefaultViscosity when
             // it is turned off, so the on values (1 or AutoRotateViscosity) must stay above
             // DefaultViscosity for the state to survive a restart.
-            this.AutoRotateButton.Checked = (Licensing.RegistrySettings.Opacity > Licensing.ArcBallDefaults.DefaultViscosity);
-            this.AutoRotateCheckBox.Checked = Licensing.RegistrySettings.AutoUpdate;
-            this.WireframePagesButton.Checked = Licensing.RegistrySettings.StartMinimized;
-            this.TraceLinksButton.Checked = Licensing.RegistrySettings.ShowTooltips;
-            this.PageTransparencyCheckBox.Checked = Licensing.RegistrySettings.ShowHiddenItems;
+            this.AutoRotateButton.Checked = (Licensing.RegistrySettings.ArcBallViscosity > Licensing.ArcBallDefaults.DefaultViscosity);
+            this.AutoRotateCheckBox.Checked = Licensing.RegistrySettings.EndlessAutoRotate;
+            this.WireframePagesButton.Checked = Licensing.RegistrySettings.WireframePages;
+            this.TraceLinksButton.Checked = Licensing.RegistrySettings.TraceLinks;
+            this.PageTransparencyCheckBox.Checked = Licensing.RegistrySettings.TransparentPages;
             // Hide Unselected is usable only while Trace Links is both enabled and checked.
             this.HideUnselectedButton.Enabled = (this.TraceLinksButton.Enabled ? this.TraceLinksButton.Checked : false);
             // Group visibility follows the licence modules. Hiding a group does not stop its
@@ -102,12 +102,12 @@ namespace Bravoro {
             this.TraceLinksGroup.Visible = Licensing.LicenseManager2.IsModuleEnabled(Licensing.FeatureFlags.TraceLinks);
             // The stored index picks the layout gallery item, in the order stack, tape, plane (0
             // to 2).
-            this.StackLayoutGallery.SelectedItemIndex = Licensing.RegistrySettings.MaxRecentFiles;
+            this.StackLayoutGallery.SelectedItemIndex = Licensing.RegistrySettings.LayoutKind;
             this.StackLayoutGallery.Image = this.StackLayoutGallery.SelectedItem.Image;
             // Spacing is stored as index × 4, so it is read back by dividing by 4. For example, a
             // stored 8 selects item 2 ("medium"), and a stored 10 also gives 2 after the integer
             // cast. Only 0 to 3 matches an item.
-            this.CloudSpacingGallery.SelectedItemIndex = (int)(Licensing.RegistrySettings.LineWidth / 4);
+            this.CloudSpacingGallery.SelectedItemIndex = (int)(Licensing.RegistrySettings.LayoutSpacing / 4);
             this.CloudSpacingGallery.Image = this.CloudSpacingGallery.SelectedItem.Image;
             this.LoadTemplates();
             this.LoadModels();
@@ -129,9 +129,9 @@ namespace Bravoro {
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.DrawLabels = this.DisplayLabelsButton.Checked;
             }
-            // The label toggle is persisted in SoundEnabled, and SyncControlStates reads it back
+            // The label toggle is persisted in DrawLabels, and SyncControlStates reads it back
             // from there.
-            Licensing.RegistrySettings.SoundEnabled = this.DisplayLabelsButton.Checked;
+            Licensing.RegistrySettings.DrawLabels = this.DisplayLabelsButton.Checked;
             Licensing.RegistrySettings.SaveAll();
         }
         
@@ -139,7 +139,7 @@ namespace Bravoro {
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
                 window.AnimateSelection = this.AnimateSelectionButton.Checked;
             }
-            Licensing.RegistrySettings.NotificationsEnabled = this.AnimateSelectionButton.Checked;
+            Licensing.RegistrySettings.AnimateSelection = this.AnimateSelectionButton.Checked;
             Licensing.RegistrySettings.SaveAll();
         }
         
@@ -153,7 +153,7 @@ namespace Bravoro {
                     // repeatedly never loses the original colour.
                     wall.Color = (this.GlassWallsButton.Checked ? System.Drawing.Color.FromArgb(100, ((int)(wall.Color.R)), ((int)(wall.Color.G)), ((int)(wall.Color.B))) : ((System.Drawing.Color)(wall[Licensing.StringTable.Get(3242)])));
                 }
-                Licensing.RegistrySettings.ShowGrid = this.GlassWallsButton.Checked;
+                Licensing.RegistrySettings.GlassWalls = this.GlassWallsButton.Checked;
                 Licensing.RegistrySettings.SaveAll();
             }
             catch (System.Exception ) {
@@ -191,7 +191,7 @@ namespace Bravoro {
                 }
                 // The setting is saved only after every wall has been updated. If an exception
                 // leaves the loop early, the catch skips the save as well.
-                Licensing.RegistrySettings.DebugMode = this.SchematicWallsButton.Checked;
+                Licensing.RegistrySettings.SchematicWalls = this.SchematicWallsButton.Checked;
                 Licensing.RegistrySettings.SaveAll();
             }
             catch (System.Exception ) {
@@ -206,7 +206,7 @@ namespace Bravoro {
         
         private void StackLayoutGallery_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             this.StackLayoutGallery.Image = this.StackLayoutGallery.SelectedItem.Image;
-            Licensing.RegistrySettings.MaxRecentFiles = this.StackLayoutGallery.SelectedItemIndex;
+            Licensing.RegistrySettings.LayoutKind = this.StackLayoutGallery.SelectedItemIndex;
             Licensing.RegistrySettings.SaveAll();
             foreach (System.Collections.Generic.KeyValuePair<Microsoft.Office.Interop.Visio.Document, Licensing.DiagramSynchronizer> entry in Licensing.VisioSession.DocumentInfos) {
                 // Each document gets a new default layout manager, created after the new index has
@@ -219,7 +219,7 @@ namespace Bravoro {
         private void CloudSpacingGallery_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             this.CloudSpacingGallery.Image = this.CloudSpacingGallery.SelectedItem.Image;
             // For example, index 3 ("large") is stored as 12.
-            Licensing.RegistrySettings.LineWidth = (this.CloudSpacingGallery.SelectedItemIndex * 4);
+            Licensing.RegistrySettings.LayoutSpacing = (this.CloudSpacingGallery.SelectedItemIndex * 4);
             Licensing.RegistrySettings.SaveAll();
             foreach (System.Collections.Generic.KeyValuePair<Microsoft.Office.Interop.Visio.Document, Licensing.DiagramSynchronizer> entry in Licensing.VisioSession.DocumentInfos) {
                 entry.Value.LayoutManager = Licensing.MakerFactory.CreateDefault();
@@ -252,9 +252,9 @@ namespace Bravoro {
         }
         
         private void TemplateGallery_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            // AutoScroll is set before the document opens, for the code that reacts to the opened
+            // OpenWithDocument is set before the document opens, for the code that reacts to the opened
             // document.
-            Licensing.RegistrySettings.AutoScroll = true;
+            Licensing.RegistrySettings.OpenWithDocument = true;
             Microsoft.Office.Interop.Visio.Documents documents = Licensing.VisioSession.VisioApplication.Documents;
             documents.Open((string)this.TemplateGallery.SelectedItem.Tag);
         }
@@ -315,8 +315,8 @@ namespace Bravoro {
             if ((button == null)) {
                 return;
             }
-            // As for templates, AutoScroll is set before the document is opened.
-            Licensing.RegistrySettings.AutoScroll = true;
+            // As for templates, OpenWithDocument is set before the document is opened.
+            Licensing.RegistrySettings.OpenWithDocument = true;
             Microsoft.Office.Interop.Visio.Documents documents = Licensing.VisioSession.VisioApplication.Documents;
             documents.Open((string)button.Tag);
         }
@@ -366,7 +366,7 @@ namespace Bravoro {
                 // behind.
                 page.IsSelectable = !(page.WireFrame);
             }
-            Licensing.RegistrySettings.StartMinimized = this.WireframePagesButton.Checked;
+            Licensing.RegistrySettings.WireframePages = this.WireframePagesButton.Checked;
             Licensing.RegistrySettings.SaveAll();
         }
         
@@ -376,12 +376,12 @@ namespace Bravoro {
             }
             // Hide Unselected follows Trace Links at once, before the windows are updated.
             this.HideUnselectedButton.Enabled = (this.TraceLinksButton.Enabled ? this.TraceLinksButton.Checked : false);
-            Licensing.RegistrySettings.ShowTooltips = this.TraceLinksButton.Checked;
+            Licensing.RegistrySettings.TraceLinks = this.TraceLinksButton.Checked;
             Licensing.RegistrySettings.SaveAll();
             // Only windows that have a model set are updated. Turning tracing on rebuilds the
             // links and marks them Success. Turning it off clears them and marks them Warning.
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
-                if (Licensing.RegistrySettings.ShowTooltips) {
+                if (Licensing.RegistrySettings.TraceLinks) {
                     window.SceneObjects.NetVisioModels.BuildLinks();
                     ((NetVisioModelSettings)(window.SceneObjects.NetVisioModels)).State = NetVisioModelSettings.LinkState.Success;
                 }
@@ -395,32 +395,32 @@ namespace Bravoro {
         private void AutoRotateCheckBox_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             // The checkbox value is saved even while auto-rotate is off, so it takes effect the
             // next time rotation is switched on.
-            Licensing.RegistrySettings.AutoUpdate = this.AutoRotateCheckBox.Checked;
+            Licensing.RegistrySettings.EndlessAutoRotate = this.AutoRotateCheckBox.Checked;
             Licensing.RegistrySettings.SaveAll();
             if ((this.AutoRotateButton.Checked == false)) {
                 return;
             }
-            // 1 is used when AutoUpdate is set, and AutoRotateViscosity otherwise. Both must
+            // 1 is used when EndlessAutoRotate is set, and AutoRotateViscosity otherwise. Both must
             // exceed DefaultViscosity; see SyncControlStates.
-            Licensing.RegistrySettings.Opacity = (Licensing.RegistrySettings.AutoUpdate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity);
+            Licensing.RegistrySettings.ArcBallViscosity = (Licensing.RegistrySettings.EndlessAutoRotate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity);
             Licensing.RegistrySettings.SaveAll();
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
-                window.ArcBall.Viscosity = Licensing.RegistrySettings.Opacity;
+                window.ArcBall.Viscosity = Licensing.RegistrySettings.ArcBallViscosity;
             }
         }
         
         private void AutoRotateButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
             // When off, this stores DefaultViscosity, which is the value SyncControlStates reads
             // back as "off".
-            Licensing.RegistrySettings.Opacity = (this.AutoRotateButton.Checked ? (Licensing.RegistrySettings.AutoUpdate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity) : Licensing.ArcBallDefaults.DefaultViscosity);
+            Licensing.RegistrySettings.ArcBallViscosity = (this.AutoRotateButton.Checked ? (Licensing.RegistrySettings.EndlessAutoRotate ? 1f : Licensing.ArcBallDefaults.AutoRotateViscosity) : Licensing.ArcBallDefaults.DefaultViscosity);
             Licensing.RegistrySettings.SaveAll();
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null)) {
-                window.ArcBall.Viscosity = Licensing.RegistrySettings.Opacity;
+                window.ArcBall.Viscosity = Licensing.RegistrySettings.ArcBallViscosity;
             }
         }
         
         private void PageTransparencyCheckBox_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e) {
-            Licensing.RegistrySettings.ShowHiddenItems = this.PageTransparencyCheckBox.Checked;
+            Licensing.RegistrySettings.TransparentPages = this.PageTransparencyCheckBox.Checked;
             Licensing.RegistrySettings.SaveAll();
             System.Collections.Generic.IEnumerable<Visio3DWindow> windows = System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null);
             foreach (ValviVan.GaltaRa.SceneObject sceneObject in System.Linq.Enumerable.SelectMany<Visio3DWindow, ValviVan.GaltaRa.SceneObject>(windows, window => window.SceneObjects)) {
@@ -442,7 +442,7 @@ namespace Bravoro {
                     sceneObject.IsSelectable = this.ShowPagesButton.Checked;
                 }
             }
-            Licensing.RegistrySettings.ConfirmExit = this.ShowPagesButton.Checked;
+            Licensing.RegistrySettings.ShowPages = this.ShowPagesButton.Checked;
             Licensing.RegistrySettings.SaveAll();
             foreach (System.Collections.Generic.KeyValuePair<Microsoft.Office.Interop.Visio.Document, Licensing.DiagramSynchronizer> entry in Licensing.VisioSession.DocumentInfos) {
                 // Unlike the gallery handlers, this keeps each document's existing layout manager
@@ -458,17 +458,17 @@ namespace Bravoro {
             if ((Licensing.LicenseManager2.IsModuleEnabled(Licensing.FeatureFlags.TraceLinks) == false)) {
                 return;
             }
-            Licensing.RegistrySettings.EnableLogging = this.HideUnselectedButton.Checked;
+            Licensing.RegistrySettings.HideUnselected = this.HideUnselectedButton.Checked;
             Licensing.RegistrySettings.SaveAll();
             foreach (Visio3DWindow window in System.Linq.Enumerable.Where(Licensing.VisioSession.WindowInfos.Values, candidate => candidate != null && candidate.SceneObjects.NetVisioModels != null)) {
                 NetVisioModelSet models = window.SceneObjects.NetVisioModels;
                 NetVisioModelSettings.LinkState state;
                 // Precedence: hiding unselected links wins (Inactive). Otherwise the state follows
                 // the Trace Links setting, Success when on and Warning when off.
-                if (Licensing.RegistrySettings.EnableLogging) {
+                if (Licensing.RegistrySettings.HideUnselected) {
                     state = NetVisioModelSettings.LinkState.Inactive;
                 }
-                else if (Licensing.RegistrySettings.ShowTooltips) {
+                else if (Licensing.RegistrySettings.TraceLinks) {
                     state = NetVisioModelSettings.LinkState.Success;
                 }
                 else {

@@ -173,7 +173,7 @@ namespace Licensing
             if (!LicenseManager2.IsActivated)
                 return;
 
-            if (RegistrySettings.AutoScroll)
+            if (RegistrySettings.OpenWithDocument)
                 CreateAnchorWindow();
         }
 
@@ -614,8 +614,8 @@ namespace Licensing
             System.Drawing.SizeF targetSize = VisioExtensions.GetPageSize(target, true);
             float targetAngle;
             float targetScale = VisioExtensions.GetPageScale(target, out targetAngle);
-            System.Drawing.Color errorColor = RegistrySettings.ErrorColor;
-            System.Drawing.Color color = System.Drawing.Color.FromArgb(255, errorColor.R, errorColor.G, errorColor.B);
+            System.Drawing.Color markerColor = RegistrySettings.MarkerColor;
+            System.Drawing.Color color = System.Drawing.Color.FromArgb(255, markerColor.R, markerColor.G, markerColor.B);
 
             SceneObject sourceObj = GetSceneObject(source);
             SceneObject targetObj = GetPageSceneObject(target);
@@ -655,8 +655,8 @@ namespace Licensing
             float sourceScale = VisioExtensions.GetPageScale(source.ContainingPage, out sourceAngle);
             float targetAngle;
             float targetScale = VisioExtensions.GetPageScale(target.ContainingPage, out targetAngle);
-            System.Drawing.Color errorColor = RegistrySettings.ErrorColor;
-            System.Drawing.Color color = System.Drawing.Color.FromArgb(255, errorColor.R, errorColor.G, errorColor.B);
+            System.Drawing.Color markerColor = RegistrySettings.MarkerColor;
+            System.Drawing.Color color = System.Drawing.Color.FromArgb(255, markerColor.R, markerColor.G, markerColor.B);
 
             SceneObject sourceObj = GetSceneObject(source);
             SceneObject targetObj = GetSceneObject(target);
@@ -910,7 +910,7 @@ namespace Licensing
             if (sceneObject.Tag == StringTable.GetString2(3345))
                 color = System.Drawing.Color.FromArgb(165, color);
 
-            if (sceneObject.Tag == StringTable.GetString2(3285) && RegistrySettings.ShowGrid)
+            if (sceneObject.Tag == StringTable.GetString2(3285) && RegistrySettings.GlassWalls)
                 sceneObject.Color = System.Drawing.Color.FromArgb(100, color);
             else
                 sceneObject.Color = color;
@@ -995,12 +995,12 @@ namespace Licensing
 
             // The mode is only applied when tooltips are shown. Inside that branch the None case
             // is therefore never reached.
-            if (RegistrySettings.ShowTooltips)
+            if (RegistrySettings.TraceLinks)
             {
                 NetVisioModelSettings.NetAnimationMode mode;
-                if (RegistrySettings.EnableLogging)
+                if (RegistrySettings.HideUnselected)
                     mode = NetVisioModelSettings.NetAnimationMode.Full;
-                else if (RegistrySettings.ShowTooltips)
+                else if (RegistrySettings.TraceLinks)
                     mode = NetVisioModelSettings.NetAnimationMode.Flow;
                 else
                     mode = NetVisioModelSettings.NetAnimationMode.None;

@@ -104,7 +104,7 @@ namespace Licensing {
                     if (LicenseManager2.IsModuleEnabled(FeatureFlags.Synchronize)) {
                         linkedMaxZ = synchronizer.Scene.NetVisioModels.GetMaxLinkedZ(content);
                     }
-                    float span = System.Math.Max(bounds.Maximum.Z, linkedMaxZ) + Gap - (RegistrySettings.ConfirmExit ? bounds.Minimum.Z : visualDescriptionObject.AbsoluteLocation.Z + (visualDescriptionObject.Size.Z / 2f));
+                    float span = System.Math.Max(bounds.Maximum.Z, linkedMaxZ) + Gap - (RegistrySettings.ShowPages ? bounds.Minimum.Z : visualDescriptionObject.AbsoluteLocation.Z + (visualDescriptionObject.Size.Z / 2f));
                     spans.Add(span);
                     totalLength = (totalLength + span);
                 }

@@ -6,9 +6,9 @@ namespace Licensing
         {
             switch (kind)
             {
-                case MakerKind.Animator: return new LayoutAnimator(RegistrySettings.LineWidth);
-                case MakerKind.Arranger: return new LayoutArranger(RegistrySettings.LineWidth);
-                case MakerKind.Panel: return new PanelMaker(RegistrySettings.LineWidth);
+                case MakerKind.Animator: return new LayoutAnimator(RegistrySettings.LayoutSpacing);
+                case MakerKind.Arranger: return new LayoutArranger(RegistrySettings.LayoutSpacing);
+                case MakerKind.Panel: return new PanelMaker(RegistrySettings.LayoutSpacing);
                 // Unknown kinds give null rather than throwing, so callers must check the result.
                 default: return null;
             }
@@ -16,9 +16,9 @@ namespace Licensing
 
         static public IAnimation CreateDefault()
         {
-            // The stored MaxRecentFiles value is cast to a MakerKind; any value outside the three
+            // The stored LayoutKind value is cast to a MakerKind; any value outside the three
             // cases returns null.
-            return Create((MakerKind)RegistrySettings.MaxRecentFiles);
+            return Create((MakerKind)RegistrySettings.LayoutKind);
         }
     }
 }

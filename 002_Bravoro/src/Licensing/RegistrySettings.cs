@@ -4,43 +4,43 @@ namespace Licensing {
     internal static class RegistrySettings {
         
         private static global::Microsoft.Win32.RegistryKey settingsKey;
-        private static bool soundEnabled;
-        private static bool notificationsEnabled;
-        private static int lastPageIndex;
-        private static int lastZoomLevel;
-        private static string lastFilePath;
+        private static bool drawLabels;
+        private static bool animateSelection;
+        private static int windowState;
+        private static int mergePosition;
+        private static string mergeClass;
         private static global::System.Drawing.Rectangle windowBounds;
-        private static bool confirmExit;
-        private static float lineWidth;
-        private static bool showGrid;
-        private static global::System.Drawing.Color gridColor;
-        private static global::System.Drawing.Color backgroundColor;
-        private static global::System.Drawing.Color accentColor;
-        private static global::System.Drawing.Color selectionColor;
-        private static bool autoScroll;
-        private static int maxRecentFiles;
-        private static bool confirmDelete;
-        private static bool useDarkTheme;
-        private static decimal defaultPrice;
-        private static decimal minimumAmount;
-        private static decimal maximumAmount;
+        private static bool showPages;
+        private static float layoutSpacing;
+        private static bool glassWalls;
+        private static global::System.Drawing.Color colorBackgroundTopLeft;
+        private static global::System.Drawing.Color colorBackgroundTopRight;
+        private static global::System.Drawing.Color colorBackgroundBottomLeft;
+        private static global::System.Drawing.Color colorBackgroundBottomRight;
+        private static bool openWithDocument;
+        private static int layoutKind;
+        private static bool printBackground;
+        private static bool saveBackground;
+        private static decimal defaultViewAngleX;
+        private static decimal defaultViewAngleY;
+        private static decimal defaultViewAngleZ;
         private static bool showStatusBar;
-        private static int retryLimit;
+        private static int linkAnimationSpeed;
         private static float scaleFactor;
         private static global::System.Drawing.Color highlightColor;
-        private static bool showLineNumbers;
-        private static global::System.Drawing.Color cursorColor;
-        private static float opacity;
-        private static bool autoUpdate;
-        private static bool startMinimized;
-        private static bool showTooltips;
-        private static bool enableLogging;
-        private static bool debugMode;
-        private static global::System.Drawing.Color errorColor;
-        private static global::System.Drawing.Color textColor;
-        private static decimal decimalPlaces;
-        private static bool showHiddenItems;
-        private static decimal stepSize;
+        private static bool showTips;
+        private static global::System.Drawing.Color selectionColor;
+        private static float arcBallViscosity;
+        private static bool endlessAutoRotate;
+        private static bool wireframePages;
+        private static bool traceLinks;
+        private static bool hideUnselected;
+        private static bool schematicWalls;
+        private static global::System.Drawing.Color markerColor;
+        private static global::System.Drawing.Color labelColor;
+        private static decimal markerSize;
+        private static bool transparentPages;
+        private static decimal linkAnimationSteps;
         
         /// <summary>
         /// Type initializer: opens or creates the settings subkey under HKEY_CURRENT_USER, then
@@ -92,7 +92,7 @@ namespace Licensing {
         
         /// <summary>
         /// Any stored value kind is turned into text with ToString. With the "" default used by
-        /// LastFilePath, a missing value gives an empty string, not null.
+        /// MergeClass, a missing value gives an empty string, not null.
         /// </summary>
         public static string ReadString(string key, string defaultValue) {
             try {
@@ -237,43 +237,43 @@ namespace Licensing {
         /// setting.
         /// </summary>
         private static void LoadAll() {
-            soundEnabled = SoundEnabled;
-            notificationsEnabled = NotificationsEnabled;
-            lastPageIndex = LastPageIndex;
-            lastZoomLevel = LastZoomLevel;
-            lastFilePath = LastFilePath;
+            drawLabels = DrawLabels;
+            animateSelection = AnimateSelection;
+            windowState = WindowState;
+            mergePosition = MergePosition;
+            mergeClass = MergeClass;
             windowBounds = WindowBounds;
-            confirmExit = ConfirmExit;
-            lineWidth = LineWidth;
-            showGrid = ShowGrid;
-            gridColor = GridColor;
-            backgroundColor = BackgroundColor;
-            accentColor = AccentColor;
-            selectionColor = SelectionColor;
-            autoScroll = AutoScroll;
-            maxRecentFiles = MaxRecentFiles;
-            confirmDelete = ConfirmDelete;
-            useDarkTheme = UseDarkTheme;
-            defaultPrice = DefaultPrice;
-            minimumAmount = MinimumAmount;
-            maximumAmount = MaximumAmount;
+            showPages = ShowPages;
+            layoutSpacing = LayoutSpacing;
+            glassWalls = GlassWalls;
+            colorBackgroundTopLeft = ColorBackgroundTopLeft;
+            colorBackgroundTopRight = ColorBackgroundTopRight;
+            colorBackgroundBottomLeft = ColorBackgroundBottomLeft;
+            colorBackgroundBottomRight = ColorBackgroundBottomRight;
+            openWithDocument = OpenWithDocument;
+            layoutKind = LayoutKind;
+            printBackground = PrintBackground;
+            saveBackground = SaveBackground;
+            defaultViewAngleX = DefaultViewAngleX;
+            defaultViewAngleY = DefaultViewAngleY;
+            defaultViewAngleZ = DefaultViewAngleZ;
             showStatusBar = ShowStatusBar;
-            retryLimit = RetryLimit;
+            linkAnimationSpeed = LinkAnimationSpeed;
             scaleFactor = ScaleFactor;
             highlightColor = HighlightColor;
-            showLineNumbers = ShowLineNumbers;
-            cursorColor = CursorColor;
-            opacity = Opacity;
-            autoUpdate = AutoUpdate;
-            startMinimized = StartMinimized;
-            showTooltips = ShowTooltips;
-            enableLogging = EnableLogging;
-            debugMode = DebugMode;
-            errorColor = ErrorColor;
-            textColor = TextColor;
-            decimalPlaces = DecimalPlaces;
-            showHiddenItems = ShowHiddenItems;
-            stepSize = StepSize;
+            showTips = ShowTips;
+            selectionColor = SelectionColor;
+            arcBallViscosity = ArcBallViscosity;
+            endlessAutoRotate = EndlessAutoRotate;
+            wireframePages = WireframePages;
+            traceLinks = TraceLinks;
+            hideUnselected = HideUnselected;
+            schematicWalls = SchematicWalls;
+            markerColor = MarkerColor;
+            labelColor = LabelColor;
+            markerSize = MarkerSize;
+            transparentPages = TransparentPages;
+            linkAnimationSteps = LinkAnimationSteps;
         }
         /// <summary>
         /// Writes the cached fields, not the registry-backed getters. A property setter only
@@ -283,42 +283,42 @@ namespace Licensing {
         /// stop the rest.
         /// </summary>
         public static void SaveAll() {
-            WriteBool(global::Licensing.StringTable.GetString2(12680), soundEnabled);
-            WriteBool(global::Licensing.StringTable.GetString2(12707), notificationsEnabled);
-            WriteInt(global::Licensing.StringTable.GetString2(12740), lastPageIndex);
-            WriteInt(global::Licensing.StringTable.GetString2(12763), lastZoomLevel);
-            WriteString(global::Licensing.StringTable.GetString2(12790), lastFilePath);
+            WriteBool(global::Licensing.StringTable.GetString2(12680), drawLabels);
+            WriteBool(global::Licensing.StringTable.GetString2(12707), animateSelection);
+            WriteInt(global::Licensing.StringTable.GetString2(12740), windowState);
+            WriteInt(global::Licensing.StringTable.GetString2(12763), mergePosition);
+            WriteString(global::Licensing.StringTable.GetString2(12790), mergeClass);
             WriteRectangle(global::Licensing.StringTable.GetString2(12811), windowBounds);
-            WriteBool(global::Licensing.StringTable.GetString2(12832), confirmExit);
-            WriteFloat(global::Licensing.StringTable.GetString2(12851), lineWidth);
-            WriteBool(global::Licensing.StringTable.GetString2(12880), showGrid);
-            WriteColor(global::Licensing.StringTable.GetString2(12901), gridColor);
-            WriteColor(global::Licensing.StringTable.GetString2(12922), backgroundColor);
-            WriteColor(global::Licensing.StringTable.GetString2(12943), accentColor);
-            WriteColor(global::Licensing.StringTable.GetString2(12964), selectionColor);
-            WriteBool(global::Licensing.StringTable.GetString2(12985), autoScroll);
-            WriteInt(global::Licensing.StringTable.GetString2(13018), maxRecentFiles);
-            WriteBool(global::Licensing.StringTable.GetString2(13039), confirmDelete);
-            WriteBool(global::Licensing.StringTable.GetString2(13070), useDarkTheme);
-            WriteDecimal(global::Licensing.StringTable.GetString2(13099), defaultPrice);
-            WriteDecimal(global::Licensing.StringTable.GetString2(13134), minimumAmount);
-            WriteDecimal(global::Licensing.StringTable.GetString2(13169), maximumAmount);
+            WriteBool(global::Licensing.StringTable.GetString2(12832), showPages);
+            WriteFloat(global::Licensing.StringTable.GetString2(12851), layoutSpacing);
+            WriteBool(global::Licensing.StringTable.GetString2(12880), glassWalls);
+            WriteColor(global::Licensing.StringTable.GetString2(12901), colorBackgroundTopLeft);
+            WriteColor(global::Licensing.StringTable.GetString2(12922), colorBackgroundTopRight);
+            WriteColor(global::Licensing.StringTable.GetString2(12943), colorBackgroundBottomLeft);
+            WriteColor(global::Licensing.StringTable.GetString2(12964), colorBackgroundBottomRight);
+            WriteBool(global::Licensing.StringTable.GetString2(12985), openWithDocument);
+            WriteInt(global::Licensing.StringTable.GetString2(13018), layoutKind);
+            WriteBool(global::Licensing.StringTable.GetString2(13039), printBackground);
+            WriteBool(global::Licensing.StringTable.GetString2(13070), saveBackground);
+            WriteDecimal(global::Licensing.StringTable.GetString2(13099), defaultViewAngleX);
+            WriteDecimal(global::Licensing.StringTable.GetString2(13134), defaultViewAngleY);
+            WriteDecimal(global::Licensing.StringTable.GetString2(13169), defaultViewAngleZ);
             WriteBool(global::Licensing.StringTable.GetString2(13204), showStatusBar);
-            WriteInt(global::Licensing.StringTable.GetString2(13235), retryLimit);
+            WriteInt(global::Licensing.StringTable.GetString2(13235), linkAnimationSpeed);
             WriteColor(global::Licensing.StringTable.GetString2(13274), highlightColor);
-            WriteBool(global::Licensing.StringTable.GetString2(13307), showLineNumbers);
-            WriteColor(global::Licensing.StringTable.GetString2(13324), cursorColor);
-            WriteFloat(global::Licensing.StringTable.GetString2(13353), opacity);
-            WriteBool(global::Licensing.StringTable.GetString2(13396), autoUpdate);
-            WriteBool(global::Licensing.StringTable.GetString2(13441), startMinimized);
-            WriteBool(global::Licensing.StringTable.GetString2(13470), showTooltips);
-            WriteBool(global::Licensing.StringTable.GetString2(13503), enableLogging);
-            WriteBool(global::Licensing.StringTable.GetString2(13540), debugMode);
-            WriteColor(global::Licensing.StringTable.GetString2(13563), errorColor);
-            WriteColor(global::Licensing.StringTable.GetString2(13592), textColor);
-            WriteDecimal(global::Licensing.StringTable.GetString2(13615), decimalPlaces);
-            WriteBool(global::Licensing.StringTable.GetString2(13642), showHiddenItems);
-            WriteDecimal(global::Licensing.StringTable.GetString2(13663), stepSize);
+            WriteBool(global::Licensing.StringTable.GetString2(13307), showTips);
+            WriteColor(global::Licensing.StringTable.GetString2(13324), selectionColor);
+            WriteFloat(global::Licensing.StringTable.GetString2(13353), arcBallViscosity);
+            WriteBool(global::Licensing.StringTable.GetString2(13396), endlessAutoRotate);
+            WriteBool(global::Licensing.StringTable.GetString2(13441), wireframePages);
+            WriteBool(global::Licensing.StringTable.GetString2(13470), traceLinks);
+            WriteBool(global::Licensing.StringTable.GetString2(13503), hideUnselected);
+            WriteBool(global::Licensing.StringTable.GetString2(13540), schematicWalls);
+            WriteColor(global::Licensing.StringTable.GetString2(13563), markerColor);
+            WriteColor(global::Licensing.StringTable.GetString2(13592), labelColor);
+            WriteDecimal(global::Licensing.StringTable.GetString2(13615), markerSize);
+            WriteBool(global::Licensing.StringTable.GetString2(13642), transparentPages);
+            WriteDecimal(global::Licensing.StringTable.GetString2(13663), linkAnimationSteps);
             // ScaleFactor is written last, out of field order; its id 13690 matches its getter.
             WriteFloat(global::Licensing.StringTable.GetString2(13690), scaleFactor);
         }
@@ -346,45 +346,45 @@ namespace Licensing {
         /// Pattern for every property below: set only updates the cached field; get always reads
         /// the registry directly and returns its default when the value is missing or unreadable.
         /// </summary>
-        public static bool SoundEnabled {
+        public static bool DrawLabels {
             set {
-                soundEnabled = value;
+                drawLabels = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(12680), true);
             }
         }
         
-        public static bool NotificationsEnabled {
+        public static bool AnimateSelection {
             set {
-                notificationsEnabled = value;
+                animateSelection = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(12707), true);
             }
         }
         
-        public static int LastPageIndex {
+        public static int WindowState {
             set {
-                lastPageIndex = value;
+                windowState = value;
             }
             get {
                 return ReadInt(global::Licensing.StringTable.GetString2(12740), 0);
             }
         }
         
-        public static int LastZoomLevel {
+        public static int MergePosition {
             set {
-                lastZoomLevel = value;
+                mergePosition = value;
             }
             get {
                 return ReadInt(global::Licensing.StringTable.GetString2(12763), 0);
             }
         }
         
-        public static string LastFilePath {
+        public static string MergeClass {
             set {
-                lastFilePath = value;
+                mergeClass = value;
             }
             get {
                 return ReadString(global::Licensing.StringTable.GetString2(12790), "");
@@ -401,36 +401,36 @@ namespace Licensing {
             }
         }
         
-        public static bool ConfirmExit {
+        public static bool ShowPages {
             set {
-                confirmExit = value;
+                showPages = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(12832), true);
             }
         }
         
-        public static float LineWidth {
+        public static float LayoutSpacing {
             set {
-                lineWidth = value;
+                layoutSpacing = value;
             }
             get {
                 return ReadFloat(global::Licensing.StringTable.GetString2(12851), 4F);
             }
         }
         
-        public static bool ShowGrid {
+        public static bool GlassWalls {
             set {
-                showGrid = value;
+                glassWalls = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(12880), true);
             }
         }
         
-        public static global::System.Drawing.Color GridColor {
+        public static global::System.Drawing.Color ColorBackgroundTopLeft {
             set {
-                gridColor = value;
+                colorBackgroundTopLeft = value;
             }
             get {
                 // Grid and background share this default ARGB; accent and selection share
@@ -439,45 +439,45 @@ namespace Licensing {
             }
         }
         
-        public static global::System.Drawing.Color BackgroundColor {
+        public static global::System.Drawing.Color ColorBackgroundTopRight {
             set {
-                backgroundColor = value;
+                colorBackgroundTopRight = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(12922), global::System.Drawing.Color.FromArgb(255, 236, 245, 255));
             }
         }
         
-        public static global::System.Drawing.Color AccentColor {
+        public static global::System.Drawing.Color ColorBackgroundBottomLeft {
             set {
-                accentColor = value;
+                colorBackgroundBottomLeft = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(12943), global::System.Drawing.Color.FromArgb(255, 0, 114, 188));
             }
         }
         
-        public static global::System.Drawing.Color SelectionColor {
+        public static global::System.Drawing.Color ColorBackgroundBottomRight {
             set {
-                selectionColor = value;
+                colorBackgroundBottomRight = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(12964), global::System.Drawing.Color.FromArgb(255, 0, 114, 188));
             }
         }
         
-        public static bool AutoScroll {
+        public static bool OpenWithDocument {
             set {
-                autoScroll = value;
+                openWithDocument = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(12985), true);
             }
         }
         
-        public static int MaxRecentFiles {
+        public static int LayoutKind {
             set {
-                maxRecentFiles = value;
+                layoutKind = value;
             }
             get {
                 // Whole-number default; a non-integer stored value falls back to 2.
@@ -485,27 +485,27 @@ namespace Licensing {
             }
         }
         
-        public static bool ConfirmDelete {
+        public static bool PrintBackground {
             set {
-                confirmDelete = value;
+                printBackground = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13039), true);
             }
         }
         
-        public static bool UseDarkTheme {
+        public static bool SaveBackground {
             set {
-                useDarkTheme = value;
+                saveBackground = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13070), true);
             }
         }
         
-        public static decimal DefaultPrice {
+        public static decimal DefaultViewAngleX {
             set {
-                defaultPrice = value;
+                defaultViewAngleX = value;
             }
             get {
                 // Decimal defaults are whole numbers here: 45, 45, 90, 3 and 2.
@@ -514,9 +514,9 @@ namespace Licensing {
             }
         }
         
-        public static decimal MinimumAmount {
+        public static decimal DefaultViewAngleY {
             set {
-                minimumAmount = value;
+                defaultViewAngleY = value;
             }
             get {
                 return ReadDecimal(global::Licensing.StringTable.GetString2(13134), new decimal(
@@ -524,9 +524,9 @@ namespace Licensing {
             }
         }
         
-        public static decimal MaximumAmount {
+        public static decimal DefaultViewAngleZ {
             set {
-                maximumAmount = value;
+                defaultViewAngleZ = value;
             }
             get {
                 return ReadDecimal(global::Licensing.StringTable.GetString2(13169), new decimal(
@@ -543,9 +543,9 @@ namespace Licensing {
             }
         }
         
-        public static int RetryLimit {
+        public static int LinkAnimationSpeed {
             set {
-                retryLimit = value;
+                linkAnimationSpeed = value;
             }
             get {
                 return ReadInt(global::Licensing.StringTable.GetString2(13235), 50);
@@ -571,27 +571,27 @@ namespace Licensing {
             }
         }
         
-        public static bool ShowLineNumbers {
+        public static bool ShowTips {
             set {
-                showLineNumbers = value;
+                showTips = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13307), true);
             }
         }
         
-        public static global::System.Drawing.Color CursorColor {
+        public static global::System.Drawing.Color SelectionColor {
             set {
-                cursorColor = value;
+                selectionColor = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(13324), global::System.Drawing.Color.Aqua);
             }
         }
         
-        public static float Opacity {
+        public static float ArcBallViscosity {
             set {
-                opacity = value;
+                arcBallViscosity = value;
             }
             get {
                 // 0.8 is stored as "0.8".
@@ -599,72 +599,72 @@ namespace Licensing {
             }
         }
         
-        public static bool AutoUpdate {
+        public static bool EndlessAutoRotate {
             set {
-                autoUpdate = value;
+                endlessAutoRotate = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13396), false);
             }
         }
         
-        public static bool StartMinimized {
+        public static bool WireframePages {
             set {
-                startMinimized = value;
+                wireframePages = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13441), false);
             }
         }
         
-        public static bool ShowTooltips {
+        public static bool TraceLinks {
             set {
-                showTooltips = value;
+                traceLinks = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13470), true);
             }
         }
         
-        public static bool EnableLogging {
+        public static bool HideUnselected {
             set {
-                enableLogging = value;
+                hideUnselected = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13503), false);
             }
         }
         
-        public static bool DebugMode {
+        public static bool SchematicWalls {
             set {
-                debugMode = value;
+                schematicWalls = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13540), false);
             }
         }
         
-        public static global::System.Drawing.Color ErrorColor {
+        public static global::System.Drawing.Color MarkerColor {
             set {
-                errorColor = value;
+                markerColor = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(13563), global::System.Drawing.Color.Lime);
             }
         }
         
-        public static global::System.Drawing.Color TextColor {
+        public static global::System.Drawing.Color LabelColor {
             set {
-                textColor = value;
+                labelColor = value;
             }
             get {
                 return ReadColor(global::Licensing.StringTable.GetString2(13592), global::System.Drawing.Color.White);
             }
         }
         
-        public static decimal DecimalPlaces {
+        public static decimal MarkerSize {
             set {
-                decimalPlaces = value;
+                markerSize = value;
             }
             get {
                 return ReadDecimal(global::Licensing.StringTable.GetString2(13615), new decimal(
@@ -672,18 +672,18 @@ namespace Licensing {
             }
         }
         
-        public static bool ShowHiddenItems {
+        public static bool TransparentPages {
             set {
-                showHiddenItems = value;
+                transparentPages = value;
             }
             get {
                 return ReadBool(global::Licensing.StringTable.GetString2(13642), true);
             }
         }
         
-        public static decimal StepSize {
+        public static decimal LinkAnimationSteps {
             set {
-                stepSize = value;
+                linkAnimationSteps = value;
             }
             get {
                 return ReadDecimal(global::Licensing.StringTable.GetString2(13663), new decimal(

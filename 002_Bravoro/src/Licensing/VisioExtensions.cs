@@ -756,29 +756,29 @@ namespace Licensing
 				return;
 			}
 
-			window.AnimateSelection = RegistrySettings.NotificationsEnabled;
-			window.ColorBackgroundTopLeft = RegistrySettings.GridColor;
-			window.ColorBackgroundTopRight = RegistrySettings.BackgroundColor;
-			window.ColorBackgroundBottomLeft = RegistrySettings.AccentColor;
-			window.ColorBackgroundBottomRight = RegistrySettings.SelectionColor;
-			window.DefaultViewAngles = new Vector3((float)RegistrySettings.DefaultPrice,
-												   (float)RegistrySettings.MinimumAmount,
-												   (float)RegistrySettings.MaximumAmount);
-			window.SelectionColor = RegistrySettings.CursorColor;
-			window.DrawLabels = RegistrySettings.SoundEnabled;
-			window.LabelColor = RegistrySettings.TextColor;
-			window.ArcBall.Viscosity = RegistrySettings.Opacity;
+			window.AnimateSelection = RegistrySettings.AnimateSelection;
+			window.ColorBackgroundTopLeft = RegistrySettings.ColorBackgroundTopLeft;
+			window.ColorBackgroundTopRight = RegistrySettings.ColorBackgroundTopRight;
+			window.ColorBackgroundBottomLeft = RegistrySettings.ColorBackgroundBottomLeft;
+			window.ColorBackgroundBottomRight = RegistrySettings.ColorBackgroundBottomRight;
+			window.DefaultViewAngles = new Vector3((float)RegistrySettings.DefaultViewAngleX,
+												   (float)RegistrySettings.DefaultViewAngleY,
+												   (float)RegistrySettings.DefaultViewAngleZ);
+			window.SelectionColor = RegistrySettings.SelectionColor;
+			window.DrawLabels = RegistrySettings.DrawLabels;
+			window.LabelColor = RegistrySettings.LabelColor;
+			window.ArcBall.Viscosity = RegistrySettings.ArcBallViscosity;
 
 			if (LicenseManager2.IsModuleEnabled(FeatureFlags.Synchronize) && window.SceneObjects.NetVisioModels != null)
 			{
 				NetVisioModelSettings models = (NetVisioModelSettings)window.SceneObjects.NetVisioModels;
 				// Stored settings are kept as whole numbers. The divisions by 100 here and by 10
 				// below turn them into fractions, so a stored 150 gives a speed of 1.5.
-				models.AnimationSpeed = RegistrySettings.RetryLimit / 100f;
-				models.AnimationMode = RegistrySettings.EnableLogging
+				models.AnimationSpeed = RegistrySettings.LinkAnimationSpeed / 100f;
+				models.AnimationMode = RegistrySettings.HideUnselected
 										   ? NetVisioModelSettings.NetAnimationMode.None
 										   : NetVisioModelSettings.NetAnimationMode.Pulse;
-				models.StepCount = (int)RegistrySettings.StepSize;
+				models.StepCount = (int)RegistrySettings.LinkAnimationSteps;
 				models.HighlightColor = window.SelectionColor;
 				// The contrast colour is black only when the selection colour is exactly white.
 				// Every other colour gets white.
@@ -1359,7 +1359,7 @@ namespace Licensing
 			// times the stored setting.
 			scaleFactor = Math.Min(size.Width, size.Height) / 1000.0f;
 			
-			return scaleFactor * (float)RegistrySettings.DecimalPlaces;
+			return scaleFactor * (float)RegistrySettings.MarkerSize;
 		}
 
 		#endregion

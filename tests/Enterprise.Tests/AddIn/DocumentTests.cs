@@ -52,7 +52,7 @@ namespace Enterprise.Tests.AddIn
         public void ADocumentOpensIts3DWindowWhenTheSettingSaysSo()
         {
             AddInHost.Activate(AddInHost.AllModules);
-            RegistrySettings.AutoScroll = true;
+            RegistrySettings.OpenWithDocument = true;
             RegistrySettings.SaveAll();
             // A new document's page has none of the cells the add-in reads, so its first load reports a failure.
             System.Func<string> failure = TestHost.WhenMessageShown();
@@ -169,10 +169,10 @@ namespace Enterprise.Tests.AddIn
             Document document = Drawing.Open("layouts.vsdx");
             Page[] pages = { document.Pages[1], Drawing.AddPage(document, "Second"), Drawing.AddPage(document, "Third") };
             DiagramSynchronizer synchronizer = AddInHost.Show(document);
-            RegistrySettings.ConfirmExit = true;
+            RegistrySettings.ShowPages = true;
             Vector3[] Arrange(MakerKind kind, float spacing)
             {
-                RegistrySettings.LineWidth = spacing;
+                RegistrySettings.LayoutSpacing = spacing;
                 RegistrySettings.SaveAll();
                 synchronizer.LayoutManager = MakerFactory.Create(kind);
                 synchronizer.LayoutManager.Arrange(synchronizer, false);

@@ -25,7 +25,7 @@ namespace Enterprise.Tests.AddIn
         /// </summary>
         public static Document Open(string name)
         {
-            RegistrySettings.AutoScroll = false;
+            RegistrySettings.OpenWithDocument = false;
             RegistrySettings.SaveAll();
             Document document = AddInHost.App.Documents.Open(name);
             Size(document.Pages[1]);

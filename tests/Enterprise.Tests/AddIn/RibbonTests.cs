@@ -102,14 +102,14 @@ namespace Enterprise.Tests.AddIn
             Ribbon.SchematicWallsButton.PerformClick();
             Assert.Equal(2.5f, wall.Height, 4);
             Assert.Equal(0.2f, slab.Size.Z, 4);
-            Assert.False(RegistrySettings.DebugMode);
+            Assert.False(RegistrySettings.SchematicWalls);
         }
 
         [Fact]
         public void PagesCanBeHiddenMadeTransparentOrDrawnAsWireframes()
         {
             AddInHost.Activate(AddInHost.AllModules);
-            RegistrySettings.MaxRecentFiles = (int)MakerKind.Animator;
+            RegistrySettings.LayoutKind = (int)MakerKind.Animator;
             RegistrySettings.SaveAll();
             DiagramSynchronizer synchronizer = Building("pages.vsdx");
             SceneObject[] pages = Tagged(synchronizer, 4107);
@@ -145,13 +145,13 @@ namespace Enterprise.Tests.AddIn
             DiagramSynchronizer synchronizer = Building("gallery.vsdx");
 
             Ribbon.StackLayoutGallery.PerformClick(1);
-            Assert.Equal(1, RegistrySettings.MaxRecentFiles);
+            Assert.Equal(1, RegistrySettings.LayoutKind);
             Assert.IsType<LayoutArranger>(synchronizer.LayoutManager);
             Ribbon.StackLayoutGallery.PerformClick(0);
             Assert.IsType<LayoutAnimator>(synchronizer.LayoutManager);
 
             Ribbon.CloudSpacingGallery.PerformClick(3);
-            Assert.Equal(12f, RegistrySettings.LineWidth);
+            Assert.Equal(12f, RegistrySettings.LayoutSpacing);
             Assert.Equal(12f - 3.5f, ((LayoutAnimator)synchronizer.LayoutManager).Gap);
         }
 
@@ -159,18 +159,18 @@ namespace Enterprise.Tests.AddIn
         public void TraceLinksAndHideUnselectedSetTheLinksWhenTheirModuleIsOn()
         {
             AddInHost.Activate(AddInHost.AllModules.Where(m => m != FeatureFlags.TraceLinks).ToArray());
-            RegistrySettings.ShowTooltips = false;
+            RegistrySettings.TraceLinks = false;
             RegistrySettings.SaveAll();
             DiagramSynchronizer synchronizer = Building("trace.vsdx");
             var links = (NetVisioModelSettings)synchronizer.Scene.NetVisioModels;
             Ribbon.TraceLinksButton.Checked = false;
             Ribbon.TraceLinksButton.PerformClick();
-            Assert.False(RegistrySettings.ShowTooltips);
+            Assert.False(RegistrySettings.TraceLinks);
 
             AddInHost.Activate(AddInHost.AllModules);
             Ribbon.TraceLinksButton.Checked = false;
             Ribbon.TraceLinksButton.PerformClick();
-            Assert.True(RegistrySettings.ShowTooltips);
+            Assert.True(RegistrySettings.TraceLinks);
             Assert.Single(links.GetBolts());
             Assert.Equal(NetVisioModelSettings.LinkState.Success, links.State);
             Ribbon.HideUnselectedButton.Checked = false;
@@ -213,17 +213,17 @@ namespace Enterprise.Tests.AddIn
         public void TheSettingsFormStoresOnOkAndKeepsOnCancelAndTheAboutFormShowsTheLicence()
         {
             AddInHost.Activate(FeatureFlags.LicenseFeature);
-            RegistrySettings.RetryLimit = 150;
+            RegistrySettings.LinkAnimationSpeed = 150;
             RegistrySettings.SaveAll();
             object Values(Bravoro.UI.SettingsForm form) => TestHost.Field<object>(form, "_values");
 
             TestHost.WhenShown<Bravoro.UI.SettingsForm>(form => { Values(form).GetType().GetProperty("AnimationSpeed").SetValue(Values(form), 200); form.CancelButton.PerformClick(); });
             Ribbon.SettingsFormButton.PerformClick();
-            Assert.Equal(150, RegistrySettings.RetryLimit);
+            Assert.Equal(150, RegistrySettings.LinkAnimationSpeed);
 
             TestHost.WhenShown<Bravoro.UI.SettingsForm>(form => { Values(form).GetType().GetProperty("AnimationSpeed").SetValue(Values(form), 200); form.AcceptButton.PerformClick(); });
             Ribbon.SettingsGroup.PerformDialogLauncherClick();
-            Assert.Equal(200, RegistrySettings.RetryLimit);
+            Assert.Equal(200, RegistrySettings.LinkAnimationSpeed);
 
             LicenseManager2.IsTrial = true;
             LicenseManager2.TrialDaysLeft = 12;
@@ -248,7 +248,7 @@ namespace Enterprise.Tests.AddIn
             try
             {
                 Ribbon.PerformLoad();
-                RegistrySettings.AutoScroll = false;
+                RegistrySettings.OpenWithDocument = false;
                 RegistrySettings.SaveAll();
                 Ribbon.TemplateGallery.PerformClick(0);
                 Assert.Contains(AddInHost.App.Documents.Cast<Document>(), d => d.FullName == template);

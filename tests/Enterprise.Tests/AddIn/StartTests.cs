@@ -15,12 +15,12 @@ namespace Enterprise.Tests.AddIn
             Application app = AddInHost.App;
             Assert.Same(app, VisioSession.VisioApplication);
             Assert.NotNull(VisioSession.ShapeCache);
-            RegistrySettings.SoundEnabled = true;
-            RegistrySettings.ShowGrid = false;
-            RegistrySettings.ShowTooltips = true;
-            RegistrySettings.MaxRecentFiles = 1;
-            RegistrySettings.LineWidth = 8;
-            RegistrySettings.Opacity = 1f;
+            RegistrySettings.DrawLabels = true;
+            RegistrySettings.GlassWalls = false;
+            RegistrySettings.TraceLinks = true;
+            RegistrySettings.LayoutKind = 1;
+            RegistrySettings.LayoutSpacing = 8;
+            RegistrySettings.ArcBallViscosity = 1f;
             RegistrySettings.SaveAll();
             AddInHost.Activate(FeatureFlags.TraceLinks);
 
@@ -46,7 +46,7 @@ namespace Enterprise.Tests.AddIn
         {
             Application app = AddInHost.App;
             AddInHost.Activate();
-            RegistrySettings.AutoScroll = false;
+            RegistrySettings.OpenWithDocument = false;
             RegistrySettings.SaveAll();
             Document first = app.Documents.Open("first.vsdx");
             Document second = app.Documents.Open("second.vsdx");

@@ -45,14 +45,14 @@ namespace Enterprise.Tests.AddIn
         public void SaveAsWritesTheViewAsAPngOrJpgImage()
         {
             AddInHost.Activate(AddInHost.AllModules);
-            RegistrySettings.UseDarkTheme = true;
+            RegistrySettings.SaveBackground = true;
             RegistrySettings.SaveAll();
             Document document = Drawing.Open("image.vsdx");
             AnchorBarForm form = Show(document);
             string directory = TestHost.TempDirectory();
             // Saved without the background, as the toggle beside the button stores it.
             Item<ToolStripMenuItem>(form, "saveBackgroundToolStrip").PerformClick();
-            Assert.False(RegistrySettings.UseDarkTheme);
+            Assert.False(RegistrySettings.SaveBackground);
 
             foreach (var file in new[] { new { Name = "view.png", Format = ImageFormat.Png }, new { Name = "view.jpg", Format = ImageFormat.Jpeg }, new { Name = "view.jpeg", Format = ImageFormat.Jpeg } })
             {
@@ -258,7 +258,7 @@ namespace Enterprise.Tests.AddIn
         public void TheTipsPanelShowsTheTipsWhenTheSettingSaysSoAndCloses()
         {
             AddInHost.Activate(AddInHost.AllModules);
-            RegistrySettings.ShowLineNumbers = true;
+            RegistrySettings.ShowTips = true;
             RegistrySettings.SaveAll();
             Document document = Drawing.Open("tips.vsdx");
             AnchorBarForm form = Show(document);
@@ -276,10 +276,10 @@ namespace Enterprise.Tests.AddIn
             TestHost.Field<CheckBox>(form, "checkBoxShowTips").Checked = false;
             TestHost.Field<Button>(form, "butCloseTip").PerformClick();
             Assert.False(panel.Visible);
-            Assert.True(RegistrySettings.ShowLineNumbers);
+            Assert.True(RegistrySettings.ShowTips);
             document.Close();
 
-            RegistrySettings.ShowLineNumbers = false;
+            RegistrySettings.ShowTips = false;
             RegistrySettings.SaveAll();
             document = Drawing.Open("notips.vsdx");
             form = Show(document);

@@ -54,16 +54,16 @@ namespace Bravoro.Factory
                 // The opaque colour is stored separately because the displayed colour may be made
                 // partly transparent.
                 model["Color"] = color;
-                // With ShowGrid on, alpha 100 of 255 leaves the column see-through.
-                model.Color = RegistrySettings.ShowGrid ? Color.FromArgb(100, color.R, color.G, color.B) : color;
-                // Points records the height before DebugMode may replace it with the wall
+                // With GlassWalls on, alpha 100 of 255 leaves the column see-through.
+                model.Color = RegistrySettings.GlassWalls ? Color.FromArgb(100, color.R, color.G, color.B) : color;
+                // Points records the height before SchematicWalls may replace it with the wall
                 // thickness.
                 model["Points"] = model.Height;
 
                 // The 20 cm wall thickness is scaled by page and shape scale like the height.
                 float WallThickness = (float)(VisioSession.VisioApplication.ConvertResult(20, Microsoft.Office.Interop.Visio.VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * PageScale * ScaleFactor);
 
-                if (RegistrySettings.DebugMode)
+                if (RegistrySettings.SchematicWalls)
                     model.Height = WallThickness;
 
                 model["WallThickness"] = WallThickness;

@@ -26,12 +26,12 @@ namespace Bravoro.Factory
             pageObject.Id = page.GetPageId();
             pageObject.Size = new Vector3(size.Width, size.Height, thickness);
             pageObject.Location = new Vector3(0, 0, -thickness / 2);
-            pageObject.Color = Color.FromArgb(RegistrySettings.ShowHiddenItems ? PageTransparency : 255, Color.White);
+            pageObject.Color = Color.FromArgb(RegistrySettings.TransparentPages ? PageTransparency : 255, Color.White);
             pageObject.Tag = StringTable.GetString2(4107);
             pageObject.Label = page.Name;
-            pageObject.WireFrame = RegistrySettings.StartMinimized;
-            pageObject.IsVisible = RegistrySettings.ConfirmExit;
-            pageObject.IsSelectable = RegistrySettings.ConfirmExit && !RegistrySettings.StartMinimized;
+            pageObject.WireFrame = RegistrySettings.WireframePages;
+            pageObject.IsVisible = RegistrySettings.ShowPages;
+            pageObject.IsSelectable = RegistrySettings.ShowPages && !RegistrySettings.WireframePages;
             return pageObject;
         }
     }

@@ -50,14 +50,14 @@ namespace Bravoro.Factory
                     Angle = VisioExtensions.GetRotationVector(shape, false)
                 };
                 System.Drawing.Color originalColor = VisioExtensions.GetFillColor(shape, false);
-                // The original fill colour is saved before ShowGrid may make the wall translucent
+                // The original fill colour is saved before GlassWalls may make the wall translucent
                 // with alpha 100.
                 result[StringTable.GetString2(3242)] = originalColor;
-                result.Color = RegistrySettings.ShowGrid ? System.Drawing.Color.FromArgb(100, originalColor.R, originalColor.G, originalColor.B) : originalColor;
-                // Stores the true height before DebugMode may replace it with the 20 cm value.
+                result.Color = RegistrySettings.GlassWalls ? System.Drawing.Color.FromArgb(100, originalColor.R, originalColor.G, originalColor.B) : originalColor;
+                // Stores the true height before SchematicWalls may replace it with the 20 cm value.
                 result[StringTable.GetString2(3253)] = result.Height;
                 var schematicHeight = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * scale * relativeScale);
-                if (RegistrySettings.DebugMode)
+                if (RegistrySettings.SchematicWalls)
                     result.Height = schematicHeight;
 
                 result[StringTable.GetString2(3266)] = schematicHeight;

@@ -49,14 +49,14 @@ namespace Bravoro.Factory {
                 // The unmodified fill colour is stored before Color may be made translucent, so it
                 // can be recovered later.
                 result[StringTable.GetString2(3242)] = color;
-                // With ShowGrid on, alpha 100 of 255 makes the slab partly transparent while
+                // With GlassWalls on, alpha 100 of 255 makes the slab partly transparent while
                 // keeping its RGB.
-                result.Color = RegistrySettings.ShowGrid ? Color.FromArgb(100, color.R, color.G, color.B) : color;
-                // Stores the real height before DebugMode may overwrite Size.Z.
+                result.Color = RegistrySettings.GlassWalls ? Color.FromArgb(100, color.R, color.G, color.B) : color;
+                // Stores the real height before SchematicWalls may overwrite Size.Z.
                 result[StringTable.GetString2(3253)] = result.Size.Z;
                 // 20 cm converted to drawing units, using the same page scale as h.
                 var schematicHeight = (float)(VisioSession.VisioApplication.ConvertResult(20, M::VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * drawingScale);
-                if(RegistrySettings.DebugMode) {
+                if(RegistrySettings.SchematicWalls) {
                     var schematicSize = result.Size;
                     schematicSize.Z = schematicHeight;
                     result.Size = schematicSize;

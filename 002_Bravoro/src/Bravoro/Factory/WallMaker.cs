@@ -67,10 +67,10 @@ namespace Bravoro.Factory
 
                 string formatted = VisioSession.VisioApplication.FormatResult(20, VisioExtensions.InchUnits, Microsoft.Office.Interop.Visio.VisUnitCodes.visPageUnits, StringTable.GetString2(3338));
                 // A thickness derived without the shape's own cell; it replaces that cell's value
-                // in debug mode.
+                // when the walls are schematic.
                 float defaultThickness = (float)(VisioSession.VisioApplication.ConvertResult(formatted, Microsoft.Office.Interop.Visio.VisUnitCodes.visCentimeters, VisioExtensions.InchUnits) * drawingScale * scale);
 
-                if (RegistrySettings.DebugMode) modelThickness = defaultThickness;
+                if (RegistrySettings.SchematicWalls) modelThickness = defaultThickness;
 
                 var wall = new ValviVan.GaltaRa.Geometric.GapWall(
                     name,
@@ -85,7 +85,7 @@ namespace Bravoro.Factory
                 wall[StringTable.GetString2(3242)] = clr;
                 // With the grid shown, alpha 100 of 255 makes the wall see-through; the unmodified
                 // colour is kept above.
-                wall.Color = (RegistrySettings.ShowGrid ? System.Drawing.Color.FromArgb(100, clr.R, clr.G, clr.B) : clr);
+                wall.Color = (RegistrySettings.GlassWalls ? System.Drawing.Color.FromArgb(100, clr.R, clr.G, clr.B) : clr);
 
                 // Both thicknesses are stored, whichever one the model uses.
                 wall[StringTable.GetString2(3253)] = wallThickness;

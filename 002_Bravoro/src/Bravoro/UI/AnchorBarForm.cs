@@ -30,9 +30,9 @@ namespace Bravoro.UI
             SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             tableLayoutPanel2.ColumnStyles[1] = new ColumnStyle(SizeType.Absolute, 20);
 
-            toolStripPrintbackground.Checked = RegistrySettings.ConfirmDelete;
-            saveBackgroundToolStrip.Checked = RegistrySettings.UseDarkTheme;
-            checkBoxShowTips.Checked = RegistrySettings.ShowLineNumbers;
+            toolStripPrintbackground.Checked = RegistrySettings.PrintBackground;
+            saveBackgroundToolStrip.Checked = RegistrySettings.SaveBackground;
+            checkBoxShowTips.Checked = RegistrySettings.ShowTips;
 
             printDocument1.PrintPage += PrintDocument1OnPrintPage;
 
@@ -107,7 +107,7 @@ namespace Bravoro.UI
 
         private void AnchorBarForm_Load(object sender, EventArgs e)
         {
-            toolStripPrintbackground.Checked = RegistrySettings.ConfirmDelete;
+            toolStripPrintbackground.Checked = RegistrySettings.PrintBackground;
             printDocument1.PrintPage -= PrintDocument1OnPrintPage;
             printDocument1.PrintPage += PrintDocument1OnPrintPage;
         }
@@ -259,8 +259,8 @@ namespace Bravoro.UI
                         }
                         finally
                         {
-                            ShowPages(RegistrySettings.ConfirmExit);
-                            GlassWalls(RegistrySettings.ShowGrid);
+                            ShowPages(RegistrySettings.ShowPages);
+                            GlassWalls(RegistrySettings.GlassWalls);
                             ValviVan.Scene.SetActive(false);
                         }
                     }
@@ -299,13 +299,13 @@ namespace Bravoro.UI
 
         private void toolStripPrintbackground_Click(object sender, EventArgs e)
         {
-            RegistrySettings.ConfirmDelete = toolStripPrintbackground.Checked;
+            RegistrySettings.PrintBackground = toolStripPrintbackground.Checked;
             RegistrySettings.SaveAll();
         }
 
         private void saveBackgroundToolStrip_Click(object sender, EventArgs e)
         {
-            RegistrySettings.UseDarkTheme = saveBackgroundToolStrip.Checked;
+            RegistrySettings.SaveBackground = saveBackgroundToolStrip.Checked;
             RegistrySettings.SaveAll();
         }
 
@@ -421,8 +421,8 @@ namespace Bravoro.UI
         {
             try
             {
-                // When ShowLineNumbers is false, the tip panel is hidden and no tips are loaded.
-                if (!RegistrySettings.ShowLineNumbers)
+                // When ShowTips is false, the tip panel is hidden and no tips are loaded.
+                if (!RegistrySettings.ShowTips)
                 {
                     tipofTheDay.Visible = false;
                     return;

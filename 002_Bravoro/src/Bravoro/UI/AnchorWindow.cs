@@ -33,9 +33,9 @@ namespace Bravoro.UI {
                 RegistrySettings.WindowBounds = new Rectangle(left, top, right, (bottom - 1));
             // The window state, merge position and merge class are stored under these settings and
             // read back in AddAnchorWindow.
-            RegistrySettings.LastPageIndex = window.WindowState;
-            RegistrySettings.LastZoomLevel = window.MergePosition;
-            RegistrySettings.LastFilePath = window.MergeClass;
+            RegistrySettings.WindowState = window.WindowState;
+            RegistrySettings.MergePosition = window.MergePosition;
+            RegistrySettings.MergeClass = window.MergeClass;
             RegistrySettings.SaveAll();
         }
 
@@ -96,9 +96,9 @@ namespace Bravoro.UI {
 
             // This flag is always added to the restored state, and the same value is rebuilt in
             // the fallback below.
-            var wStates = RegistrySettings.LastPageIndex | 0x08000000;
-            var mergeClass = RegistrySettings.LastFilePath;
-            var position = RegistrySettings.LastZoomLevel;
+            var wStates = RegistrySettings.WindowState | 0x08000000;
+            var mergeClass = RegistrySettings.MergeClass;
+            var position = RegistrySettings.MergePosition;
 
             anchorBar = visioApplication.ActiveWindow.Windows.Add(caption, wStates, windowTypes,
                     windowRectangle.Left, windowRectangle.Top, windowRectangle.Width, windowRectangle.Height,
@@ -145,7 +145,7 @@ namespace Bravoro.UI {
                 left = top = 0;
                 right = bottom = 500;
 
-                var state = RegistrySettings.LastPageIndex | 0x08000000;
+                var state = RegistrySettings.WindowState | 0x08000000;
 
                 if (IsDocked(state))
                 {

@@ -31,10 +31,10 @@ namespace Bravoro.UI
 
         private void EditModelForm_Load(object sender, EventArgs e)
         {
-            ValviVan.Scene.ColorBackgroundTopLeft = RegistrySettings.GridColor;
-            ValviVan.Scene.ColorBackgroundTopRight = RegistrySettings.BackgroundColor;
-            ValviVan.Scene.ColorBackgroundBottomLeft = RegistrySettings.AccentColor;
-            ValviVan.Scene.ColorBackgroundBottomRight = RegistrySettings.SelectionColor;
+            ValviVan.Scene.ColorBackgroundTopLeft = RegistrySettings.ColorBackgroundTopLeft;
+            ValviVan.Scene.ColorBackgroundTopRight = RegistrySettings.ColorBackgroundTopRight;
+            ValviVan.Scene.ColorBackgroundBottomLeft = RegistrySettings.ColorBackgroundBottomLeft;
+            ValviVan.Scene.ColorBackgroundBottomRight = RegistrySettings.ColorBackgroundBottomRight;
 
             // LoadFolders and LoadModels strip this prefix with Replace, so the paths returned by
             // Directory must begin with exactly this text.

@@ -63,10 +63,10 @@ namespace Bravoro.UI
 
             // The four corners of the 3D view's background gradient come from the registry colour
             // settings.
-            ValviVan.Engine.ColorBackgroundTopLeft = RegistrySettings.GridColor;
-            ValviVan.Engine.ColorBackgroundTopRight = RegistrySettings.BackgroundColor;
-            ValviVan.Engine.ColorBackgroundBottomLeft = RegistrySettings.AccentColor;
-            ValviVan.Engine.ColorBackgroundBottomRight = RegistrySettings.SelectionColor;
+            ValviVan.Engine.ColorBackgroundTopLeft = RegistrySettings.ColorBackgroundTopLeft;
+            ValviVan.Engine.ColorBackgroundTopRight = RegistrySettings.ColorBackgroundTopRight;
+            ValviVan.Engine.ColorBackgroundBottomLeft = RegistrySettings.ColorBackgroundBottomLeft;
+            ValviVan.Engine.ColorBackgroundBottomRight = RegistrySettings.ColorBackgroundBottomRight;
         }
 
         /// <summary>

@@ -45,41 +45,41 @@ namespace Bravoro.UI
         /// </summary>
         private sealed class Values
         {
-            [Category("3D window")] public Color BackgroundTopLeft { get; set; } = RegistrySettings.GridColor;
-            [Category("3D window")] public Color BackgroundTopRight { get; set; } = RegistrySettings.BackgroundColor;
-            [Category("3D window")] public Color BackgroundBottomLeft { get; set; } = RegistrySettings.AccentColor;
-            [Category("3D window")] public Color BackgroundBottomRight { get; set; } = RegistrySettings.SelectionColor;
-            [Category("3D window")] public Color SelectionColor { get; set; } = RegistrySettings.CursorColor;
-            [Category("3D window")] public Color LabelColor { get; set; } = RegistrySettings.TextColor;
-            [Category("3D window")] public Color MarkerColor { get; set; } = RegistrySettings.ErrorColor;
-            [Category("3D window")] public decimal ViewAngleX { get; set; } = RegistrySettings.DefaultPrice;
-            [Category("3D window")] public decimal ViewAngleY { get; set; } = RegistrySettings.MinimumAmount;
-            [Category("3D window")] public decimal ViewAngleZ { get; set; } = RegistrySettings.MaximumAmount;
-            [Category("3D window")] public bool ShowTips { get; set; } = RegistrySettings.ShowLineNumbers;
-            [Category("3D window")] public bool OpenWithDocument { get; set; } = RegistrySettings.AutoScroll;
-            [Category("Links")] public int AnimationSpeed { get; set; } = RegistrySettings.RetryLimit;
-            [Category("Links")] public decimal AnimationSteps { get; set; } = RegistrySettings.StepSize;
+            [Category("3D window")] public Color BackgroundTopLeft { get; set; } = RegistrySettings.ColorBackgroundTopLeft;
+            [Category("3D window")] public Color BackgroundTopRight { get; set; } = RegistrySettings.ColorBackgroundTopRight;
+            [Category("3D window")] public Color BackgroundBottomLeft { get; set; } = RegistrySettings.ColorBackgroundBottomLeft;
+            [Category("3D window")] public Color BackgroundBottomRight { get; set; } = RegistrySettings.ColorBackgroundBottomRight;
+            [Category("3D window")] public Color SelectionColor { get; set; } = RegistrySettings.SelectionColor;
+            [Category("3D window")] public Color LabelColor { get; set; } = RegistrySettings.LabelColor;
+            [Category("3D window")] public Color MarkerColor { get; set; } = RegistrySettings.MarkerColor;
+            [Category("3D window")] public decimal ViewAngleX { get; set; } = RegistrySettings.DefaultViewAngleX;
+            [Category("3D window")] public decimal ViewAngleY { get; set; } = RegistrySettings.DefaultViewAngleY;
+            [Category("3D window")] public decimal ViewAngleZ { get; set; } = RegistrySettings.DefaultViewAngleZ;
+            [Category("3D window")] public bool ShowTips { get; set; } = RegistrySettings.ShowTips;
+            [Category("3D window")] public bool OpenWithDocument { get; set; } = RegistrySettings.OpenWithDocument;
+            [Category("Links")] public int AnimationSpeed { get; set; } = RegistrySettings.LinkAnimationSpeed;
+            [Category("Links")] public decimal AnimationSteps { get; set; } = RegistrySettings.LinkAnimationSteps;
             [Category("Links")] public float MarkerScale { get; set; } = RegistrySettings.ScaleFactor;
-            [Category("Links")] public decimal MarkerSize { get; set; } = RegistrySettings.DecimalPlaces;
+            [Category("Links")] public decimal MarkerSize { get; set; } = RegistrySettings.MarkerSize;
 
             public void Store()
             {
-                RegistrySettings.GridColor = BackgroundTopLeft;
-                RegistrySettings.BackgroundColor = BackgroundTopRight;
-                RegistrySettings.AccentColor = BackgroundBottomLeft;
-                RegistrySettings.SelectionColor = BackgroundBottomRight;
-                RegistrySettings.CursorColor = SelectionColor;
-                RegistrySettings.TextColor = LabelColor;
-                RegistrySettings.ErrorColor = MarkerColor;
-                RegistrySettings.DefaultPrice = ViewAngleX;
-                RegistrySettings.MinimumAmount = ViewAngleY;
-                RegistrySettings.MaximumAmount = ViewAngleZ;
-                RegistrySettings.ShowLineNumbers = ShowTips;
-                RegistrySettings.AutoScroll = OpenWithDocument;
-                RegistrySettings.RetryLimit = AnimationSpeed;
-                RegistrySettings.StepSize = AnimationSteps;
+                RegistrySettings.ColorBackgroundTopLeft = BackgroundTopLeft;
+                RegistrySettings.ColorBackgroundTopRight = BackgroundTopRight;
+                RegistrySettings.ColorBackgroundBottomLeft = BackgroundBottomLeft;
+                RegistrySettings.ColorBackgroundBottomRight = BackgroundBottomRight;
+                RegistrySettings.SelectionColor = SelectionColor;
+                RegistrySettings.LabelColor = LabelColor;
+                RegistrySettings.MarkerColor = MarkerColor;
+                RegistrySettings.DefaultViewAngleX = ViewAngleX;
+                RegistrySettings.DefaultViewAngleY = ViewAngleY;
+                RegistrySettings.DefaultViewAngleZ = ViewAngleZ;
+                RegistrySettings.ShowTips = ShowTips;
+                RegistrySettings.OpenWithDocument = OpenWithDocument;
+                RegistrySettings.LinkAnimationSpeed = AnimationSpeed;
+                RegistrySettings.LinkAnimationSteps = AnimationSteps;
                 RegistrySettings.ScaleFactor = MarkerScale;
-                RegistrySettings.DecimalPlaces = MarkerSize;
+                RegistrySettings.MarkerSize = MarkerSize;
             }
         }
     }
