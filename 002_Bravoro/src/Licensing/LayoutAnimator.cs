@@ -92,8 +92,8 @@ namespace Licensing {
             try {
                 while (pageEnumerator.MoveNext()) {
                     Microsoft.Office.Interop.Visio.Page page = ((Microsoft.Office.Interop.Visio.Page)(pageEnumerator.Current));
-                    string content = VisioExtensions.GetPageId(page);
-                    ValviVan.GaltaRa.Geometric.Box visualDescriptionObject = diagramSynchronizer.Scene[content] as ValviVan.GaltaRa.Geometric.Box;
+                    string pageId = VisioExtensions.GetPageId(page);
+                    ValviVan.GaltaRa.Geometric.Box visualDescriptionObject = diagramSynchronizer.Scene[pageId] as ValviVan.GaltaRa.Geometric.Box;
                     if ((visualDescriptionObject == null)) {
                         continue;
                     }
@@ -102,7 +102,7 @@ namespace Licensing {
                     visualDescriptionObject.IsDirty = true;
                     float linkedMaxZ = float.MinValue;
                     if (LicenseManager2.IsModuleEnabled(FeatureFlags.Synchronize)) {
-                        linkedMaxZ = synchronizer.Scene.NetVisioModels.GetMaxLinkedZ(content);
+                        linkedMaxZ = synchronizer.Scene.NetVisioModels.GetMaxLinkedZ(pageId);
                     }
                     float span = System.Math.Max(bounds.Maximum.Z, linkedMaxZ) + Gap - (RegistrySettings.ShowPages ? bounds.Minimum.Z : visualDescriptionObject.AbsoluteLocation.Z + (visualDescriptionObject.Size.Z / 2f));
                     spans.Add(span);

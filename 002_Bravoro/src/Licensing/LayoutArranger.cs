@@ -61,8 +61,8 @@ namespace Licensing
 			float maxDepth = 0f;
 			foreach (Microsoft.Office.Interop.Visio.Page page in synchronizer.Document.Pages)
 			{
-				string label = VisioExtensions.GetPageId(page);
-				ValviVan.GaltaRa.Geometric.Box box = synchronizer.Scene[label] as ValviVan.GaltaRa.Geometric.Box;
+				string pageId = VisioExtensions.GetPageId(page);
+				ValviVan.GaltaRa.Geometric.Box box = synchronizer.Scene[pageId] as ValviVan.GaltaRa.Geometric.Box;
 				if (box != null)
 				{
 					this.items.Add(box);

@@ -447,13 +447,13 @@ namespace Licensing
 		/// </para>
 		/// </remarks>
 		/// <param name="shape"><c>Visio.Shape</c> object.</param>
-		/// <param name="alphaAdjustFactor">
+		/// <param name="fromOverrideCell">
 		/// Whether the color is read from the overriding cell.
 		/// </param>
 		/// <returns>
 		/// Color with alpha value, or <c>SceneObject.NoColor</c>.
 		/// </returns>
-		public static Color GetFillColor(this Visio.Shape shape, bool alphaAdjustFactor = false)
+		public static Color GetFillColor(this Visio.Shape shape, bool fromOverrideCell = false)
 		{
 			try
 			{
@@ -463,14 +463,14 @@ namespace Licensing
 				// Convert the value range to [0, 255].
 				alpha = Constants.Clamp(alpha, 0f, 255f);
 				cell = shape.get_CellsU(StringTable.GetString2(16829));
-				int alphaAdjust = (int)cell[cell.Units];
+				int fillKind = (int)cell[cell.Units];
 				// A value of 0 in this cell means there is no fill, so no colour is reported. A
 				// value of 1 and any other value select different colour cells.
-				if (alphaAdjust == 0)
+				if (fillKind == 0)
 				{
 					return SceneObject.NoColor;
 				}
-				if (alphaAdjustFactor)
+				if (fromOverrideCell)
 				{
 					cell = shape.get_CellsU(StringTable.GetString2(16852));
 					// In override mode, a specific colour result is treated as "no colour" and the
@@ -480,7 +480,7 @@ namespace Licensing
 						return SceneObject.NoColor;
 					}
 				}
-				else if (alphaAdjust == 1)
+				else if (fillKind == 1)
 				{
 					cell = shape.get_CellsU(StringTable.GetString2(16893));
 				}
