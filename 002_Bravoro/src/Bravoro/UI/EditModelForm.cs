@@ -266,7 +266,7 @@ namespace Bravoro.UI
                 // This selects the last remaining entry. With an empty list the index is -1 and
                 // the selection clears.
                 list3DModels.SelectedIndex = list3DModels.Items.Count - 1;
-                ValviVan.ContentManager.c00a01b6186c4dc010186229e9021e88c(name);
+                ValviVan.ContentManager.RemoveMesh(name);
             }
             catch (Exception ee)
             {

@@ -36,7 +36,7 @@ namespace ValviVan.GaltaRa.Types
         /// <summary>
         /// Forgets a mesh, so that the next model of that name reads its file again.
         /// </summary>
-        public void c00a01b6186c4dc010186229e9021e88c(string name)
+        public void RemoveMesh(string name)
         {
             _meshes.Remove(name);
         }
