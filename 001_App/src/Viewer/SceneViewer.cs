@@ -10,7 +10,7 @@ namespace Viewer
     {
         public Scene Controller
         {
-            get { return DrawingStyle; }
+            get { return Scene; }
         }
     }
 

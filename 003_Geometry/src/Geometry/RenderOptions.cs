@@ -23,7 +23,7 @@ namespace Geometry
         /// <summary>
         /// The scene shown in this control.
         /// </summary>
-        public Scene DrawingStyle
+        public Scene Scene
         {
             get
             {

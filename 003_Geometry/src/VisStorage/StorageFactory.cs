@@ -35,7 +35,7 @@ namespace VisStorage
         /// </summary>
         public string Load(string fileName, RenderOptions viewer)
         {
-            Scene scene = viewer.DrawingStyle;
+            Scene scene = viewer.Scene;
             Scene loaded;
             using (var stream = File.OpenRead(fileName))
                 loaded = (Scene)Serializer.Deserialize(stream);

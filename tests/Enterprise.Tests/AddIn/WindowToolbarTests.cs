@@ -82,7 +82,7 @@ namespace Enterprise.Tests.AddIn
 
             var viewer = new Geometry.RenderOptions();
             VisStorage.StorageFactory.Get().Load(file, viewer);
-            SceneObject loaded = viewer.DrawingStyle.SceneObjects[space.get_UniqueID(1)];
+            SceneObject loaded = viewer.Scene.SceneObjects[space.get_UniqueID(1)];
             Assert.Equal(StringTable.GetString2(19847), loaded.Tag);
             Assert.Equal(form.Scene.SceneObjects[space.get_UniqueID(1)].Location, loaded.Location);
             document.Close();

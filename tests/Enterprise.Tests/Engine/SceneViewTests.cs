@@ -21,7 +21,7 @@ namespace Enterprise.Tests.Engine
         public void AFrameDrawsTheSceneIntoTheControlsViewportAndEndsALoad()
         {
             RenderOptions control = TestHost.NewControl(400, 300);
-            Scene scene = control.DrawingStyle;
+            Scene scene = control.Scene;
             scene.SceneObjects.Add(new Box("a", new Vector3(-3, 0, 0), new Vector3(2, 2, 2), Color.Red) { Label = "A" });
             scene.SceneObjects.Add(new Box("b", new Vector3(3, 0, 0), new Vector3(2, 2, 2), Color.Blue) { Label = "B" });
             scene.SceneObjects.Connections.Add("ab", new ValviVan.Collections.Connection { Id = "ab", StartId = "a", EndId = "b", StartPageId = "p", EndPageId = "p", Color = Color.Yellow });
@@ -50,7 +50,7 @@ namespace Enterprise.Tests.Engine
         public void DragRotatesWheelZoomsAndRightDragPans()
         {
             RenderOptions control = TestHost.NewControl();
-            Scene scene = control.DrawingStyle;
+            Scene scene = control.Scene;
             control.Render();
             Matrix before = scene.ArcBall.CurrentRotation;
 
@@ -78,7 +78,7 @@ namespace Enterprise.Tests.Engine
         public void StandardViewsFaceTheSceneFromTheirSideAndFitCentresIt()
         {
             RenderOptions control = TestHost.NewControl(400, 300);
-            Scene scene = control.DrawingStyle;
+            Scene scene = control.Scene;
             scene.SceneObjects.Add(new Box("a", new Vector3(10, 10, 0), new Vector3(2, 2, 2), Color.Red));
 
             // Where the world's axes point on screen: +Z toward the viewer is (0, 0, 1).
@@ -119,7 +119,7 @@ namespace Enterprise.Tests.Engine
         public void AClickSelectsTheNearestObjectUnderTheMouseAndAnimatesIt()
         {
             RenderOptions control = TestHost.NewControl(400, 300);
-            Scene scene = control.DrawingStyle;
+            Scene scene = control.Scene;
             var low = new Box("low", Vector3.Zero, new Vector3(4, 4, 1), Color.Red);
             var high = new Box("high", new Vector3(0, 0, 3), new Vector3(1, 1, 1), Color.Green);
             var aside = new Box("aside", new Vector3(6, 0, 0), new Vector3(1, 1, 1), Color.Blue);
@@ -153,7 +153,7 @@ namespace Enterprise.Tests.Engine
         public void AnObjectsPlaceAndTransparencyFollowItsChanges()
         {
             RenderOptions control = TestHost.NewControl(400, 300);
-            Scene scene = control.DrawingStyle;
+            Scene scene = control.Scene;
             var box = new Box("a", new Vector3(3, 0, 0), new Vector3(1, 1, 1), Color.Red);
             var glass = new Box("b", new Vector3(0, 0, -5), new Vector3(1, 1, 1), Color.Blue);
             scene.SceneObjects.Add(box);

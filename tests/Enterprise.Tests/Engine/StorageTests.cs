@@ -20,7 +20,7 @@ namespace Enterprise.Tests.Engine
         [Fact]
         public void ASavedSceneLoadsBackWithItsObjectsTagsColoursPropertiesAndLinks()
         {
-            Scene scene = TestHost.NewControl().DrawingStyle;
+            Scene scene = TestHost.NewControl().Scene;
             var wall = new Box("wall", new Vector3(1, 2, 3), new Vector3(4, 0.2f, 3), Color.FromArgb(200, 10, 20, 30)) { Tag = "groundpaintaaa", Label = "Wall" };
             wall["key"] = "value";
             wall["height"] = 2.5f;
@@ -40,7 +40,7 @@ namespace Enterprise.Tests.Engine
 
             RenderOptions viewer = TestHost.NewControl();
             Assert.Equal(Path.GetFullPath(file), StorageFactory.Get().Load(file, viewer));
-            SceneObjectList loaded = viewer.DrawingStyle.SceneObjects;
+            SceneObjectList loaded = viewer.Scene.SceneObjects;
 
             Assert.Equal(new[] { "wall", "gapwall", "group", "ball" }, loaded.Select(o => o.Id));
             var wallCopy = (Box)loaded["wall"];
@@ -55,7 +55,7 @@ namespace Enterprise.Tests.Engine
             Assert.Equal(SceneObject.NoColor, loaded["group"].Satellites.Single().Color);
             Assert.Equal(Color.Lime.ToArgb(), loaded.Connections["link"].Color.ToArgb());
             Assert.Single(loaded.NetVisioModels.GetBolts());
-            Assert.Equal(new Vector3(30, 60, 90), viewer.DrawingStyle.DefaultViewAngles);
+            Assert.Equal(new Vector3(30, 60, 90), viewer.Scene.DefaultViewAngles);
             Assert.True(loaded.IsLoading);
             Assert.NotEmpty(wallCopy.GetVertices(true, false));
         }

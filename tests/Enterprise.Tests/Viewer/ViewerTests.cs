@@ -24,7 +24,7 @@ namespace Enterprise.Tests.Viewer
         /// </summary>
         internal static string SampleScene()
         {
-            Scene scene = TestHost.NewControl().DrawingStyle;
+            Scene scene = TestHost.NewControl().Scene;
             var page = new Box("page", new Vector3(5, 5, -0.1f), new Vector3(20, 20, 0.2f), Color.White) { Tag = "groundpagesetaaa" };
             scene.SceneObjects.Add(page);
             scene.SceneObjects.Add(new GapWall("wall1", new List<Vector3> { Vector3.Zero, new Vector3(10, 0, 0), new Vector3(10, 0.3f, 0), new Vector3(0, 0.3f, 0) }, 3) { Tag = "groundpaintaaa", Color = WallColour });

@@ -175,7 +175,7 @@ namespace ValviVan.GaltaRa.Geometric
 
                 if (Selected)
                 {
-                    if (options.DrawingStyle.AnimateSelection)
+                    if (options.Scene.AnimateSelection)
                     {
                         color.Alpha = device.DiffuseColor.Alpha;
                     }
