@@ -103,5 +103,5 @@ namespace SlimDX {
 
 namespace SlimDX.Windows {
     /// <summary>Only the namespace is imported by the project; nothing in it is used.</summary>
-    public static class RenderLoopStandIn { }
+    public static class MessagePump { }
 }
