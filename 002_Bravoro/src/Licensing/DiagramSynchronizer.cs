@@ -1228,7 +1228,7 @@ namespace Licensing
                 return;
 
             _window = window;
-            _window.Changed += closed => OnAnchorWindowClosed((Visio3DWindow)closed);
+            _window.Disposed += closed => OnAnchorWindowClosed((Visio3DWindow)closed);
 
             // The first window creates the scene and loads every page. Later windows share the
             // existing scene instead.

@@ -45,7 +45,7 @@ namespace Licensing
         /// </summary>
         public static void ShareScene(this Scene scene, Scene other)
         {
-            scene.AddChild(other);
+            scene.ShareSceneObjects(other);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Licensing
         /// </summary>
         public static void SetActive(this Scene scene, bool hold)
         {
-            scene.SetSelected(hold);
+            scene.FreezeRefresh(hold);
         }
 
         /// <summary>

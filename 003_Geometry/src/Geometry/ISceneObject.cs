@@ -31,15 +31,15 @@ namespace Geometry
         /// World transform used when this object is placed in the scene.
         /// </summary>
         Matrix WorldMatrix { get; set; }
-        bool IsVisibleTo(GraphicsDevice device); void Refresh();
-        void AttachToHost(RenderOptions host);
+        bool InitDevice(GraphicsDevice device); void Refresh();
+        void RenderFrame(RenderOptions host);
         void Render();
-        void SetSelected(bool selected);
+        void FreezeRefresh(bool freeze);
         BoundingBox GetBounds();
         void Update();
-        void AddChild(ISceneObject child);
+        void ShareSceneObjects(ISceneObject other);
         void ApplyTransform(ElementKind kind, bool recursive);
         void Dispose();
-        event SceneLoadedHandler Changed;
+        event SceneLoadedHandler Disposed;
     }
 }

@@ -82,7 +82,7 @@ namespace Geometry
                 return;
             _device.BeginFrame();
             _device.DeviceViewport = _scene.Viewport;
-            _scene.AttachToHost(this);
+            _scene.RenderFrame(this);
             _device.EndFrame();
             _device.Present(ClientRectangle, ClientRectangle, Handle);
             _scene.SceneObjects.IsLoading = false;

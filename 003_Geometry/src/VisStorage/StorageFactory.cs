@@ -39,7 +39,7 @@ namespace VisStorage
             Scene loaded;
             using (var stream = File.OpenRead(fileName))
                 loaded = (Scene)Serializer.Deserialize(stream);
-            scene.AddChild(loaded);
+            scene.ShareSceneObjects(loaded);
             scene.SceneObjects.IsLoading = true;
             scene.SceneObjects.Init(scene.Device);
             scene.DefaultViewAngles = loaded.DefaultViewAngles;

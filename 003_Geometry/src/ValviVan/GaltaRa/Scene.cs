@@ -36,7 +36,7 @@ namespace ValviVan.GaltaRa
         private Color _selectionColor = Color.Aqua;
         private Matrix _worldMatrix = Matrix.Identity;
 
-        public event SceneLoadedHandler Changed;
+        public event SceneLoadedHandler Disposed;
         #region constructors ,Dispose
         private Scene()
         {
@@ -61,7 +61,7 @@ namespace ValviVan.GaltaRa
             _tiedScenes = 0;
         }
 
-        public bool IsVisibleTo(GraphicsDevice device)
+        public bool InitDevice(GraphicsDevice device)
         {
             if (device == null)
                 throw new ArgumentException("Device");
@@ -164,7 +164,7 @@ namespace ValviVan.GaltaRa
             }
             set
             {
-                IsVisibleTo(value);
+                InitDevice(value);
             }
         }
        
@@ -413,7 +413,7 @@ namespace ValviVan.GaltaRa
         #region Methods
     
         #region Graphic Engine
-        public void AttachToHost(RenderOptions target)
+        public void RenderFrame(RenderOptions target)
         {
             // The screen is cleared to white first; the gradient background, when shown, is then
             // drawn over it.
@@ -427,7 +427,7 @@ namespace ValviVan.GaltaRa
             _host.Update();
             _host.Render();
         }
-        public void SetSelected(bool value)
+        public void FreezeRefresh(bool value)
         {
             // Each true call must be matched by a false call; the count is clamped at zero so an
             // extra release cannot make later freezes need more than one call to take effect.
@@ -438,7 +438,7 @@ namespace ValviVan.GaltaRa
         public void Refresh()
         {
             // Invalidation is suppressed while _freezeCount is 1 or more, so a nested
-            // SetSelected(true)/SetSelected(false) pair holds back repaints until the outermost
+            // FreezeRefresh(true)/FreezeRefresh(false) pair holds back repaints until the outermost
             // release.
             if (_host != null && _freezeCount < 1)
                 _host.Invalidate();
@@ -450,11 +450,11 @@ namespace ValviVan.GaltaRa
             // the origin, where the camera looks, before the view matrices are rebuilt from it.
             _worldMatrix = Matrix.Translation(-shape.Center);
             UpdateViewMatrixes();
-            ViewFrustum FOV = new ViewFrustum(_device.ViewTransform * _device.ProjectionTransform);
+            ViewFrustum frustum = new ViewFrustum(_device.ViewTransform * _device.ProjectionTransform);
             // The left and right frustum plane normals give the horizontal view angle: pi minus
             // the angle between them, less a small margin of about 0.6 degrees so the fitted scene
             // does not touch the edges.
-            double omega = Math.PI - Math.Acos(Vector3.Dot(FOV.Left.Normal, FOV.Right.Normal)) - 0.010471975511965976;  //Solve half center angle of a triangle
+            double omega = Math.PI - Math.Acos(Vector3.Dot(frustum.Left.Normal, frustum.Right.Normal)) - 0.010471975511965976;  //Solve half center angle of a triangle
             // Half of that angle is used, capped at a quarter of FOV. For a radius of 10 and omega
             // of 0.3 radians, the distance is 10 / tan(0.3), about 32.4, kept within 1 to 1000.
             omega = Math.Min(GeometryUtils.FOV / 4f, omega / 2f);
@@ -505,7 +505,7 @@ namespace ValviVan.GaltaRa
                         shape.UpdateStyle(_device, target);
                     }
             }
-            RenderGrid();
+            ResetRenderState();
             if (_sceneObjects.NetVisioModels != null)
             {
                 // The four lights are set to a uniform grey while the models render, and then
@@ -539,11 +539,11 @@ namespace ValviVan.GaltaRa
                 _device.InternalDevice.SetLight(3, light);
             }
         
-            RenderGrid();
+            ResetRenderState();
             RenderLabels();
-            RenderGrid();
+            ResetRenderState();
         }
-        private void RenderGrid()
+        private void ResetRenderState()
         {
             // This restores a default device state: no blending, white, solid fill and the scene
             // world matrix, so what is drawn next does not inherit state from the previous pass.
@@ -638,11 +638,11 @@ namespace ValviVan.GaltaRa
             // Selection is cleared inside a freeze so that the SelectionChanged refreshes raised
             // for each unselected object do not each invalidate the host; one Refresh follows the
             // release.
-            SetSelected(true);
+            FreezeRefresh(true);
             _sceneObjects.UnselectAll(false);
             if (AnimateSelection)
                 PulseTimer.Stop();
-            SetSelected(false);
+            FreezeRefresh(false);
             Refresh();
         }
         void OnSceneObjectSelectionChanged()
@@ -655,7 +655,7 @@ namespace ValviVan.GaltaRa
         }
         #endregion
         #region ClipboardData
-        public void AddChild(ISceneObject copiedScene)
+        public void ShareSceneObjects(ISceneObject copiedScene)
         {
             // Taking another scene's object list ties the two scenes, and the static count keeps
             // Dispose from releasing the shared list and device while it is above zero.
@@ -726,7 +726,7 @@ namespace ValviVan.GaltaRa
         public void Dispose()
         {
             // The object list and the device are disposed only while no scene counts as tied,
-            // because a tied scene shares the list taken over in AddChild.
+            // because a tied scene shares the list taken over in ShareSceneObjects.
             if (_tiedScenes < 1)
             {
                 _sceneObjects.Dispose();
@@ -739,7 +739,7 @@ namespace ValviVan.GaltaRa
             }
 
             // The tie count is decremented only by scenes that can be tied, matching the increment
-            // in AddChild, and never goes below zero.
+            // in ShareSceneObjects, and never goes below zero.
             if (CanBeTied && _tiedScenes > 0)
                 Interlocked.Decrement(ref _tiedScenes);
 
@@ -749,8 +749,8 @@ namespace ValviVan.GaltaRa
             PulseTimer.Pulsed -= new EventHandler(PulseTimer_Changed);
             PulseTimer.Stopped -= new EventHandler(PulseTimer_Changed);
 
-            if (Changed != null)
-                Changed(this);
+            if (Disposed != null)
+                Disposed(this);
         }
 
         #endregion
