@@ -14,16 +14,6 @@ namespace Geometry
         public const float TwoPi = (float)(Math.PI * 2);
 
         /// <summary>
-        /// The quarter turn that lays the Z-up scene into the camera's Y-up view.
-        /// </summary>
-        public const float FourthPI = PiOver2;
-
-        /// <summary>
-        /// The half turn that shows the scene from behind or from below.
-        /// </summary>
-        public const float TowerPI = Pi;
-
-        /// <summary>
         /// Field of view; the projection uses half of it as the vertical angle.
         /// </summary>
         public const float FOV = PiOver2;
@@ -35,16 +25,6 @@ namespace Geometry
             if (value.CompareTo(max) > 0)
                 return max;
             return value;
-        }
-
-        public static T ChopX<T>(T value, T min, T max) where T : IComparable<T>
-        {
-            return Clamp(value, min, max);
-        }
-
-        public static int ThisOrBetween(int value, int min, int max)
-        {
-            return Clamp(value, min, max);
         }
 
         public static float DegreesToRadians(float degrees)

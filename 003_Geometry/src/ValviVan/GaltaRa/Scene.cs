@@ -77,7 +77,7 @@ namespace ValviVan.GaltaRa
             ArcBall = new ArcBallController(this)
             {
                 EyeVector = new Vector3(15, 15, 30),
-                ReferenceVector = new Vector3(-GeometryUtils.FourthPI, 0, 0)
+                ReferenceVector = new Vector3(-GeometryUtils.PiOver2, 0, 0)
             };
             _background.Attach(_device);
             ShowBackground = true;
@@ -458,7 +458,7 @@ namespace ValviVan.GaltaRa
             // Half of that angle is used, capped at a quarter of FOV. For a radius of 10 and omega
             // of 0.3 radians, the distance is 10 / tan(0.3), about 32.4, kept within 1 to 1000.
             omega = Math.Min(GeometryUtils.FOV / 4f, omega / 2f);
-            float EyeDistance = (float)GeometryUtils.ChopX<double>(shape.Radius / Math.Tan(omega), 1, 1000);//Calc the vector of Z reprenting the distance from camera to scene
+            float EyeDistance = (float)GeometryUtils.Clamp<double>(shape.Radius / Math.Tan(omega), 1, 1000);//Calc the vector of Z reprenting the distance from camera to scene
             // Only the eye distance changes; the current viewing direction of the arcball is kept.
             ArcBall.EyeVector = Vector3.Normalize(ArcBall.EyeVector) * EyeDistance;
         }
@@ -680,28 +680,28 @@ namespace ValviVan.GaltaRa
                     // This is the only preset that also resets the pan.
                     ArcBall.EyeVector = new Vector3(DefaultViewAngles.X / 3, 
                         DefaultViewAngles.Y / 3 ,DefaultViewAngles.Z / 3);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.FourthPI, 0, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.PiOver2, 0, 0);
                     WorldMatrix = Matrix.Identity;
                     break;
                 case ElementKind.Vertex:
                     ArcBall.Reset();
                     ArcBall.EyeVector = new Vector3(0, 0, 15);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.FourthPI, GeometryUtils.FourthPI, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.PiOver2, GeometryUtils.PiOver2, 0);
                     break;
                 case ElementKind.Edge:
                     ArcBall.Reset();
                     ArcBall.EyeVector = new Vector3(0, 0, 15);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.FourthPI, -GeometryUtils.FourthPI, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.PiOver2, -GeometryUtils.PiOver2, 0);
                     break;
                 case ElementKind.Face:
                     ArcBall.Reset();
                     ArcBall.EyeVector = new Vector3(0, 0, 15);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.FourthPI, 0, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.PiOver2, 0, 0);
                     break;
                 case ElementKind.Cell:
                     ArcBall.Reset();
                     ArcBall.EyeVector = new Vector3(0, 0, 15);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.FourthPI, GeometryUtils.TowerPI, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.PiOver2, GeometryUtils.Pi, 0);
                     break;
                 case ElementKind.Layer:
                     ArcBall.Reset();
@@ -710,7 +710,7 @@ namespace ValviVan.GaltaRa
                 case ElementKind.Group:
                     ArcBall.Reset();
                     ArcBall.EyeVector = new Vector3(0, 0, 15);
-                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.TowerPI, 0, 0);
+                    ArcBall.ReferenceVector = new Vector3(-GeometryUtils.Pi, 0, 0);
                     break;
 
             }

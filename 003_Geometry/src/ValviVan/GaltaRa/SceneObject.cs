@@ -509,7 +509,7 @@ namespace ValviVan.GaltaRa
             get { return _color.A; }
             set
             {
-                _color = Color.FromArgb(_color.R, _color.G, _color.B, GeometryUtils.ThisOrBetween(value, 0, 255));
+                _color = Color.FromArgb(_color.R, _color.G, _color.B, GeometryUtils.Clamp(value, 0, 255));
                 _isTransparent = _color.A < 255;
                 OnPropertyChanged();
             }
