@@ -102,7 +102,7 @@ public static float Absolute(float value)
 /// Only X and Y are used, and the result's Z stays 0. Example: (0,0)-(2,2) against (0,2)-(2,0)
 /// gives denominator -8, numeratorA 0.5, and the point (1,1).
 /// </summary>
-public static SlimDX.Vector3? LineSegementIntersection3D(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
+public static SlimDX.Vector3? SegmentIntersection2D(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
 {
   SlimDX.Vector3 result; result=default(SlimDX.Vector3);
   float numeratorA=(end2.X-start2.X)*(start1.Y-start2.Y)-(end2.Y-start2.Y)*(start1.X-start2.X);
@@ -131,7 +131,7 @@ public static SlimDX.Vector3? LineSegementIntersection3D(SlimDX.Vector3 start1, 
 /// Returns the point on the second line nearest the first line. The parameters are not clamped to
 /// 0..1. Returns null for a zero-length input or for parallel lines.
 /// </summary>
-public static SlimDX.Vector3? GetTriangleIntersection(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
+public static SlimDX.Vector3? ClosestPointBetweenLines(SlimDX.Vector3 start1, SlimDX.Vector3 end1, SlimDX.Vector3 start2, SlimDX.Vector3 end2)
 {
   SlimDX.Vector3 startOffset;
   startOffset.X=start1.X-start2.X;

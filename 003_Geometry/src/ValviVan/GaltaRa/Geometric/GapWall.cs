@@ -122,8 +122,8 @@ namespace ValviVan.GaltaRa.Geometric
 				// Flattens the four base corners onto the segment's level so the segment
 				// intersection is effectively done in plan.
 				points[3].Z = points[0].Z = points[2].Z = points[1].Z = p2.Z;
-				var ip1 = BoundingSphereHelper.LineSegementIntersection3D(points[3], points[0], p2, p1);
-				var ip2 = BoundingSphereHelper.LineSegementIntersection3D(points[2], points[1], p2, p1);
+				var ip1 = BoundingSphereHelper.SegmentIntersection2D(points[3], points[0], p2, p1);
+				var ip2 = BoundingSphereHelper.SegmentIntersection2D(points[2], points[1], p2, p1);
 
 				if (ip1 == null && ip2 == null) continue;
 

@@ -243,7 +243,7 @@ namespace ValviVan.GaltaRa.Geometric
                     Vector3 vB = face2[j];
                     Vector3 vC = face3[j];
                     Vector3 vD = face4[j];
-                    Vector3? intersection = BoundingSphereHelper.GetTriangleIntersection(vA, vB, vC, vD);
+                    Vector3? intersection = BoundingSphereHelper.ClosestPointBetweenLines(vA, vB, vC, vD);
 
                     if (intersection != null)
                         _curves[j].Points.Add(intersection.Value);
