@@ -13,7 +13,7 @@ spinTimer=new System.Windows.Forms.Timer(){Enabled=false,Interval=40};
 spinTimer.Tick+=new System.EventHandler(OnTimerTick);
 TickScale=1.0f;
 Viscosity=DefaultViscosity;
-Reset2();
+HookEvents();
 Reset();
 SetViewport(scene.Host.ClientSize.Width,scene.Host.ClientSize.Height,0.9f);
 }
@@ -32,7 +32,7 @@ public SlimDX.Vector3 EyeVector{get{return translation;}set{translation=value;if
 scene.SceneObjects.NetVisioModels.Scale=0.07f;}
 scene.Refresh();}}
 public SlimDX.Matrix CurrentRotation{get{return SlimDX.Matrix.RotationQuaternion(rotation);}}
-public void Reset2()
+public void HookEvents()
 {
 scene.Host.MouseDown+=new System.Windows.Forms.MouseEventHandler(OnMouseDown);
 scene.Host.MouseMove+=new System.Windows.Forms.MouseEventHandler(OnMouseMove);

@@ -104,7 +104,7 @@ namespace Geometry
             }
             if (mMode == LightningScene.DrawStyle.Dashed)
             {
-                InitParticle2();
+                MoveLoopingParticles();
             }
 
             Vector3 position = Vector3.Zero;
@@ -153,12 +153,12 @@ namespace Geometry
             }
             if (mMode == LightningScene.DrawStyle.Dashed || mMode == LightningScene.DrawStyle.Dotted)
             {
-                mRunning = InitParticle1();
+                mRunning = SpreadParticlesOnLinks();
             }
             mTimer.Start();
         }
 
-        private bool InitParticle1()
+        private bool SpreadParticlesOnLinks()
         {
             if (NetObjects == null)
             {
@@ -201,7 +201,7 @@ namespace Geometry
             return bResult;
         }
 
-        private bool InitParticle2()
+        private bool MoveLoopingParticles()
         {
             DateTime now = DateTime.Now;
             TimeSpan interval = now - mLastUpdate;
@@ -250,7 +250,7 @@ namespace Geometry
             List<DistanceProbe> removeList = new List<DistanceProbe>();
             DateTime now = DateTime.Now;
             TimeSpan interval = now - mLastUpdate;
-            TimeSpan pastTime2 = now - mBackTrackTime;
+            TimeSpan sinceLastEmission = now - mBackTrackTime;
 
             mLastUpdate = now;
 
@@ -289,7 +289,7 @@ namespace Geometry
 
             // Generators send out a new set of pulses each time totalTimeMsec has passed, and this
             // also picks up nodes that were just marked by arriving pulses.
-            if (pastTime2.TotalMilliseconds > mTotalTimeMsec)
+            if (sinceLastEmission.TotalMilliseconds > mTotalTimeMsec)
             {
                 mBackTrackTime = now;
                 EmitFromGenerators();
