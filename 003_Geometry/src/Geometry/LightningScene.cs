@@ -28,7 +28,7 @@ namespace Geometry
         #region Fields
 
         private Color m_color = Color.Blue;
-        private int m_uid = 2;
+        private int m_levelCount = 2;
 
 
         protected  float jitter = 0.5f;
@@ -146,7 +146,7 @@ namespace Geometry
             set
             {
                 m_color = value;
-                ApplyColorMode(0, m_uid, m_typeDrawLine, ColorMode.Blend, m_color);
+                ApplyColorMode(0, m_levelCount, m_typeDrawLine, ColorMode.Blend, m_color);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Geometry
             set
             {
                 m_typeDrawLine = value;
-                ApplyColorMode(0, m_uid, m_typeDrawLine, ColorMode.Blend, m_color);
+                ApplyColorMode(0, m_levelCount, m_typeDrawLine, ColorMode.Blend, m_color);
             }
         }
 
@@ -172,10 +172,10 @@ namespace Geometry
         /// </summary>
         public int LevelCount
         {
-            get { return m_uid; }
+            get { return m_levelCount; }
             set
             {
-                m_uid = value;
+                m_levelCount = value;
                 Relayout();
             }
         }
@@ -528,8 +528,8 @@ namespace Geometry
             layoutEngine.PropagateFromGenerators(NetObjects, 100, Rope.Direction2.Unset);
             // Recolours levels 0 up to, but not including, LevelCount with Blend. Objects at or
             // beyond LevelCount take the current DrawKind and keep their base colour.
-            ApplyColorMode(0, m_uid, m_typeDrawLine, ColorMode.Blend, m_color);
-            renderer.Start(m_lightDistans, m_lighteningMaxLigt, DrawStyle.Solid, m_uid, m_lightColor, m_lighteningPower);
+            ApplyColorMode(0, m_levelCount, m_typeDrawLine, ColorMode.Blend, m_color);
+            renderer.Start(m_lightDistans, m_lighteningMaxLigt, DrawStyle.Solid, m_levelCount, m_lightColor, m_lighteningPower);
         }
 
         private static int ChangeSort( NetBase netBase1, NetBase netBase2)
