@@ -524,8 +524,8 @@ namespace Geometry
             // levels are propagated. List.Sort is not stable, so equal counters may change order
             // between calls.
             NetObjects.Sort(ChangeSort);
-            // 100 and Direction2.Unset are passed to the layout engine as they stand.
-            layoutEngine.PropagateFromGenerators(NetObjects, 100, Rope.Direction2.Unset);
+            // 100 and Direction.Unset are passed to the layout engine as they stand.
+            layoutEngine.PropagateFromGenerators(NetObjects, 100, Rope.Direction.Unset);
             // Recolours levels 0 up to, but not including, LevelCount with Blend. Objects at or
             // beyond LevelCount take the current DrawKind and keep their base colour.
             ApplyColorMode(0, m_levelCount, m_typeDrawLine, ColorMode.Blend, m_color);

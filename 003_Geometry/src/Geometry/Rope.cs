@@ -20,7 +20,7 @@ namespace Geometry
 
         private float[] segmentLengths;
 
-        private Direction2 orientation;
+        private Direction orientation;
 
         private float planarLength;
 
@@ -75,7 +75,7 @@ namespace Geometry
             }
         }
 
-        public Direction2 Orientation
+        public Direction Orientation
         {
             get
             {
@@ -175,11 +175,11 @@ namespace Geometry
         /// <summary>
         /// Unset is treated as Forward.
         /// </summary>
-        public static Direction2 NormalizeDirection(Direction2 direction)
+        public static Direction NormalizeDirection(Direction direction)
         {
-            if (direction == Direction2.Unset)
+            if (direction == Direction.Unset)
             {
-                return Direction2.Forward;
+                return Direction.Forward;
             }
 
             return direction;
@@ -295,7 +295,7 @@ namespace Geometry
         /// </summary>
         public Vector3 GetPointAt(float fraction)
         {
-            if (this.Orientation == Direction2.Unset)
+            if (this.Orientation == Direction.Unset)
             {
                 fraction = 1f - fraction;
             }
@@ -601,7 +601,7 @@ namespace Geometry
             External = Loose
         }
 
-        public enum Direction2
+        public enum Direction
         {
             Unset,
             Forward,

@@ -24,7 +24,7 @@ namespace Geometry
 		
 		
 		
-		public void PropagateFromGenerators(List<ValviVan.Net.NetObjects.NetBase> nets, int maxSteps, Rope.Direction2 direction)
+		public void PropagateFromGenerators(List<ValviVan.Net.NetObjects.NetBase> nets, int maxSteps, Rope.Direction direction)
 		{			
 			// Only wave is reset here; Marked, TypeDraw and the other drawing flags stay as they
 			// are.
@@ -54,7 +54,7 @@ namespace Geometry
 		
 		
 		
-		private List<string> MarkLinksFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, string netId, int wave, Rope.Direction2 direction)
+		private List<string> MarkLinksFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, string netId, int wave, Rope.Direction direction)
 		{
 			List<string> nextIds = new List<string>();
 			
@@ -106,7 +106,7 @@ namespace Geometry
 		}
 		
 		
-		private void PropagateFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, string netId, int wave, int maxSteps, Rope.Direction2 direction)
+		private void PropagateFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, string netId, int wave, int maxSteps, Rope.Direction direction)
 		{
 			List<string> nextIds = new List<string>();
 			List<string> currentIds = new List<string>();
@@ -154,7 +154,7 @@ namespace Geometry
 		
 		
 		
-		public void AssignWavesFrom(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction2 direction)
+		public void AssignWavesFrom(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction direction)
 		{
 			if(node == null) return;
 			
@@ -293,7 +293,7 @@ namespace Geometry
 		
 		
 		
-		public void ComputeWaves(List<ValviVan.Net.NetObjects.NetBase> nets, Rope.Direction2 direction)
+		public void ComputeWaves(List<ValviVan.Net.NetObjects.NetBase> nets, Rope.Direction direction)
 		{
 			foreach(ValviVan.Net.NetObjects.NetBase net in nets)
 			{
@@ -325,7 +325,7 @@ namespace Geometry
 		
 		
 		
-		public bool ProcessWaveLevel(List<ValviVan.Net.NetObjects.NetBase> nets, int wave, Rope.Direction2 direction)
+		public bool ProcessWaveLevel(List<ValviVan.Net.NetObjects.NetBase> nets, int wave, Rope.Direction direction)
 		{
 			bool expanded = false;
 			
@@ -355,7 +355,7 @@ namespace Geometry
 		
 		
 		
-		public bool ExpandFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction2 direction)
+		public bool ExpandFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction direction)
 		{
 			bool expanded = false;
 			
@@ -435,7 +435,7 @@ namespace Geometry
 		
 		
 		// grid level current
-		public void ComputeWaveFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction2 direction)
+		public void ComputeWaveFromNode(List<ValviVan.Net.NetObjects.NetBase> nets, ValviVan.Net.NetObjects.NetNode node, int wave, Rope.Direction direction)
 		{
 			//remove wave
 			foreach(ValviVan.Net.NetObjects.NetBase net in nets)

@@ -88,7 +88,7 @@ namespace Enterprise.Tests.Engine
             var nets = new List<NetBase> { a, b, c, new Rope("ab") { NodeA = a, NodeB = b }, bc };
             var waves = new WaveTraversal();
             waves.ResetNetState(nets);
-            waves.AssignWavesFrom(nets, a, 0, Rope.Direction2.Unset);
+            waves.AssignWavesFrom(nets, a, 0, Rope.Direction.Unset);
             Assert.Equal(1, bc.Wave);
         }
     }
