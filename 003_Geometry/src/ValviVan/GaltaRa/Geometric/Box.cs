@@ -91,52 +91,52 @@ namespace ValviVan.GaltaRa.Geometric
             base.WriteVertices(device);
 
             //Face 1: FRONT
-            changeIndex(CurrentVertex);
-            changeIndex(CurrentVertex + 1);
-            changeIndex(CurrentVertex + 2);
-            changeIndex(CurrentVertex + 2);
-            changeIndex(CurrentVertex + 3);
-            changeIndex(CurrentVertex);
+            AddIndex(CurrentVertex);
+            AddIndex(CurrentVertex + 1);
+            AddIndex(CurrentVertex + 2);
+            AddIndex(CurrentVertex + 2);
+            AddIndex(CurrentVertex + 3);
+            AddIndex(CurrentVertex);
 
             //Face 2: BACK
-            changeIndex(CurrentVertex + 4);
-            changeIndex(CurrentVertex + 5);
-            changeIndex(CurrentVertex + 6);
-            changeIndex(CurrentVertex + 6);
-            changeIndex(CurrentVertex + 7);
-            changeIndex(CurrentVertex + 4);
+            AddIndex(CurrentVertex + 4);
+            AddIndex(CurrentVertex + 5);
+            AddIndex(CurrentVertex + 6);
+            AddIndex(CurrentVertex + 6);
+            AddIndex(CurrentVertex + 7);
+            AddIndex(CurrentVertex + 4);
 
             //Face 3: TOP
-            changeIndex(CurrentVertex + 8);
-            changeIndex(CurrentVertex + 9);
-            changeIndex(CurrentVertex + 10);
-            changeIndex(CurrentVertex + 10);
-            changeIndex(CurrentVertex + 11);
-            changeIndex(CurrentVertex + 8);
+            AddIndex(CurrentVertex + 8);
+            AddIndex(CurrentVertex + 9);
+            AddIndex(CurrentVertex + 10);
+            AddIndex(CurrentVertex + 10);
+            AddIndex(CurrentVertex + 11);
+            AddIndex(CurrentVertex + 8);
 
             //Face 4: BOTTOM
-            changeIndex(CurrentVertex + 12);
-            changeIndex(CurrentVertex + 13);
-            changeIndex(CurrentVertex + 14);
-            changeIndex(CurrentVertex + 14);
-            changeIndex(CurrentVertex + 15);
-            changeIndex(CurrentVertex + 12);
+            AddIndex(CurrentVertex + 12);
+            AddIndex(CurrentVertex + 13);
+            AddIndex(CurrentVertex + 14);
+            AddIndex(CurrentVertex + 14);
+            AddIndex(CurrentVertex + 15);
+            AddIndex(CurrentVertex + 12);
 
             //Face 5: LEFT
-            changeIndex(CurrentVertex + 16);
-            changeIndex(CurrentVertex + 17);
-            changeIndex(CurrentVertex + 18);
-            changeIndex(CurrentVertex + 18);
-            changeIndex(CurrentVertex + 19);
-            changeIndex(CurrentVertex + 16);
+            AddIndex(CurrentVertex + 16);
+            AddIndex(CurrentVertex + 17);
+            AddIndex(CurrentVertex + 18);
+            AddIndex(CurrentVertex + 18);
+            AddIndex(CurrentVertex + 19);
+            AddIndex(CurrentVertex + 16);
 
             //Face 6: RIGHT
-            changeIndex(CurrentVertex + 20);
-            changeIndex(CurrentVertex + 21);
-            changeIndex(CurrentVertex + 22);
-            changeIndex(CurrentVertex + 22);
-            changeIndex(CurrentVertex + 23);
-            changeIndex(CurrentVertex + 20);
+            AddIndex(CurrentVertex + 20);
+            AddIndex(CurrentVertex + 21);
+            AddIndex(CurrentVertex + 22);
+            AddIndex(CurrentVertex + 22);
+            AddIndex(CurrentVertex + 23);
+            AddIndex(CurrentVertex + 20);
 
             // Each face has its own four vertices with a flat normal, instead of sharing eight
             // corners, so lighting stays sharp at the edges. That gives 24 vertices and 36
@@ -159,51 +159,51 @@ namespace ValviVan.GaltaRa.Geometric
             normal = normals[0];
             // On the front face, texture coordinate (0,0) sits at the top-left corner and V grows
             // downward. Only the front and back faces get texture coordinates.
-            setVertex(points[0], normal, new Vector2(0, 0));
-            setVertex(points[1], normal, new Vector2(1, 0));
-            setVertex(points[2], normal, new Vector2(1, 1));
-            setVertex(points[3], normal, new Vector2(0, 1));
+            AddVertex(points[0], normal, new Vector2(0, 0));
+            AddVertex(points[1], normal, new Vector2(1, 0));
+            AddVertex(points[2], normal, new Vector2(1, 1));
+            AddVertex(points[3], normal, new Vector2(0, 1));
 
             //BACK
             normal = normals[1];
             // The back face runs through the corners in mirrored order, so the texture is not
             // flipped when the face is seen from behind.
-            setVertex(points[5], normal, new Vector2(0, 0));
-            setVertex(points[4], normal, new Vector2(1, 0));
-            setVertex(points[7], normal, new Vector2(1, 1));
-            setVertex(points[6], normal, new Vector2(0, 1));
+            AddVertex(points[5], normal, new Vector2(0, 0));
+            AddVertex(points[4], normal, new Vector2(1, 0));
+            AddVertex(points[7], normal, new Vector2(1, 1));
+            AddVertex(points[6], normal, new Vector2(0, 1));
 
             //TOP
             normal = normals[2];
-            setVertex(points[0], normal);
-            setVertex(points[4], normal);
-            setVertex(points[5], normal);
-            setVertex(points[1], normal);
+            AddVertex(points[0], normal);
+            AddVertex(points[4], normal);
+            AddVertex(points[5], normal);
+            AddVertex(points[1], normal);
 
             //BOTTOM
             normal = normals[3];
-            setVertex(points[3], normal);
-            setVertex(points[2], normal);
-            setVertex(points[6], normal);
-            setVertex(points[7], normal);
+            AddVertex(points[3], normal);
+            AddVertex(points[2], normal);
+            AddVertex(points[6], normal);
+            AddVertex(points[7], normal);
 
             //LEFT
             normal = normals[4];
-            setVertex(points[4], normal);
-            setVertex(points[0], normal);
-            setVertex(points[3], normal);
-            setVertex(points[7], normal);
+            AddVertex(points[4], normal);
+            AddVertex(points[0], normal);
+            AddVertex(points[3], normal);
+            AddVertex(points[7], normal);
 
             //RIGHT
             normal = normals[5];
-            setVertex(points[1], normal);
-            setVertex(points[5], normal);
-            setVertex(points[6], normal);
-            setVertex(points[2], normal);
+            AddVertex(points[1], normal);
+            AddVertex(points[5], normal);
+            AddVertex(points[6], normal);
+            AddVertex(points[2], normal);
 
             // Runs after all 24 vertices and 36 indices are set, so the buffers are complete when
             // this is called.
-            ClearVertices(device);
+            RebuildBuffers(device);
         }
 
         /// <summary>

@@ -260,18 +260,12 @@ namespace ValviVan.GaltaRa.Geometric {
 
         // The subclasses name the same steps in their own words: these hand on to the steps above
         // and below.
-        protected void changeIndex(int index) { AddIndex(index); }
         protected void AddVertexIndex(int index) { AddIndex(index); }
-        protected void setVertex(Vector3 position, Vector3 normal) { AddVertex(position, normal); }
-        protected void setVertex(Vector3 position, Vector3 normal, Vector2 texture) { AddVertex(position, normal, texture); }
-        protected void ClearVertices(GraphicsDevice device) { RebuildBuffers(device); }
         protected void WriteBuilder(GraphicsDevice device) { RebuildBuffers(device); }
-        protected void BuildAdjacency(GraphicsDevice device) { RebuildBuffers(device); }
 
         /// <summary>
         /// A change that needs the vertices built again; the list that holds the object rebuilds it.
         /// </summary>
-        protected void RebuildBuffers(bool prepareAgain) { OnPropertyChanged(prepareAgain); }
         protected void SetChanged(bool prepareAgain) { OnPropertyChanged(prepareAgain); }
         protected void Invalidate(bool prepareAgain) { OnPropertyChanged(prepareAgain); }
         protected void RecalculateBuffers(bool prepareAgain) { OnPropertyChanged(prepareAgain); }

@@ -67,7 +67,7 @@ namespace ValviVan.GaltaRa.Geometric
             set
             {
                 _createInnerSide = value;
-                RebuildBuffers(true);
+                OnPropertyChanged(true);
             }
         }
 
@@ -100,7 +100,7 @@ namespace ValviVan.GaltaRa.Geometric
             _guide.GenerateSmoothPoints();
             BuildDisplay();
             AddSideFaces();
-            BuildAdjacency(device);
+            RebuildBuffers(device);
         }
 
         public override void Render(GraphicsDevice device, RenderOptions options)

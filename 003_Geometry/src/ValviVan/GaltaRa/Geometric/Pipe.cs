@@ -32,7 +32,7 @@ namespace ValviVan.GaltaRa.Geometric
                 // Changing the radius rebuilds both the outline and the buffers.
                 _radius = value;
                 BuildProfile();
-                RebuildBuffers(true);
+                OnPropertyChanged(true);
             }
         }
 
