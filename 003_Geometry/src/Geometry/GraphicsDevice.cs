@@ -686,10 +686,10 @@ Resize(int width, int height) {
             InternalDevice.BeginScene();
         }
 
-        public void ClearScreen(Color fontColor) {
+        public void ClearScreen(Color color) {
             // Depth is cleared to 1, the far plane, so any drawn surface passes the depth test.
             // Stencil is cleared to 0.
-            InternalDevice.Clear(ClearFlags.Target | ClearFlags.ZBuffer, (Color4)fontColor,
+            InternalDevice.Clear(ClearFlags.Target | ClearFlags.ZBuffer, (Color4)color,
                                       1f, 0);
         }
 

@@ -31,15 +31,15 @@ namespace Geometry
 
         public override string ToString()
         {
-            StringBuilder c = new StringBuilder();
+            StringBuilder text = new StringBuilder();
             TreeNode x = Start;
             while (x != End)
             {
-                c.Append(x.Point.X).Append(StringTable.ReadString(363));
+                text.Append(x.Point.X).Append(StringTable.ReadString(363));
                 x = x.Next;
             }
-            c.Append(End.Point.X);
-            return c.ToString();
+            text.Append(End.Point.X);
+            return text.ToString();
         }
 
 
@@ -89,10 +89,10 @@ namespace Geometry
         public TreeNode FindExact(IPoint point)
         {
             TreeNode x;
-            double c = point.X;
-            x = this.GetStartNode(c);
+            double value = point.X;
+            x = this.GetStartNode(value);
             double start = x.Point.X;
-            if (c == start)
+            if (value == start)
             {
                 // Points sharing the same X can sit next to each other, so only the immediate
                 // neighbours are checked for the exact point, and any other point throws.
@@ -106,7 +106,7 @@ namespace Geometry
                         throw new Exception(StringTable.ReadString(368));
                 }
             }
-            else if (c < start)
+            else if (value < start)
             {
                 while ((x = x.Previous) != null)
                 {
