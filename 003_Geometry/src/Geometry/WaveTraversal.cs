@@ -276,7 +276,7 @@ namespace Geometry
 					}
 					
 					
-					result.Add((ValviVan.Net.NetObjects.NetNode)node);
+					result.Add(node);
 				}
 			}
 			
@@ -602,9 +602,7 @@ namespace Geometry
 					
 					if(candidate != null)
 					{
-						ValviVan.Net.NetObjects.NetNode node = (ValviVan.Net.NetObjects.NetNode)candidate;
-						
-						return node;
+						return candidate;
 					} 
 					else
 					{
