@@ -432,7 +432,7 @@ namespace Geometry
             firstControl.Z = secondControl.Z = height;
             if (shape == RopeShape.Arc)
             {
-                const float c = 1 / 128f;
+                const float c = 1f / HalfSegmentCount;
                 // Points 0..127 trace the rise from start to the first control point, and points
                 // 129..256 trace the fall from the second control point to end. Step grows by
                 // 1/128 each pass, so its last value is 127/128.
