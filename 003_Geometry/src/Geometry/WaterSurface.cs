@@ -31,7 +31,7 @@ namespace Geometry
         /// </summary>
         float _minLength;
         float _endRate;
-        List<Rope> _particles = new List<Rope>();
+        List<Rope> _ropes = new List<Rope>();
         protected float spacing = 2f;
         List<NetNode> _nodes = new List<NetNode>();
 
@@ -82,11 +82,11 @@ namespace Geometry
             }
         }
 
-        public List<Rope> Particles
+        public List<Rope> Ropes
         {
             get
             {
-                return _particles;
+                return _ropes;
             }
         }
 
@@ -105,31 +105,31 @@ namespace Geometry
         /// <summary>
         /// adds a rope to the surface
         /// </summary>
-        /// <param name="node"></param>
-        public void AddParticle(Rope node)
+        /// <param name="rope"></param>
+        public void AddRope(Rope rope)
         {
-            if (node == null)
+            if (rope == null)
                 return;
 
-            _particles.Add(node);
+            _ropes.Add(rope);
         }
         public override void Update()
         {
             // Empties both lists, so nodes and ropes must be added again after every Update.
             _nodes.Clear();
-            _particles.Clear();
+            _ropes.Clear();
         }
 
         /// <summary>
         /// checks if the rope is connected to any node of the surface
         /// </summary>
-        /// <param name="node"></param>
+        /// <param name="rope"></param>
         /// <returns></returns>
-        public bool AnyNodeMatches(Rope node)
+        public bool AnyNodeMatches(Rope rope)
         {           
             foreach (var n in _nodes)
             {
-                if (node.IsConnectedTo(n))
+                if (rope.IsConnectedTo(n))
                     return true;
             }
             return false;
@@ -158,7 +158,7 @@ namespace Geometry
         {
             // Only fixed ropes take part in the level; other kinds are skipped by every loop
             // below. With none, the level drops to float.MinValue and no curves are built.
-            var c = _particles.Count(d => d.Kind == Rope.ConnectionKind.Fixed);
+            var c = _ropes.Count(d => d.Kind == Rope.ConnectionKind.Fixed);
 
             if (c == 0)
             {
@@ -170,7 +170,7 @@ namespace Geometry
             _minLength = float.MaxValue;
             _maxLength = float.MinValue;
 
-            foreach (var d in _particles)
+            foreach (var d in _ropes)
             {
                 if (d.Kind != Rope.ConnectionKind.Fixed)
                     continue;
@@ -186,7 +186,7 @@ namespace Geometry
 
             // Sorts all ropes by planar length, shortest first. The crossing pass relies on this
             // order so that a longer rope is lifted above a shorter one it crosses.
-            _particles.Sort(delegate (Rope a, Rope b)
+            _ropes.Sort(delegate (Rope a, Rope b)
             {
                 if (a == b)
                     return 0;
@@ -205,7 +205,7 @@ namespace Geometry
 
             var maxDeltaDistance = float.MinValue;
 
-            foreach (var d in _particles)
+            foreach (var d in _ropes)
             {
                 if (d.Kind != Rope.ConnectionKind.Fixed)
                     continue;
@@ -226,13 +226,13 @@ namespace Geometry
 
             // This width is only a starting value. The next loop overwrites it after
             // UpdateLengths, so it must be set before that call.
-            foreach (var d in _particles)
+            foreach (var d in _ropes)
             {
                 if (d.Kind == Rope.ConnectionKind.Fixed)
                     d.Width = spacing;
             }
 
-            foreach (var d in _particles)
+            foreach (var d in _ropes)
             {
                 if (d.Kind != Rope.ConnectionKind.Fixed)
                     continue;
@@ -260,29 +260,29 @@ namespace Geometry
 
 
             // raise ropes that cross a shorter rope above it
-            for (var i = 0; i < _particles.Count; i++)
+            for (var i = 0; i < _ropes.Count; i++)
             {
-                if (_particles[i].Kind != Rope.ConnectionKind.Fixed)
+                if (_ropes[i].Kind != Rope.ConnectionKind.Fixed)
                     continue;
 
                 // Only later, and so longer or equal, ropes are compared with rope i. A rope's
                 // width may have been raised by an earlier pair before it is compared as i. That
                 // carries lifts through chains of crossings.
-                for (var j = i + 1; j < _particles.Count; j++)
+                for (var j = i + 1; j < _ropes.Count; j++)
                 {
-                    if (_particles[j].Kind == Rope.ConnectionKind.Fixed)
+                    if (_ropes[j].Kind == Rope.ConnectionKind.Fixed)
                     {
-                        var isNode = _particles[i].Intersects(_particles[j]);
+                        var isNode = _ropes[i].Intersects(_ropes[j]);
 
 
                         if (isNode)
                         {
                             // A crossing rope must sit at least 0.3 above the one it crosses. It
                             // is only raised, never lowered.
-                            var m = _particles[i].Width + distortionLimit;
-                            if (m > _particles[j].Width)
+                            var m = _ropes[i].Width + distortionLimit;
+                            if (m > _ropes[j].Width)
                             {
-                                _particles[j].Width = m;
+                                _ropes[j].Width = m;
                                 if (m > waterLevel)
                                     waterLevel = m;
                             }
@@ -295,7 +295,7 @@ namespace Geometry
 
             }
 
-            foreach (var d in _particles)
+            foreach (var d in _ropes)
             {
                 if (d.Kind != Rope.ConnectionKind.Fixed)
                     continue;

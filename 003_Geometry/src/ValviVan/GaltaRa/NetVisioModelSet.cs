@@ -160,11 +160,11 @@ namespace ValviVan.GaltaRa
                 node.ParentPage = page;
             }
             foreach (Rope rope in GetBolts())
-                rope.NodeA.ParentPage.AddParticle(rope);
+                rope.NodeA.ParentPage.AddRope(rope);
             foreach (WaterSurface page in pages)
             {
                 // The longest rope of the page gets the whole lift, shorter ones their share.
-                page.EndRate = page.Particles.Select(r => Vector2.Distance(r.NodeA.Place2D, r.NodeB.Place2D)).DefaultIfEmpty(0f).Max();
+                page.EndRate = page.Ropes.Select(r => Vector2.Distance(r.NodeA.Place2D, r.NodeB.Place2D)).DefaultIfEmpty(0f).Max();
                 page.UpdateWaterLevels(_device, 0.25f, (float)Lift);
             }
             ApplyAnimation();
