@@ -154,12 +154,12 @@ namespace ValviVan.GaltaRa.Geometric {
             float? minDistance = null;
             // A trailing group of fewer than three positions is skipped.
             for (int i = 0; i + 2 < triangles.Length; i += 3) {
-                float? temp;
+                float? hitDistance;
                 BoundingSphereHelper.IntersectTriangle(pickRay, ref triangles[i], ref triangles[i + 1],
-                    ref triangles[i + 2], out temp);
-                if (temp.HasValue &&
-                    (!minDistance.HasValue || temp.Value < minDistance.Value)) {
-                    minDistance = temp;
+                    ref triangles[i + 2], out hitDistance);
+                if (hitDistance.HasValue &&
+                    (!minDistance.HasValue || hitDistance.Value < minDistance.Value)) {
+                    minDistance = hitDistance;
                 }
             }
 
