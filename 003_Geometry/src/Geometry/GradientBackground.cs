@@ -188,7 +188,7 @@ namespace Geometry
             device.InternalDevice.VertexDeclaration = device.VertexDeclarationPCNT;
             // Format is cleared because the layout comes from the vertex declaration set just
             // above.
-            device.InternalDevice.VertexFormat = 0;
+            device.InternalDevice.VertexFormat = SlimDX.Direct3D9.VertexFormat.None;
             
             // Lighting is turned off so the per-vertex colours are drawn as given, then turned
             // back on; the code re-enables it rather than restoring its earlier state.

@@ -28,7 +28,7 @@ public static class PulseTimer {
         Level += step;
         // Reverses at 249.25 rather than 255 so the next step up cannot pass 255. From 25 in steps
         // of 5.75, the level turns after 39 ticks.
-        if (Level >= 255F - LevelStep || Level <= MinLevel) {
+        if (Level >= MaxLevel - LevelStep || Level <= MinLevel) {
             step = -step;
         }
         // Handlers always receive a null sender and null args.
