@@ -50,7 +50,7 @@ namespace Geometry
 			double pointY = point.Y;
 			// Horizontal segments are classified by Y alone: 0 within 1E-05 of the line, -1 below
 			// it, 1 above it.
-			if (this.IsHorizontal() && Math.Abs(startY - pointY) < 1E-05)
+			if (this.IsHorizontal() && Math.Abs(startY - pointY) < Tolerance.Epsilon)
 			{
 				return 0;
 			}
@@ -75,7 +75,7 @@ namespace Geometry
 			// so the result is 1.
 			double side = ((startY - pointY) * (endX - startX) - (startX - pointX) * (endY - startY)) / (length * length);
 			// Values within 1E-05 of zero count as on the line, so near-collinear points return 0.
-			if (Math.Abs(side - 0.0) < 1E-05)
+			if (Math.Abs(side - 0.0) < Tolerance.Epsilon)
 			{
 				return 0;
 			}
@@ -198,7 +198,7 @@ namespace Geometry
 			// A zero denominator means the segments are parallel or collinear, so overlapping
 			// collinear segments report false.
 			double denominator = (y4 - y3) * (x2 - x1) - (x4 - x3) * (y2 - y1);
-			if (Math.Abs(denominator - 0.0) < 1E-05)
+			if (Math.Abs(denominator - 0.0) < Tolerance.Epsilon)
 			{
 				return false;
 			}
