@@ -56,13 +56,11 @@ namespace Geometry
 
         protected WaterSurface FindPageFor(NetNode node)
         {
-            WaterSurface cScene;
             foreach (WaterSurface scene in pages)
             {
-                cScene = scene;
-                if (!cScene.ContainsNode(node) )
+                if (!scene.ContainsNode(node) )
                     continue;
-                return cScene;
+                return scene;
             }
             return null;        
         }
@@ -240,10 +238,8 @@ namespace Geometry
         /// </summary>
         protected NetNode GetOrCreateNode(string p_uid, string p_netid)
         {
-            NetBase netBase;
-            foreach (NetBase bj in netObjects)
+            foreach (NetBase netBase in netObjects)
             {
-                 netBase = bj;
                 
 
                 if (!netBase.Id.Equals(p_uid))
@@ -267,14 +263,12 @@ namespace Geometry
 
         protected WaterSurface FindPage(string p_uid)
         {
-            WaterSurface cScene;
             foreach (WaterSurface scene in pages)
             {
-                cScene = scene;
-                if (!cScene.Id.Equals(p_uid))
+                if (!scene.Id.Equals(p_uid))
                     continue;
 
-                return cScene;
+                return scene;
             }
             return null;
         }
@@ -286,10 +280,8 @@ namespace Geometry
 
         protected NetNode FindNodeById(string p_uid)
         {
-            NetBase netBase;
-            foreach (NetBase bj in netObjects)
+            foreach (NetBase netBase in netObjects)
             {
-                netBase = bj;
                 if (!netBase.Id.Equals(p_uid))
                     continue;
                 if (netBase is NetNode)
@@ -306,11 +298,9 @@ namespace Geometry
         protected NetNode [] FindNodesByNetId(string p_netId)
         {
             List<NetNode> listRet = new List<NetNode>();
-            NetBase netBase;
-            foreach (NetBase bj in netObjects)
+            foreach (NetBase netBase in netObjects)
             {
-                netBase = bj;
-                if (bj.NetType != NetBase.NodeType.Node)
+                if (netBase.NetType != NetBase.NodeType.Node)
                     continue;
 
                 var netNode = netBase as NetNode;
