@@ -334,12 +334,12 @@ namespace Geometry
             return b;
         }
 
-        protected float LerpByRatio(float v, float max, float minimal, float max2, float minimal2)
+        protected float LerpByRatio(float v, float max, float minimal, float targetMax, float targetMinimal)
         {
             // Equal bounds would divide by zero, so the lower end of the target range is returned.
             // For example, v 5 in 0..10 mapped to 2..6 gives 4.
             if (max == minimal)
-                return minimal2;
+                return targetMinimal;
 
             if (v < minimal)
                 v = minimal;
@@ -347,8 +347,8 @@ namespace Geometry
                 v = max;
             var a = v - minimal;
             var b = a / (max - minimal);
-            var c = (max2 - minimal2) * b;
-            return c + minimal2;
+            var c = (targetMax - targetMinimal) * b;
+            return c + targetMinimal;
         }
     }
 }
