@@ -55,7 +55,7 @@ namespace Geometry
             int verticesCount,
             double scale)
         {
-            double is1 = 0, is2;
+            double x = 0, y;
             
             // The grid has verticesCount+1 nodes per side, from scale/2 down to -scale/2. For
             // verticesCount = 2 and scale = 10 the coordinates are 5, 0 and -5, which gives 9
@@ -68,13 +68,13 @@ namespace Geometry
             {
                 // Points are added row by row, with the first coordinate fixed for each row and
                 // the second changing within it.
-                is1 = first - i * step;
+                x = first - i * step;
                 for (int k = 0; k < verticesCount+1; k++)
                 {
-                    is2 = first - k * step;
+                    y = first - k * step;
                     vert.Add(new IPoint(
-                        is1,
-                        is2
+                        x,
+                        y
                         ));
                 }
             }
