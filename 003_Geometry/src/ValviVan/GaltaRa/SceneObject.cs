@@ -642,12 +642,12 @@ namespace ValviVan.GaltaRa
         {
         }
 
-        public virtual Vector3? PickPoint(GraphicsDevice device, Vector3 absoluteBeamVector, bool onlyVeItems = false)
+        public virtual Vector3? PickPoint(GraphicsDevice device, Vector3 absoluteBeamVector, bool absoluteVertices = false)
         {
-            return FindNearestVertex(device, absoluteBeamVector, onlyVeItems);
+            return FindNearestVertex(device, absoluteBeamVector, absoluteVertices);
         }
 
-        public virtual Vector3? FindNearestVertex(GraphicsDevice device, Vector3 absoluteBeamVector, bool onlyVeItems = false)
+        public virtual Vector3? FindNearestVertex(GraphicsDevice device, Vector3 absoluteBeamVector, bool absoluteVertices = false)
         {
             return null;
         }
