@@ -237,19 +237,19 @@ namespace Geometry
         /// </summary>
         public float GetMaxZ()
         {
-            float c = float.MinValue;
-            c = Math.Max(c, this.nodeA.Place.Z);
-            c = Math.Max(c, this.nodeB.Place.Z);
-            return c;
+            float maxZ = float.MinValue;
+            maxZ = Math.Max(maxZ, this.nodeA.Place.Z);
+            maxZ = Math.Max(maxZ, this.nodeB.Place.Z);
+            return maxZ;
         }
 
         private bool IsNear(Vector2 first, Vector2 second)
         {
             // Half-width of the square tolerance box on each axis. The bounds are strict, so a
             // difference of exactly 0.01 is not near.
-            const float c = 0.01f;
-            if (first.X > second.X - c && first.X < second.X + c
-                && first.Y > second.Y - c && first.Y < second.Y + c)
+            const float tolerance = 0.01f;
+            if (first.X > second.X - tolerance && first.X < second.X + tolerance
+                && first.Y > second.Y - tolerance && first.Y < second.Y + tolerance)
             {
                 return true;
             }
@@ -315,23 +315,23 @@ namespace Geometry
                 return Vector3.Zero;
             }
 
-            // c is the target distance and e is the distance already passed before segment v. For
-            // example, with segments of 2 and 3, fraction 0.5 gives c = 2.5, which lands in the
-            // second segment at x = (2.5 - 2) / 3 ≈ 0.17.
-            float c = fraction * this.curveLength;
-            float e = 0f;
-            float u = 0f;
-            for (var v = 0; v < this.curvePoints.Length - 1; v++)
+            // target is the distance sought and passed is the distance already passed before the
+            // segment. For example, with segments of 2 and 3, fraction 0.5 gives target = 2.5, which
+            // lands in the second segment at amount = (2.5 - 2) / 3 ≈ 0.17.
+            float target = fraction * this.curveLength;
+            float passed = 0f;
+            float reached = 0f;
+            for (var segment = 0; segment < this.curvePoints.Length - 1; segment++)
             {
-                var w = this.segmentLengths[v];
-                u += w;
-                if (u >= c)
+                var length = this.segmentLengths[segment];
+                reached += length;
+                if (reached >= target)
                 {
-                    var x = (c - e) / (u - e);
-                    return Vector3.Lerp(this.curvePoints[v], this.curvePoints[v + 1], x);
+                    var amount = (target - passed) / (reached - passed);
+                    return Vector3.Lerp(this.curvePoints[segment], this.curvePoints[segment + 1], amount);
                 }
 
-                e = u;
+                passed = reached;
             }
 
             return Vector3.Zero;
@@ -396,11 +396,11 @@ namespace Geometry
             this.curveLength = 0.0f;
             if (this.curvePoints != null)
             {
-                for (var c = 0; c < this.curvePoints.Length - 1; c++)
+                for (var i = 0; i < this.curvePoints.Length - 1; i++)
                 {
-                    float e = GeometryMath.Distance3D(this.curvePoints[c], this.curvePoints[c + 1]);
-                    this.segmentLengths[c] = e;
-                    this.curveLength += e;
+                    float length = GeometryMath.Distance3D(this.curvePoints[i], this.curvePoints[i + 1]);
+                    this.segmentLengths[i] = length;
+                    this.curveLength += length;
                 }
             }
 
@@ -494,10 +494,10 @@ namespace Geometry
         protected void BuildVertices(GraphicsDevice device, Vector3[] points)
         {
             this.vertices = new VertexPcnt[points.Length];
-            for (var c = 0; c < points.Length; c++)
+            for (var i = 0; i < points.Length; i++)
             {
                 // The normal is the normalized position of the point, not a normal of the line.
-                this.vertices[c] = new VertexPcnt(points[c], System.Drawing.Color.White.ToArgb(), Vector3.Normalize(points[c]));
+                this.vertices[i] = new VertexPcnt(points[i], System.Drawing.Color.White.ToArgb(), Vector3.Normalize(points[i]));
             }
         }
 
@@ -521,9 +521,9 @@ namespace Geometry
             // There is one index more than there are vertices, counting 0..n. Draw asks for
             // indices.Length - 2 line-strip segments, which is vertices - 1.
             this.indices = new ushort[this.vertices.Count() + 1];
-            for (var c = 0; c < this.indices.Length; c++)
+            for (var i = 0; i < this.indices.Length; i++)
             {
-                this.indices[c] = (ushort)c;
+                this.indices[i] = (ushort)i;
             }
         }
 
@@ -554,17 +554,17 @@ namespace Geometry
             var previousAmbient = device.AmbientColor;
             if (!this.IsColorBase)
             {
-                var c = new Color4(this._colorExternal);
+                var externalColor = new Color4(this._colorExternal);
                 // An external colour gets a dimmer ambient, 20%, than the base colour, which gets
                 // 50%.
-                device.AmbientColor = c * 0.2f;
-                device.DiffuseColor = c;
+                device.AmbientColor = externalColor * 0.2f;
+                device.DiffuseColor = externalColor;
             }
             else
             {
-                var e = new Color4(this.Color);
-                device.AmbientColor = e * 0.5f;
-                device.DiffuseColor = e;
+                var baseColor = new Color4(this.Color);
+                device.AmbientColor = baseColor * 0.5f;
+                device.DiffuseColor = baseColor;
             }
 
             if (this.TypeDraw == LightningScene.DrawType.Highlighted)
