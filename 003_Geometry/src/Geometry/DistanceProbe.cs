@@ -76,8 +76,8 @@ namespace Geometry
             {
                 return false;
             }
-            float c = source.CurveLength;
-            if (distance >= 0f && distance <= c)
+            float curveLength = source.CurveLength;
+            if (distance >= 0f && distance <= curveLength)
             {
                 point = source.GetPointAt(distance);
                 // An all-zero point counts as a miss, so a genuine hit at the origin is reported

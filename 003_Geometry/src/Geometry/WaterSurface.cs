@@ -158,9 +158,9 @@ namespace Geometry
         {
             // Only fixed ropes take part in the level; other kinds are skipped by every loop
             // below. With none, the level drops to float.MinValue and no curves are built.
-            var c = _ropes.Count(d => d.Kind == Rope.ConnectionKind.Fixed);
+            var fixedCount = _ropes.Count(d => d.Kind == Rope.ConnectionKind.Fixed);
 
-            if (c == 0)
+            if (fixedCount == 0)
             {
                 waterLevel = float.MinValue;
                 return;
@@ -170,14 +170,14 @@ namespace Geometry
             _minLength = float.MaxValue;
             _maxLength = float.MinValue;
 
-            foreach (var d in _ropes)
+            foreach (var rope in _ropes)
             {
-                if (d.Kind != Rope.ConnectionKind.Fixed)
+                if (rope.Kind != Rope.ConnectionKind.Fixed)
                     continue;
 
-                var i = d.PlanarLength;
-                _minLength = Math.Min(_minLength, i);
-                _maxLength = Math.Max(_maxLength, i);
+                var length = rope.PlanarLength;
+                _minLength = Math.Min(_minLength, length);
+                _maxLength = Math.Max(_maxLength, length);
             }
 
             // The level starts from the spacing and only ever rises from here: each rope's height
@@ -205,13 +205,13 @@ namespace Geometry
 
             var maxDeltaDistance = float.MinValue;
 
-            foreach (var d in _ropes)
+            foreach (var rope in _ropes)
             {
-                if (d.Kind != Rope.ConnectionKind.Fixed)
+                if (rope.Kind != Rope.ConnectionKind.Fixed)
                     continue;
 
-                var p0 = d.NodeA.Place;
-                var p1 = d.NodeB.Place;
+                var p0 = rope.NodeA.Place;
+                var p1 = rope.NodeB.Place;
 
                 var dz = p0.Z - p1.Z;
                 dz = Math.Abs(dz);
@@ -226,33 +226,33 @@ namespace Geometry
 
             // This width is only a starting value. The next loop overwrites it after
             // UpdateLengths, so it must be set before that call.
-            foreach (var d in _ropes)
+            foreach (var rope in _ropes)
             {
-                if (d.Kind == Rope.ConnectionKind.Fixed)
-                    d.Width = spacing;
+                if (rope.Kind == Rope.ConnectionKind.Fixed)
+                    rope.Width = spacing;
             }
 
-            foreach (var d in _ropes)
+            foreach (var rope in _ropes)
             {
-                if (d.Kind != Rope.ConnectionKind.Fixed)
+                if (rope.Kind != Rope.ConnectionKind.Fixed)
                     continue;
 
-                d.UpdateLengths();
+                rope.UpdateLengths();
                 // Rope height starts at its highest end point, then gains up to powerV more in
                 // proportion to its length.
-                d.Width = d.GetMaxZ();
+                rope.Width = rope.GetMaxZ();
 
-                var v = d.PlanarLength;
+                var length = rope.PlanarLength;
 
                 // Ratio of length to the larger of the two rates, clamped to 0..1. With a length
                 // of 5, a max of 10 and powerV 4, the width gains 2. If both rates are zero or
                 // less, the ratio is 0 and no lift is added.
-                var vn = GetRatio(v, Math.Max(_endRate, _startRate));
+                var ratio = GetRatio(length, Math.Max(_endRate, _startRate));
 
-                d.Width += vn * powerV;
+                rope.Width += ratio * powerV;
 
-                if (d.Width > waterLevel)
-                    waterLevel = d.Width;
+                if (rope.Width > waterLevel)
+                    waterLevel = rope.Width;
 
             }
             // Leaves a 0.2 margin above the highest rope before crossings are handled.
@@ -272,19 +272,19 @@ namespace Geometry
                 {
                     if (_ropes[j].Kind == Rope.ConnectionKind.Fixed)
                     {
-                        var isNode = _ropes[i].Intersects(_ropes[j]);
+                        var crosses = _ropes[i].Intersects(_ropes[j]);
 
 
-                        if (isNode)
+                        if (crosses)
                         {
                             // A crossing rope must sit at least 0.3 above the one it crosses. It
                             // is only raised, never lowered.
-                            var m = _ropes[i].Width + distortionLimit;
-                            if (m > _ropes[j].Width)
+                            var liftedWidth = _ropes[i].Width + distortionLimit;
+                            if (liftedWidth > _ropes[j].Width)
                             {
-                                _ropes[j].Width = m;
-                                if (m > waterLevel)
-                                    waterLevel = m;
+                                _ropes[j].Width = liftedWidth;
+                                if (liftedWidth > waterLevel)
+                                    waterLevel = liftedWidth;
                             }
                         }
 
@@ -295,13 +295,13 @@ namespace Geometry
 
             }
 
-            foreach (var d in _ropes)
+            foreach (var rope in _ropes)
             {
-                if (d.Kind != Rope.ConnectionKind.Fixed)
+                if (rope.Kind != Rope.ConnectionKind.Fixed)
                     continue;
                 // Curves are built only after all widths are final, so every arc uses its settled
                 // height.
-                d.BuildCurve(d.Width, dt, Rope.RopeShape.Arc, device);
+                rope.BuildCurve(rope.Width, dt, Rope.RopeShape.Arc, device);
             }
         }
         protected float GetRatio(float v, float max, float minimal)
