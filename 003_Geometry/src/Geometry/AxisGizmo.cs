@@ -51,7 +51,7 @@ namespace Geometry
             device.LightingEnabled = false;
 
             // Draw the axes
-            Result result = device.InternalDevice.DrawUserPrimitives<VertexPcnt>(PrimitiveType.LineList, 15, vertices);
+            device.InternalDevice.DrawUserPrimitives<VertexPcnt>(PrimitiveType.LineList, 15, vertices);
 
             // Labels
             Vector3 screenPosition = GeometryUtils.Project(device.DeviceViewport, vertices[5].Position, device.ProjectionTransform, device.ViewTransform, device.WorldTransform);

@@ -193,7 +193,7 @@ namespace Geometry
             // Lighting is turned off so the per-vertex colours are drawn as given, then turned
             // back on; the code re-enables it rather than restoring its earlier state.
             device.LightingEnabled = false;
-            var result = device.InternalDevice.DrawUserPrimitives<VertexPcnt>(SlimDX.Direct3D9.PrimitiveType.TriangleList, 2, vertices);
+            device.InternalDevice.DrawUserPrimitives<VertexPcnt>(SlimDX.Direct3D9.PrimitiveType.TriangleList, 2, vertices);
             device.LightingEnabled = true;
             device.ViewTransform = matrixView_old;
             device.ProjectionTransform = matrixProj_old;

@@ -346,7 +346,7 @@ namespace ValviVan.GaltaRa
             {
                 try
                 {
-                    ISceneObject2 lastClickedObject = RayCast(e.X, e.Y);
+                    RayCast(e.X, e.Y);
                 }
                 catch (Exception)
                 {

@@ -465,7 +465,7 @@ namespace ValviVan.GaltaRa
                 {
                     // On reassignment, this object is moved by Id from the old parent's satellites
                     // into the new parent's satellites.
-                    bool success = _parent.Satellites.Remove(Id);
+                    _parent.Satellites.Remove(Id);
                     _parent = value;
                     _parent.Satellites.Add(this);
                 }

@@ -171,7 +171,7 @@ namespace ValviVan.GaltaRa.Geometric
 
 			foreach (var removedID in removedIDs)
 			{
-				var removed = Satellites.RemoveById(removedID);
+				Satellites.RemoveById(removedID);
 			}
 		}
 
@@ -179,7 +179,7 @@ namespace ValviVan.GaltaRa.Geometric
 		{
 			if (_gaps.Contains(gap))
 			{
-				var b = Satellites.Remove(gap.Box);
+				Satellites.Remove(gap.Box);
 
 				_gaps.Remove(gap);
 
