@@ -30,11 +30,11 @@ namespace Geometry
 			base.Draw(target);
 			// EdgeIndex holds flat pairs: indices 0,1 form the first edge, 2,3 the second. Each
 			// value must be a valid index into Points.
-			for (int c = 0; c < EdgeIndex.Length; )
+			for (int i = 0; i < EdgeIndex.Length; )
 			{
-				var x = target.CreateEdge(Points[EdgeIndex[c]],
-										  Points[EdgeIndex[c + 1]]);
-				c += 2;
+				target.CreateEdge(Points[EdgeIndex[i]],
+										  Points[EdgeIndex[i + 1]]);
+				i += 2;
 			}
 		}
 	}

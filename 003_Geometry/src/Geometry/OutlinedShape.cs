@@ -48,10 +48,10 @@ internal sealed class OutlinedShape : SceneObject2 {
         if (meshBuffers != null && IsVisible) {
             // Unprojecting the screen point at depth 0 and at depth 1 gives a near point and a far
             // point. The ray runs from the near point toward the far point.
-            SlimDX.Vector3 c = GeometryUtils.Unproject(device.DeviceViewport, new SlimDX.Vector3(x, y, 0.0F), projection, view, world);
-            SlimDX.Vector3 e = GeometryUtils.Unproject(device.DeviceViewport, new SlimDX.Vector3(x, y, 1.0F), projection, view, world);
-            var u = new SlimDX.Ray(c, SlimDX.Vector3.Normalize(e - c));
-            meshBuffers.Intersects(world, view, projection, u, out distance);
+            SlimDX.Vector3 nearPoint = GeometryUtils.Unproject(device.DeviceViewport, new SlimDX.Vector3(x, y, 0.0F), projection, view, world);
+            SlimDX.Vector3 farPoint = GeometryUtils.Unproject(device.DeviceViewport, new SlimDX.Vector3(x, y, 1.0F), projection, view, world);
+            var ray = new SlimDX.Ray(nearPoint, SlimDX.Vector3.Normalize(farPoint - nearPoint));
+            meshBuffers.Intersects(world, view, projection, ray, out distance);
         }
     }
     public override void SetBounds(GraphicsDevice device, float x, float y, float width, float height) {
